@@ -1,0 +1,65 @@
+// Stand-in for Unity's Input: the host or a test sets the pointer, touches and keys for the next
+// frame (SetMouse, SetTouches, PressKey); the game reads them as from a device.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, Menu = 319, Mouse0 = 323 }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public static class Input
+	{
+		static Touch[] nextTouches = new Touch[0], touchesNow = new Touch[0];
+		static Vector3 nextMouse, mouseNow;
+		static bool nextButton, buttonNow, buttonBefore;
+		static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>(), keysNow = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>();
+
+		/// <summary>Sets the mouse pointer (screen pixels) and its left button for the next frames.</summary>
+		public static void SetMouse(Vector3 position, bool buttonDown) { nextMouse = position; nextButton = buttonDown; }
+		/// <summary>Sets the touches of the next frame only.</summary>
+		public static void SetTouches(params Touch[] touches) { nextTouches = touches; }
+		/// <summary>Holds a key down during the next frame.</summary>
+		public static void PressKey(KeyCode key) { nextKeys.Add(key); }
+
+		internal static void BeginFrame()
+		{
+			touchesNow = nextTouches; nextTouches = new Touch[0];
+			mouseNow = nextMouse;
+			buttonBefore = buttonNow; buttonNow = nextButton;
+			keysBefore.Clear(); keysBefore.UnionWith(keysNow);
+			keysNow.Clear(); keysNow.UnionWith(nextKeys); nextKeys.Clear();
+		}
+		internal static void Reset()
+		{
+			nextTouches = touchesNow = new Touch[0]; nextMouse = mouseNow = Vector3.zero;
+			nextButton = buttonNow = buttonBefore = false; nextKeys.Clear(); keysNow.Clear(); keysBefore.Clear();
+		}
+
+		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool touchSupported { get { return Application.isMobilePlatform; } }
+		public static int touchCount { get { return touchesNow.Length; } }
+		public static Touch[] touches { get { return (Touch[])touchesNow.Clone(); } }
+		public static Touch GetTouch(int index) { return touchesNow[index]; }
+		public static Vector3 mousePosition { get { return mouseNow; } }
+		public static Vector3 acceleration { get { return Vector3.zero; } }
+		public static bool GetMouseButton(int button) { return button == 0 && buttonNow; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && buttonNow && !buttonBefore; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && !buttonNow && buttonBefore; }
+		public static bool GetKey(KeyCode key) { return keysNow.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysNow.Contains(key) && !keysBefore.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return !keysNow.Contains(key) && keysBefore.Contains(key); }
+		public static bool anyKey { get { return keysNow.Count > 0 || buttonNow; } }
+		public static bool anyKeyDown { get { return GetMouseButtonDown(0) || keysNow.Count > keysBefore.Count; } }
+		public static float GetAxis(string axis) { return 0f; }
+	}
+}
