@@ -1,0 +1,211 @@
+// Stand-in for Unity's cameras and what they would draw: Camera (projection between screen,
+// viewport and world for orthographic and perspective cameras), Renderer, MeshRenderer,
+// SpriteRenderer, MeshFilter, Mesh, TextMesh and Font. Nothing is drawn; the values the scripts
+// set are kept and read back.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+	public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
+	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+
+	/// <summary>A camera looking along its transform's forward axis; rect is its viewport on the screen.</summary>
+	[ClonedFields]
+	public partial class Camera : Behaviour
+	{
+		float? aspectValue;
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public bool useOcclusionCulling { get; set; } = true;
+		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+		public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
+		public int pixelWidth { get { return (int)pixelRect.width; } }
+		public int pixelHeight { get { return (int)pixelRect.height; } }
+		/// <summary>Width over height of the viewport unless set.</summary>
+		public float aspect { get { return aspectValue ?? (pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f); } set { aspectValue = value; } }
+		public void ResetAspect() { aspectValue = null; }
+
+		/// <summary>The first enabled camera tagged "MainCamera".</summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
+				return null;
+			}
+		}
+		public static Camera[] allCameras
+		{
+			get
+			{
+				List<Camera> list = new List<Camera>();
+				foreach (Object o in FindObjectsOfType(typeof(Camera))) if (((Camera)o).isActiveAndEnabled) list.Add((Camera)o);
+				return list.ToArray();
+			}
+		}
+		public static int allCamerasCount { get { return allCameras.Length; } }
+
+		// Half the view's height at the given distance (camera space z).
+		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+
+		/// <summary>Viewport (0..1 in rect, z = distance along forward) to world.</summary>
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			float h = HalfHeight(v.z), w = h * aspect;
+			Vector3 local = new Vector3((v.x * 2f - 1f) * w, (v.y * 2f - 1f) * h, v.z);
+			return transform.position + transform.rotation * local;
+		}
+		public Vector3 WorldToViewportPoint(Vector3 p)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			float h = HalfHeight(local.z), w = h * aspect;
+			if (h == 0f) h = w = float.Epsilon;
+			return new Vector3(local.x / w * 0.5f + 0.5f, local.y / h * 0.5f + 0.5f, local.z);
+		}
+		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
+		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
+		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
+
+		/// <summary>The ray from the near plane through a screen pixel.</summary>
+		public Ray ScreenPointToRay(Vector3 s)
+		{
+			Vector3 v = ScreenToViewportPoint(s);
+			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+			return new Ray(near, orthographic ? transform.forward : near - transform.position);
+		}
+		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
+
+		internal bool Sees(Vector3 world)
+		{
+			Vector3 v = WorldToViewportPoint(world);
+			return v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f && v.z >= nearClipPlane && v.z <= farClipPlane;
+		}
+	}
+
+	/// <summary>Keeps the materials and sorting a renderer would draw with.</summary>
+	[ClonedFields]
+	public partial class Renderer : Component
+	{
+		Material[] shared = new Material[0];
+		bool ownsMaterial;
+		public bool enabled { get; set; } = true;
+		public int sortingOrder { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public int sortingLayerID { get; set; }
+		public Material sharedMaterial
+		{
+			get { return shared.Length > 0 ? shared[0] : null; }
+			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; ownsMaterial = false; }
+		}
+		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); ownsMaterial = false; } }
+		/// <summary>This renderer's own copy of its material (made on first use, as in Unity).</summary>
+		public Material material
+		{
+			get
+			{
+				if (!ownsMaterial && sharedMaterial != null) { shared[0] = new Material(shared[0]) { name = shared[0].name + " (Instance)" }; ownsMaterial = true; }
+				return sharedMaterial;
+			}
+			set { sharedMaterial = value; ownsMaterial = true; }
+		}
+		public Material[] materials
+		{
+			get
+			{
+				if (!ownsMaterial) { for (int i = 0; i < shared.Length; i++) if (shared[i] != null) shared[i] = new Material(shared[i]); ownsMaterial = true; }
+				return (Material[])shared.Clone();
+			}
+			set { shared = (Material[])value.Clone(); ownsMaterial = true; }
+		}
+		/// <summary>Enabled, active and in the view of an enabled camera that draws its layer.</summary>
+		public bool isVisible
+		{
+			get
+			{
+				if (!enabled || !gameObject.activeInHierarchy) return false;
+				foreach (Camera c in Camera.allCameras)
+					if ((c.cullingMask & (1 << gameObject.layer)) != 0 && c.Sees(transform.position)) return true;
+				return false;
+			}
+		}
+	}
+
+	[ClonedFields] public partial class MeshRenderer : Renderer { }
+
+	[ClonedFields]
+	public partial class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+	}
+
+	[ClonedFields]
+	public partial class MeshFilter : Component
+	{
+		public Mesh sharedMesh { get; set; }
+		public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; } set { sharedMesh = value; } }
+	}
+
+	/// <summary>Vertex data kept as set; bounds are recalculated from the vertices.</summary>
+	public partial class Mesh : Object
+	{
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public Vector3[] normals { get; set; } = new Vector3[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public Color[] colors { get; set; } = new Color[0];
+		public int[] triangles { get; set; } = new int[0];
+		public Bounds bounds { get; set; }
+		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; bounds = new Bounds(); }
+		public void RecalculateBounds()
+		{
+			if (vertices.Length == 0) { bounds = new Bounds(); return; }
+			Bounds b = new Bounds(vertices[0], Vector3.zero);
+			foreach (Vector3 v in vertices) b.Encapsulate(v);
+			bounds = b;
+		}
+		public void RecalculateNormals()
+		{
+			Vector3[] n = new Vector3[vertices.Length];
+			for (int i = 0; i + 2 < triangles.Length; i += 3)
+			{
+				Vector3 a = vertices[triangles[i]], b = vertices[triangles[i + 1]], c = vertices[triangles[i + 2]];
+				Vector3 f = Vector3.Cross(b - a, c - a);
+				for (int k = 0; k < 3; k++) n[triangles[i + k]] += f;
+			}
+			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+			normals = n;
+		}
+	}
+
+	public partial class Font : Object
+	{
+		public Material material { get; set; }
+	}
+
+	/// <summary>A 3D text: the text and its look are kept; its MeshRenderer holds the sorting.</summary>
+	[ClonedFields]
+	public partial class TextMesh : Component
+	{
+		public string text { get; set; } = "";
+		public Color color { get; set; } = Color.white;
+		public Font font { get; set; }
+		public int fontSize { get; set; }
+		public FontStyle fontStyle { get; set; }
+		public float characterSize { get; set; } = 1f;
+		public float lineSpacing { get; set; } = 1f;
+		public float offsetZ { get; set; }
+		public bool richText { get; set; } = true;
+		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
+		public TextAlignment alignment { get; set; } = TextAlignment.Left;
+	}
+}
