@@ -196,7 +196,7 @@ public class CCActionTween : CCActionInterval
 			if (m_parameter == null)
 			{
 				// DontRequireReceiver: no error when no component handles the method name.
-				m_tweenTarget.SendMessage(m_tweenUpdate, value, SendMessageOptions.DontRequireReceiver);
+				m_tweenTarget.SendMessage(m_tweenUpdate, (float)value, SendMessageOptions.DontRequireReceiver);
 			}
 			else
 			{

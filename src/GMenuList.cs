@@ -227,7 +227,7 @@ public partial class GMenuList
         while (itemList[itemList.Count - 1].getItemRange().y - itemList[itemList.Count - 1].getItemRange().height * 0.5f >= menuBottom)
         {
             //计算末项下标
-            int lastIndex = firstItemDataIndex + itemList.Count - 1;
+            int lastIndex = firstItemDataIndex + itemList.Count - 1 - index;
             if (lastIndex >= datas.Length - 1)
             {
                 break;
