@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics queries as far as a tap needs them: Ray, RaycastHit, Bounds,
-// LayerMask, Collider, BoxCollider, SphereCollider and Physics.Raycast, which tests a ray
+// Collider, BoxCollider, SphereCollider and Physics.Raycast, which tests a ray
 // against the world boxes (bounds) of the enabled colliders of active objects. No simulation.
 using System;
 
@@ -51,18 +51,10 @@ namespace UnityEngine
 		}
 	}
 
-	public struct LayerMask
-	{
-		public int value;
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-	}
-
 	[ClonedFields]
 	public partial class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		/// <summary>The world-space box around the collider.</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
@@ -73,12 +65,12 @@ namespace UnityEngine
 			return true;
 		}
 		// The box around a local box, carried into the world by the transform.
-		internal Bounds WorldBox(Vector3 localCenter, Vector3 localSize)
+		internal Bounds WorldBox(Vector3 localSize)
 		{
-			Bounds b = new Bounds(transform.TransformPoint(localCenter), Vector3.zero);
+			Bounds b = new Bounds(transform.position, Vector3.zero);
 			for (int i = 0; i < 8; i++)
 			{
-				Vector3 corner = localCenter + Vector3.Scale(localSize * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+				Vector3 corner = Vector3.Scale(localSize * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
 				b.Encapsulate(transform.TransformPoint(corner));
 			}
 			return b;
@@ -88,17 +80,15 @@ namespace UnityEngine
 	[ClonedFields]
 	public partial class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-		public override Bounds bounds { get { return WorldBox(center, size); } }
+		public override Bounds bounds { get { return WorldBox(size); } }
 	}
 
 	[ClonedFields]
 	public partial class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
-		public override Bounds bounds { get { return WorldBox(center, Vector3.one * radius * 2f); } }
+		public override Bounds bounds { get { return WorldBox(Vector3.one * radius * 2f); } }
 	}
 
 	public static class Physics

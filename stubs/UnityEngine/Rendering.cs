@@ -7,8 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-	public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
 	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 
 	/// <summary>A camera looking along its transform's forward axis; rect is its viewport on the screen.</summary>
@@ -24,15 +22,11 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public bool useOcclusionCulling { get; set; } = true;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
 		/// <summary>Width over height of the viewport unless set.</summary>
 		public float aspect { get { return aspectValue ?? (pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f); } set { aspectValue = value; } }
-		public void ResetAspect() { aspectValue = null; }
 
 		/// <summary>The first enabled camera tagged "MainCamera".</summary>
 		public static Camera main
@@ -52,7 +46,6 @@ namespace UnityEngine
 				return list.ToArray();
 			}
 		}
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		// Half the view's height at the given distance (camera space z).
 		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
@@ -83,7 +76,6 @@ namespace UnityEngine
 			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
 			return new Ray(near, orthographic ? transform.forward : near - transform.position);
 		}
-		public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
 
 		internal bool Sees(Vector3 world)
 		{
@@ -96,36 +88,21 @@ namespace UnityEngine
 	[ClonedFields]
 	public partial class Renderer : Component
 	{
-		Material[] shared = new Material[0];
+		Material materialValue;
 		bool ownsMaterial;
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public Material sharedMaterial
-		{
-			get { return shared.Length > 0 ? shared[0] : null; }
-			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; ownsMaterial = false; }
-		}
-		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); ownsMaterial = false; } }
+		public Material sharedMaterial { get { return materialValue; } set { materialValue = value; ownsMaterial = false; } }
 		/// <summary>This renderer's own copy of its material (made on first use, as in Unity).</summary>
 		public Material material
 		{
 			get
 			{
-				if (!ownsMaterial && sharedMaterial != null) { shared[0] = new Material(shared[0]) { name = shared[0].name + " (Instance)" }; ownsMaterial = true; }
-				return sharedMaterial;
+				if (!ownsMaterial && materialValue != null) { materialValue = new Material(materialValue) { name = materialValue.name + " (Instance)" }; ownsMaterial = true; }
+				return materialValue;
 			}
-			set { sharedMaterial = value; ownsMaterial = true; }
-		}
-		public Material[] materials
-		{
-			get
-			{
-				if (!ownsMaterial) { for (int i = 0; i < shared.Length; i++) if (shared[i] != null) shared[i] = new Material(shared[i]); ownsMaterial = true; }
-				return (Material[])shared.Clone();
-			}
-			set { shared = (Material[])value.Clone(); ownsMaterial = true; }
+			set { materialValue = value; ownsMaterial = true; }
 		}
 		/// <summary>Enabled, active and in the view of an enabled camera that draws its layer.</summary>
 		public bool isVisible
@@ -187,10 +164,7 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Font : Object
-	{
-		public Material material { get; set; }
-	}
+	public partial class Font : Object { }
 
 	/// <summary>A 3D text: the text and its look are kept; its MeshRenderer holds the sorting.</summary>
 	[ClonedFields]
@@ -203,9 +177,5 @@ namespace UnityEngine
 		public FontStyle fontStyle { get; set; }
 		public float characterSize { get; set; } = 1f;
 		public float lineSpacing { get; set; } = 1f;
-		public float offsetZ { get; set; }
-		public bool richText { get; set; } = true;
-		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
-		public TextAlignment alignment { get; set; } = TextAlignment.Left;
 	}
 }
