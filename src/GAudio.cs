@@ -62,6 +62,7 @@ public class GAudio : MonoBehaviour {
 		_audio().bgmSource.loop = true;
 		_audio().bgmSource.Play();
 		_audio().bgmPlaying = key;
+		_audio().fadeOutTime = 0;
 	}
         
 	/// <summary>
@@ -78,6 +79,7 @@ public class GAudio : MonoBehaviour {
 		_audio().bgmSource.loop = false;
 		_audio().bgmSource.Play();
 		_audio().bgmPlaying = key;
+		_audio().fadeOutTime = 0;
 	}        
         
 	public static void stopBGM(float fadeTime = 0) {
@@ -86,6 +88,8 @@ public class GAudio : MonoBehaviour {
 			_audio().bgmSource.clip = null;
 			_audio().fadeOutTime = 0;
 			_audio().bgmPlaying = null;
+			_audio().bgmPlayCount = 0;
+			_audio().bgmListener = null;
 		}
 		else {
 			_audio().musicFadeOut(fadeTime);
