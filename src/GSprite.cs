@@ -444,7 +444,7 @@ public class GSprite : MonoBehaviour
 			float continuedTime = this.getActionContinuedTime(this.currentAction);
 			// Example with times 2: the first end resets the timer and replays. The second end
 			// raises actionEnd once, then the count stays at 2 and the time holds at the end.
-			// Without an actionPlayer, actionEnd fires after the first pass.
+			// Without an actionPlayer the passes are timed the same way.
 			if (this.playTimes > 0 && this.actionTimeCount >= continuedTime)
 			{
 				// Held at the end time so collision windows are judged at the action's last
@@ -455,12 +455,12 @@ public class GSprite : MonoBehaviour
 				{
 					this.playTimesCount++;
 					
-					if (this.actionPlayer != null && this.playTimesCount < this.playTimes)
+					if (this.playTimesCount < this.playTimes)
 					{
 						// play next time
 						this.actionTimeCount = 0;
 						
-						this.actionPlayer.playActionOnce(this.currentAction, this.playSpeedAccel);
+						if (this.actionPlayer != null) this.actionPlayer.playActionOnce(this.currentAction, this.playSpeedAccel);
 					}
 					else
 					{

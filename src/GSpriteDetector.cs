@@ -47,9 +47,9 @@ public class GSpriteDetector : MonoBehaviour
 	// -- 依照優先權取得觀標
 	public GSprite getTargetAtNear(int priority = 0)
 	{
-		if (priority < 0 || priority >= spriteList.Count) { return null; }
 		// The list is re-sorted on every call, nearest first, so priority 0 is the closest sprite.
 		this.sortList();
+		if (priority < 0 || priority >= spriteList.Count) { return null; }
 		return (GSprite)spriteList[priority];
 	}
 	
