@@ -203,7 +203,7 @@ public class GByFrameAnimation : MonoBehaviour {
 		float h = 0;
 		
 		if(animationSequence == null
-			|| index >= animationSequence.Length 
+			|| index < 0 || index >= animationSequence.Length 
 			|| animationSequence[index] == null)
 		{
 			getRenderer().sharedMaterial.mainTexture = null;

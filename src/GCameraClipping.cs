@@ -159,7 +159,7 @@ public class GCameraClipping : MonoBehaviour {
 		}
 		
 		viewportPosition.x *= rewidth;
-		viewportPosition.x += clippingTarget.rect.x < 0 ? 0 : clippingTarget.rect.x * 0.5f;
+		viewportPosition.x += clippingTarget.rect.x < 0 ? 0 : clippingTarget.rect.x;
 		
 		viewportPosition.y *= reheight;
 		viewportPosition.y += clippingTarget.rect.y < 0 ? 0 : clippingTarget.rect.y;

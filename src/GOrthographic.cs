@@ -89,7 +89,7 @@ public class GOrthographic : MonoBehaviour {
 			if(Screen.width < Screen.height)
 				cameraCache.orthographicSize = fixedSize / cameraCache.aspect * 0.5f;
 			else if(Screen.width > Screen.height)
-				cameraCache.orthographicSize = fixedSize * cameraCache.aspect * 0.5f;
+				cameraCache.orthographicSize = fixedSize / cameraCache.aspect * 0.5f;
 		}
 		else
 		{
