@@ -756,8 +756,8 @@ public class GDialogue : MonoBehaviour {
 			tempTag = findFirstKeyWord(fixText, false, findKeyTag);
 			
 			if (tempTag[0] != -1) {
-				if (findIndexTag != 0) {
-					editText.append(textRemainder.Substring(0, findIndexTag), defaultTextColor);
+				if (text.Length - textRemainder.Length + findIndexTag != 0) {
+					editText.append(text.Substring(0, text.Length - textRemainder.Length + findIndexTag), defaultTextColor);
 				}
 				
 				// The footer searched for must belong to the same keyword as the header found.
