@@ -35,8 +35,10 @@ namespace UnityEngine
 		}
 
 		internal override void OnDisabled() { Stop(); }
-		internal override void EngineTick(float dt)
+		// Sound runs in real time, whatever Time.timeScale is.
+		internal override void EngineTick(float scaledDeltaTime)
 		{
+			float dt = Time.unscaledDeltaTime;
 			for (int i = oneShotsLeft.Count - 1; i >= 0; i--) if ((oneShotsLeft[i] -= dt) <= 0f) oneShotsLeft.RemoveAt(i);
 			if (!playing) return;
 			if (clip == null) { playing = false; return; }
