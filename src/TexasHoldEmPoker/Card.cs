@@ -139,6 +139,10 @@ namespace TexasHoldEmPoker
             public int type;
             public Card[] cards;
 
+            // Compare's results as Core reads them: FIRST when the other hand wins, BOTH on a tie.
+            public const int FIRST = 1;
+            public const int BOTH = 2;
+
             public CardSet() {}
 
             /**
@@ -437,8 +441,9 @@ namespace TexasHoldEmPoker
                 Card[] cardList = new Card[5];
                 // The ace is the highest card after sorting, so checking the last slot is enough.
                 // When that ace and a 2 are both present it is placed in front to make A,2,3,4,5,
-                // and count starts at 2.
-                if (cards[cards.Length - 1].number == NUM_A && cards[i].number == NUM_2)
+                // and count starts at 2. With a 6 present the 2 starts 2 to 6 instead, which beats
+                // the wheel.
+                if (cards[cards.Length - 1].number == NUM_A && cards[i].number == NUM_2 && !cards.Any(c => c.number == NUM_6))
                 {
                     cardList[0] = cards[cards.Length - 1];
                     cardList[1] = cards[i];
@@ -585,11 +590,11 @@ namespace TexasHoldEmPoker
                 Card[] cardList = new Card[5];
                 int aceNumberIndexOfSameFlower = -1;
 
-                if (cards[i].number == NUM_2)
+                if (cards[i].number == NUM_2 && !cards.Any(c => c.number == NUM_6 && c.flower == cards[i].flower))
                 {
                     // This searches for an ace of the same suit as this 2, needed for the A to 5
                     // wheel. Only positions at least four past i are searched, since the 3, 4 and
-                    // 5 must sit between them.
+                    // 5 must sit between them. A 6 of that suit makes 2 to 6, so no ace is sought.
                     for (int j = cards.Length - 1; j >= i + 4; j--)
                     {
                         if (cards[j].number == NUM_A && cards[j].flower == cards[i].flower)

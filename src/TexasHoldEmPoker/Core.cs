@@ -525,14 +525,19 @@ namespace TexasHoldEmPoker
 								// their own stake. Example: a pot of 300, 3 contributors, 1 winner
 								// gives average 100, extra 200 and, at a 0.1 commission, a payout
 								// of 280.
+								// The odd chips of a split go one each to the first winners in seat
+								// order after the dealer.
 								long average = counting / potPlayers.Length;
 								long potAverage = counting / potWinners.Count;
+								long odd = counting % potWinners.Count;
+								Func<Player, int> seat = p => (Array.IndexOf (playersArray, p) + playersArray.Length - gameDealer - 1) % playersArray.Length;
+								potWinners.Sort ((a, b) => seat (a) - seat (b));
 								counting = 0;
 								for (int m = 0; m < potWinners.Count; m++) {
-									long money = potAverage;
+									long money = potAverage + (m < odd ? 1 : 0);
 									long extra = 0;
-									if (potAverage > average) {
-										extra = potAverage - average;
+									if (money > average) {
+										extra = money - average;
 										money = average + (long)(extra * winnerRate);
 									}
 									counting += money;

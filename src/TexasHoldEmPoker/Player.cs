@@ -4,19 +4,6 @@ using System.Collections.Generic;
 
 namespace TexasHoldEmPoker
 {
-	/// <summary>
-	/// 玩家信息接口
-	/// </summary>
-	public interface ISensitiveData
-	{
-		/// <summary>
-		/// Values are read and written by tag, so every chip amount of a player lives under one of
-		/// the TAG_ constants below.
-		/// </summary>
-		long GetLong(string tag);
-		void SetLong(string tag, long value);
-	}
-
     /// <summary>
     /// 玩家
     /// </summary>
@@ -29,6 +16,22 @@ namespace TexasHoldEmPoker
 		public const int NONE = 0;
 		public const int WAITING = 1;
 		public const int PLAYING = 2;
+		/// <summary>
+		/// The names Core uses for state. STATE_OUT is set by removePlayer; it must differ from
+		/// PLAYING, since the table skips a seat whose state is not PLAYING (2).
+		/// </summary>
+		public const int STATE_WATING = WAITING;
+		public const int STATE_PLAY = PLAYING;
+		public const int STATE_OUT = 3;
+		/// <summary>
+		/// Bits of the decision mask Core builds; askDecision decodes it by the DecisionType values.
+		/// </summary>
+		public const int PDECISION_BET = (int)DecisionType.Bet;
+		public const int PDECISION_CALL = (int)DecisionType.Call;
+		public const int PDECISION_RAISE = (int)DecisionType.Raise;
+		public const int PDECISION_ALLIN = (int)DecisionType.AllIn;
+		public const int PDECISION_CHECK = (int)DecisionType.Check;
+		public const int PDECISION_FOLD = (int)DecisionType.Fold;
 		private Player()
 		{
 			this.handCards = new Card[2];

@@ -296,7 +296,7 @@ namespace TexasHoldEmPoker
 			// likely in later decisions.
 			if (Core.Random(0, 100) >= (winRate * 0.5f + this.personality * 0.5f) * 100 - this.callAdditionCount * 100)
 			{
-				return new Player.Decision(Player.DecisionType.Call, 0);
+				return new Player.Decision(core.currentBet <= 0 ? Player.DecisionType.Check : Player.DecisionType.Call, 0);
 			}
 			
 			int min = 1;
@@ -358,9 +358,9 @@ namespace TexasHoldEmPoker
 			List<Card> restCards = new List<Card>(Core.CreateStandardCards(0));
 			for (int i = 0; i < restCards.Count; i++)
 			{
-				// Cards are matched with ==, so dealt cards are removed only when that comparison
-				// finds them equal to deck cards.
-				if (restCards[i] == player.handCards[0] || restCards[i] == player.handCards[1])
+				// Cards are matched with Equals (same suit and number), since the deck holds new
+				// instances of the cards in play.
+				if (restCards[i].Equals(player.handCards[0]) || restCards[i].Equals(player.handCards[1]))
 				{
 					restCards.RemoveAt(i);
 					i--;
@@ -368,7 +368,7 @@ namespace TexasHoldEmPoker
 				}
 				for (int j = 0; j < core.boardList.Count; j++)
 				{
-					if (restCards[i] == core.boardList[j])
+					if (restCards[i].Equals(core.boardList[j]))
 					{
 						restCards.RemoveAt(i);
 						i--;
