@@ -192,7 +192,7 @@ public class ComputerPlayer : MonoBehaviour, TexasHoldEmPoker.Player.IBehaviour
 	{
 		GameSystem.SetObjAlpha(waitingObj, 1.0f);
 		// The waiting marker shows at full alpha only while the player waits.
-		waitingObj.SetActive(targetPlayer.state == Playerstates.Wait);
+		waitingObj.SetActive(targetPlayer.state == TexasHoldEmPoker.Player.STATE_WATING);
 	}
 	
 	public void fadeIn(TexasHoldEmPoker.Player player, float duration)
@@ -244,8 +244,8 @@ public class ComputerPlayer : MonoBehaviour, TexasHoldEmPoker.Player.IBehaviour
 	{
 		if (immediate)
 		{
-			// Immediate mode has no animation. NONE and Fold both hide the bubble.
-			if (player.getLastDecision() == TexasHoldEmPoker.Player.DecisionType.NONE)
+			// Immediate mode has no animation. None and Fold both hide the bubble.
+			if (player.getLastDecision() == TexasHoldEmPoker.Player.DecisionType.None)
 			{
 				betActionObj.SetActive(false);
 				return;
@@ -263,7 +263,7 @@ public class ComputerPlayer : MonoBehaviour, TexasHoldEmPoker.Player.IBehaviour
 		}
 		else 
 		{
-			if (player.getLastDecision() == TexasHoldEmPoker.Player.DecisionType.NONE)
+			if (player.getLastDecision() == TexasHoldEmPoker.Player.DecisionType.None)
 			{
 				closeBetDialogue();
 				return;
