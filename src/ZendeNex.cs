@@ -652,10 +652,10 @@ public class ZendeNex : MonoBehaviour
 
 	public static void GetLobbyPopupMessage(GameObject listener, string callback, bool hasPlayed)
 	{
-		Instance().offerwallPack = new ListenPack();
-		Instance().offerwallPack.listener = listener;
-		Instance().offerwallPack.callbackOnSuccess = callback;
-		Instance().offerwallPack.callbackOnFailed = null;
+		Instance().lobbyMessagePack = new ListenPack();
+		Instance().lobbyMessagePack.listener = listener;
+		Instance().lobbyMessagePack.callbackOnSuccess = callback;
+		Instance().lobbyMessagePack.callbackOnFailed = null;
 		if(Application.platform == RuntimePlatform.Android)
 		{
 			AndroidJavaClass cls_Plugin = new AndroidJavaClass(ANDROID_PLUGIN);
@@ -1316,6 +1316,7 @@ public class ZendeNex : MonoBehaviour
 	private ListenPack queryFriendsPack;
 	private ListenPack queryGuestsPack;
 	private ListenPack offerwallPack;
+	private ListenPack lobbyMessagePack;
 	private ListenPack purchasePack;
 	private ListenPack assetBundlePack;
 
@@ -2148,7 +2149,7 @@ public class ZendeNex : MonoBehaviour
 
 	private void onGetLobbyPopupMessage(string message)
 	{
-		if(offerwallPack != null && offerwallPack.listener != null)
+		if(lobbyMessagePack != null && lobbyMessagePack.listener != null)
 		{
 			string[] messages;
 			if(string.IsNullOrEmpty(message))
@@ -2159,7 +2160,7 @@ public class ZendeNex : MonoBehaviour
 			{
 				messages = message.Split(new string[] {"<sp>"}, System.StringSplitOptions.RemoveEmptyEntries);
 			}
-			offerwallPack.listener.SendMessage(offerwallPack.callbackOnSuccess, messages, SendMessageOptions.RequireReceiver);
+			lobbyMessagePack.listener.SendMessage(lobbyMessagePack.callbackOnSuccess, messages, SendMessageOptions.RequireReceiver);
 		}
 	}
 
@@ -2320,6 +2321,7 @@ public class ZendeNex : MonoBehaviour
 		if(!hasNetwork())
 		{
 			onQueryFriendsSuccess(string.Empty);
+			return;
 		}
 
 		if(Application.platform == RuntimePlatform.Android)
@@ -2430,6 +2432,7 @@ public class ZendeNex : MonoBehaviour
 		if(!hasNetwork())
 		{
 			onQueryGuestsSuccess(string.Empty);
+			return;
 		}
 
 		if(Application.platform == RuntimePlatform.Android)
@@ -2681,6 +2684,7 @@ public class ZendeNex : MonoBehaviour
 			yield return new WaitForSeconds(DEV_EXTRA_LOADING);
 		}
 
+		errorCodeStamp = string.Empty;
 		if(WWW_TIME_OUT > 0 && duration >= WWW_TIME_OUT)
 		{
 			if(DEV_DEBUG)

@@ -855,6 +855,10 @@ public class ZendeNexGamble : MonoBehaviour {
                 message = getMessage(TEXT_ERROR_IRREGULAR).Replace("[value]", value);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
+            // any other code has no popup and reports failure, as onPopupBack does for it
+            default:
+                onPopupBack(0);
+                return;
             }
         }
         // The button arrays hold message keys. They are swapped for localized text in place just

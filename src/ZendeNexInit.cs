@@ -20,6 +20,7 @@ public class ZendeNexInit : MonoBehaviour {
 	public string devGameID									= ZendeNex.DEV_GAME_ID;
 	public string devGameName								= ZendeNex.DEV_USER_NAME;
 	public bool useFullUrl 									= false;
+	public string serverUrl									= "";	// the full URL (".../APP_KEY/vVERSION/") used when useFullUrl is set
 	public bool devHasNetwork								= false;
 	public bool devInstalledApp								= false;
 
@@ -81,7 +82,14 @@ public class ZendeNexInit : MonoBehaviour {
 		// Defaults to true when the key has never been written.
 		GameManager.firstBootUp = ObscuredPrefs.GetBool("FirstBootUp", true);
 
-		ZendeNex.InitializeWithAppKey(serverUrlOrAppKey, projectHashKey);
+		if(useFullUrl)
+		{
+			ZendeNex.InitializeWithUrl(serverUrl, projectHashKey);
+		}
+		else
+		{
+			ZendeNex.InitializeWithAppKey(serverUrlOrAppKey, projectHashKey);
+		}
 		ZendeNex.InitOfferWall();
 		
 		DontDestroyOnLoad(gameObject);

@@ -560,8 +560,9 @@ public class ZendeNexTemplate : MonoBehaviour
 			case -300:
 				msg = TABLE_ERROR_OLD_VERSION;
 				break;
-			// :: server return error when connecting
+			// :: server return error when connecting, or maintaining
 			case -500:
+			case -501:
 				msg = TABLE_ERROR_CONNECTING;
 				break;
 			// :: irregular error
