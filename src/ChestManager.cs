@@ -229,7 +229,7 @@ public class ChestManager : MonoBehaviour {
 					tempOpen.animation.Stop();
 					tempOpen.animation.Play("Chest_Sparkle");
 					tempState = State.Listening;
-					// Starts the 3-second wait after which the menu scene is reset.
+					// Starts the 3-second wait after which the screen returns to the menu.
 					timer = 0;
 				}
 			break;
@@ -237,7 +237,7 @@ public class ChestManager : MonoBehaviour {
 				timer += Time.deltaTime;
 				if(timer >= 3) {
 					GameManager.destinationScene = CurrentScene.Menu;
-					GameManager.sceneState = State.Reset;
+					GameManager.sceneState = State.Transition;
 				}
 			break;
 			}

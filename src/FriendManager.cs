@@ -340,10 +340,10 @@ public class FriendManager:MonoBehaviour
 				{
 					goal = maxBoundary;
 				}
-				else if(goal > 0)
-				{
-					goal = 0;
-				}
+			}
+			else if(goal > 0)
+			{
+				goal = 0;
 			}
 			if(goal<0)
 			{
@@ -478,10 +478,9 @@ public class FriendManager:MonoBehaviour
 			inviteCode.text = GameManager.TextString("Others","Successful",GameManager.language_Type);
 			GameManager.popUp_Manager.rewards = 10;
 			GameManager.popUp_Manager.Initialization(GameManager.TextString("Message","TEXT_NOTICE_REWARD_DIAMOND",GameManager.language_Type),new string[]{"Submit"},1);
-			// Daily and achievement invite counters grow by the server's received-reward count,
-			// not by one.
-			GameManager.gameSave.Daily_SuccessfulInvite+=ZendeNexGamble.GetReceivedInviteRewardCount;
-			GameManager.gameSave.Achievement_SuccessfulInvite+=ZendeNexGamble.GetReceivedInviteRewardCount;
+			// Sending a friend's code counts toward the invitation quest and achievement.
+			GameManager.gameSave.Daily_RequestInvite++;
+			GameManager.gameSave.Achievement_RequestInvite++;
 			GameManager.DiamondUpdate((int)GameManager.popUp_Manager.rewards,true);
 			// Reset reloads counts and button states from ZendeNexGamble, so the screen reflects
 			// the claimed reward.

@@ -286,7 +286,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			gameSave.Daily_Win += temp_Value;
 			gameSave.Achievement_Win += temp_Value;
 			
-			gameSave.CurrentTitleLevelExp += exp;
+			exp = gameSave.expDoubleTime == 0 ? 1 : 2;
 			
 			if(gameSave.CurrentTitleLevel < 99){
 				gameSave.CurrentTitleLevelExp += exp;
@@ -1266,7 +1266,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					child.GetComponent<SpriteRenderer>().sprite = newProfile_Sprite;
 					child.GetComponent<SpriteRenderer>().material = basicFrame_Material_1;
 					//Set Color For Front
-					switch(id[2]){
+					switch(id[id.Length-1]){
 					case '1':
 						child.GetComponent<SpriteRenderer>().color = PurchaseManager.silverColor[0];
 						break;
@@ -1288,7 +1288,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					child.GetComponent<SpriteRenderer>().sprite = newProfile_Sprite;
 					child.GetComponent<SpriteRenderer>().material = basicFrame_Material_2;
 					//Set Color For Back
-					switch(id[2]){
+					switch(id[id.Length-1]){
 					case '1':
 						child.GetComponent<SpriteRenderer>().color = PurchaseManager.silverColor[1];
 						break;
@@ -2765,7 +2765,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					if(!dailyManager.IsPlaying()) {
 						if(destinationScene == CurrentScene.Gameplay) {
 							menuManager.MaskIn();
-							levelManager.Close ();
+							dailyManager.Close ();
 							sceneState = State.EnteringGamePlay;
 						}
 						else{
@@ -2975,8 +2975,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					ZendeNex.CancelNotification("4001");
 				}
 			}
-		}
-		else if(Application.platform == RuntimePlatform.Android) {
+			else if(Application.platform == RuntimePlatform.Android) {
 			if(ZendeNexGamble.TreasureCooldown > 0) {
                 ZendeNex.RegisterNotification("3000", "icon", TextString(OTHERS, "Game", language_Type), TextString(NOTIFICATION, "Chest", language_Type),  (int)ZendeNexGamble.TreasureCooldown, 0 );
 			}
@@ -2991,6 +2990,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			TimeSpan SignInResult2 = SignInDate2.Subtract(DateTime.Now);
 			ZendeNex.RegisterNotification("4001", "icon", TextString(OTHERS, "Game", language_Type), TextString(NOTIFICATION, "SignIn", language_Type),  (int)SignInResult2.TotalSeconds, 86400);
 		}
+		}
 	}
 
 	/// <summary>
@@ -3002,7 +3002,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 	/// <param name='changePosition'>
 	/// If set to <c>true</c> change position.
 	/// </param>
-	public static void SceneResolution(Transform tempTransform, bool changePosition){
+	public static void SceneResolution(Transform tempTransform, bool changePosition = false){
 
 		float sceneFactor = (float)Screen.width / (float)Screen.height / 1.7777778f;
 		
@@ -3186,7 +3186,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 		table.Add ("Achievement_AllIn_Level", (int)save.Achievement_AllIn_Level);
 		table.Add ("Achievement_Folded_Level", (int)save.Achievement_Folded_Level);
 
-		table.Add ("GameSpeed", (float)save.GameSpeed);
+		table.Add ("GameSpeed", (int)save.GameSpeed);
 
 		table.Add ("Level_5_Unlocked", save.Level_5_Unlocked);
 		table.Add ("Level_6_Unlocked", save.Level_6_Unlocked);
@@ -3957,12 +3957,10 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 		if (currentScene == CurrentScene.SignIn) {
 			if (isSuccess) {
 				
-				if(!ZendeNexGamble.IsSignInToday){
-					if(ZendeNexGamble.SignInCooldown <= 0) {
+				if(!ZendeNexGamble.IsSignInToday && ZendeNexGamble.SignInCooldown <= 0){
 						signInDay = ZendeNexGamble.SignInContinuous;
 						signIn_Manager.Initialization();
 						sceneState = State.WaitingForAnimation;
-					}
 				}
 				else{
 					if(!signIn_Manager.isFromMenu){

@@ -23,7 +23,7 @@ public class PopUpMessage : MonoBehaviour
 		GameManager.SceneResolution(resolution_Transform, false);
 	}
 
-	public void Initialization(string text, string[] button, int type)
+	public void Initialization(string text, string[] button, int type = 0)
 	{
 		// Only these two language codes set the wrap width. Any other code keeps the width from
 		// the previous call, which starts at 0. A width of 0 puts every word on its own line.
@@ -52,7 +52,7 @@ public class PopUpMessage : MonoBehaviour
 			text = text.Replace("%", rewards.ToString());
 			break;
 		case CurrentScene.Level:
-			text = text.Replace("%", GameManager.TextString("Level", "Level_" + GameManager.level_Manager.currentLevel, "Diamond"));
+			text = text.Replace("%", GameManager.TextString("Level", "Level_" + GameManager.currentLevel, "Diamond"));
 			text = text.Replace("#", GameManager.TextString("Others", "Game", GameManager.language_Type));
 			break;
 		case CurrentScene.Titles:

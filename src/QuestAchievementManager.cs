@@ -956,7 +956,7 @@ public class QuestAchievementManager : MonoBehaviour
 					{
 						if (child.name == "Crown")
 						{
-							ChangeStar(child, starSpriteName, false, false);
+							ChangeStar(child, starSpriteName, true, false);
 						}
 						else
 						{

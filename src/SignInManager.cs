@@ -210,6 +210,7 @@ public class SignInManager : MonoBehaviour {
                                 {
                                     case "signed_word_":
                                         grandChild.gameObject.SetActive(true);
+                                        grandChild.GetComponent<tk2dSprite>().SetSprite(grandChild.name + GameManager.language_Type);
                                         break;
 
                                     default:
@@ -352,11 +353,11 @@ public class SignInManager : MonoBehaviour {
             // Days 1–6 grant 10000 coins and day 7 grants 5 diamonds.
             if (GameManager.signInDay <= 6)
             {
-                GameManager.CoinUpdate(10000);
+                GameManager.CoinUpdate(10000, false);
             }
             else
             {
-                GameManager.DiamondUpdate(5);
+                GameManager.DiamondUpdate(5, false);
             }
 
             // Quest progress is refreshed after the counter reset and the grant, and saving comes

@@ -46,8 +46,7 @@ public class TitlesManager : MonoBehaviour {
 			}
 		}
 		// Boundaries are scaled once here, so Awake must run before any scrolling or fading uses
-		// them; the literal 5 in Reset and Motion's local bound are not tied to these scaled
-		// values.
+		// them; Motion's local bound is not tied to these scaled values.
 		minBoundary *= GameManager.scale;
 		maxBoundary *= GameManager.scale;
 		checkBoundary *= GameManager.scale;
@@ -262,9 +261,8 @@ public class TitlesManager : MonoBehaviour {
 			}
 		}
 
-		// The unscaled form of the goal formula; it matches Initialization and Close only when
-		// GameManager.scale is 1.
-		goal = (5 - (int)GameManager.gameSave.CurrentTitle * 5);
+		// The same screen-scaled goal as Initialization and Close.
+		goal = minBoundary - (int)GameManager.gameSave.CurrentTitle * minBoundary;
 
 		for (int i=0 ; i<title_Transforms.Length ; i++) {
 			if (i < title_Transforms.Length-2) {
