@@ -1,8 +1,13 @@
 // The Unity player's part and no more: sets the stand-in's Resources and save folders and the
-// screen, creates the boot objects each scene holds (their content is not in the repository),
-// runs frames, follows Application.LoadLevel and prints the engine's log as Unity's console.
+// screen, builds each scene the game loads (Scenes), runs frames in real time, follows
+// Application.LoadLevel and prints the engine's log as Unity's console would.
+// Options: --seconds N (how long to run), --save DIR (the save folder), --server URL (the game
+// server, in the SDK's form ".../APP_KEY/vVERSION/").
 using System;
+using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 static class Program
@@ -15,56 +20,31 @@ static class Program
 		{
 			if (args[i] == "--save") save = args[i + 1];
 			else if (args[i] == "--seconds") seconds = float.Parse(args[i + 1], System.Globalization.CultureInfo.InvariantCulture);
+			else if (args[i] == "--server") Scenes.ServerUrl = args[i + 1];
 		}
 		Application.persistentDataPath = save;
 		Screen.SetResolution(1280, 720, true);
 		Debug.Logged += (type, text) => Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-		EngineLoop.SceneLoader = LoadScene;
+		EngineLoop.SceneLoader = (level, additive) =>
+		{
+			Console.WriteLine("host: scene " + level + (additive ? " (additive)" : ""));
+			Scenes.Load(level, additive);
+		};
 
-		LoadScene(0, false);
+		EngineLoop.SceneLoader(0, false);
 		const float frame = 1f / 30f;
-		for (float t = 0; t < seconds && !Application.quitRequested; t += frame) EngineLoop.Tick(frame);
+		Stopwatch clock = Stopwatch.StartNew();
+		string shown = null;
+		for (float t = 0; t < seconds && !Application.quitRequested; t += frame)
+		{
+			EngineLoop.Tick(frame);
+			// The game's screen and step, printed when they change (GameManager logs them only in debug).
+			string now = Application.loadedLevel == 2 ? GameManager.currentScene + " / " + GameManager.sceneState : null;
+			if (now != null && now != shown) Console.WriteLine("host: " + (shown = now));
+			int ahead = (int)((t + frame) * 1000 - clock.ElapsedMilliseconds);
+			if (ahead > 0) Thread.Sleep(ahead);
+		}
 		Console.WriteLine("host: stopped after " + Time.time.ToString("F1") + " s in scene " + Application.loadedLevel);
 		return 0;
-	}
-
-	// Builds what the scene holds that the scripts need, inactive first so that the inspector
-	// fields are set before Awake, as Unity does.
-	static void LoadScene(object level, bool additive)
-	{
-		Console.WriteLine("host: scene " + level + (additive ? " (additive)" : ""));
-		switch (level)
-		{
-		case 0:
-			Create<Splash>("Splash", s =>
-			{
-				s.menu_Material = new Material(Shader.Find("Unlit/Texture"));
-				s.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { name = "Splash", length = 2f }, "Splash");
-			});
-			break;
-		case 1:
-			Create<StartUpLoading>("StartUpLoading", s =>
-			{
-				s.signIn_Material = new Material(Shader.Find("Unlit/Texture"));
-				s.chest_Material = new Material(Shader.Find("Unlit/Texture"));
-				s.friend_Material = new Material(Shader.Find("Unlit/Texture"));
-				s.leaderboards_Material = new Material(Shader.Find("Unlit/Texture"));
-				s.level_Material = new Material(Shader.Find("Unlit/Texture"));
-			});
-			break;
-		default:
-			Console.WriteLine("host: scene " + level + " is not in the build yet");
-			break;
-		}
-	}
-
-	static T Create<T>(string name, Action<T> setup) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		T component = go.AddComponent<T>();
-		setup(component);
-		go.SetActive(true);
-		return component;
 	}
 }

@@ -2173,7 +2173,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 									tempNameLength = System.Text.Encoding.UTF8.GetBytes(tempName);
 								}
 								gameSave.PlayerName = tempName;
-								ZendeNex.UploadUserName(gameSave.PlayerName, this.gameObject, string.Empty, string.Empty);
+								ZendeNex.UploadUserName(gameSave.PlayerName, null, string.Empty, string.Empty);
 							}
 							else if(ZendeNex.GetUserName() != null && ZendeNex.GetUserName() != string.Empty){
 								gameSave.PlayerName = ZendeNex.GetUserName();

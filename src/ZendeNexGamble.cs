@@ -569,7 +569,7 @@ public class ZendeNexGamble : MonoBehaviour {
         // which chest type was asked for.
         paramStamp = table;
         if(listener == null){
-            ZendeNex.HttpRequestToServer(paramStamp, gameObject, string.Empty, string.Empty);
+            ZendeNex.HttpRequestToServer(paramStamp, null, string.Empty, string.Empty);
         }
         else if(!ZendeNex.HasNetwork() && (string)paramStamp[KEY_ACTION] == ACTION_CHECK_VERSION){
             initServerData();
