@@ -483,8 +483,8 @@ public static class Scenes
 	{
 		AddAnim(m.personalInfo_Anim.gameObject, "PersonalInfo_In", "PersonalInfo_Out");
 		// The exp bar sits two levels under the panel that holds the level text.
+		m.expTransform.gameObject.AddComponent<tk2dClippedSprite>();
 		m.expTransform.SetParent(Node(m.personalInfo_Obj.transform, "Info/Exp").transform, false);
-		Node(m.transform, m.expTransform.name, typeof(tk2dClippedSprite));
 		Text(m.expTransform, "Percentage");
 		Text(m.personalInfo_Obj.transform, "Info/Level");
 		Profile(m.selfSprite);
@@ -678,8 +678,9 @@ public static class Scenes
 	static Material Mat(string name) { return new Material(Shader.Find("Unlit/Transparent")) { name = name }; }
 
 	/// <summary>Sets the fields a scene would hold: every serialized reference still empty gets an
-	/// object of its own named after the field (a child with that component, a material, a clip),
-	/// strings and arrays their empty value, as Unity's serialization leaves them.</summary>
+	/// object of its own named after the field (a child with that component, a text for a GameObject
+	/// named …TextObj, a material, a clip), strings and arrays their empty value, as Unity's
+	/// serialization leaves them.</summary>
 	static void Fill(Component c, params string[] skip)
 	{
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -700,7 +701,7 @@ public static class Scenes
 		if (t == typeof(Material)) return Mat(name);
 		if (t == typeof(AudioClip)) return new AudioClip { name = name };
 		if (t == typeof(TextMesh)) return Text(parent, name);
-		if (t == typeof(GameObject)) return Node(parent, name);
+		if (t == typeof(GameObject)) return name.EndsWith("TextObj") ? Text(parent, name).gameObject : Node(parent, name);
 		if (t == typeof(Transform)) return Node(parent, name).transform;
 		if (t == typeof(Animation)) return AddAnim(Node(parent, name));
 		Component comp = Node(parent, name, t).GetComponent(t);
