@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
+using System.Globalization;
 using System.Threading;
 using CodeStage.AntiCheat.ObscuredTypes;
 using GameServer;
@@ -9,31 +10,50 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The game shell (GameManager, its save and screens) in the main scene as the host builds it.</summary>
+	/// <summary>The game shell (GameManager, its save and screens) in the main scene as the host builds
+	/// it, with the SDK pointed at a game server stand-in in process.</summary>
 	public class ShellTests : Scene
 	{
-		GameServerStandIn server;
+		readonly GameServerStandIn server = new GameServerStandIn(0);
+		GameManager gm;
+		GameSave save { get { return GameManager.gameSave; } }
+
+		public ShellTests()
+		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			server.Start();
+			Scenes.ServerUrl = server.Url + "app/v1/";
+		}
 
 		public override void Dispose()
 		{
-			server?.Stop();
+			server.Stop();
+			Application.platform = RuntimePlatform.WindowsEditor;
+			Screen.SetResolution(1280, 720, true);
 			base.Dispose();
 		}
 
-		// The main scene after ZendeNexInit pointed the SDK at a server stand-in in process.
-		GameManager Boot()
+		// A new run of the game: the statics a process start sets, ZendeNexInit, the main scene
+		// (its Awake and Start run; nothing is asked of the server yet).
+		GameManager Main()
 		{
-			server = new GameServerStandIn(0);
-			server.Start();
-			Scenes.ServerUrl = server.Url + "app/v1/";
-			// A new run of the game: the statics a process start sets.
 			GameManager.currentScene = CurrentScene.Init;
 			GameManager.sceneState = State.Initialization;
 			GameManager.hasPlayed = GameManager.isSettingActive = GameManager.isQuering = false;
 			GameManager.signInDay = -1;
 			EngineLoop.SceneLoader = Scenes.Load;
 			Scenes.Init();
-			return Scenes.Main();
+			gm = Scenes.Main();
+			EngineLoop.Tick(1f / 30f);
+			return gm;
+		}
+
+		// Boots to the menu (login, save, profile, sign-in query answered).
+		GameManager Boot()
+		{
+			Main();
+			Menu();
+			return gm;
 		}
 
 		// Runs frames in real time (the server answers over HTTP) until done, 15 s at most.
@@ -42,7 +62,7 @@ namespace Game.Tests
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!done())
 			{
-				Assert.True(watch.Elapsed.TotalSeconds < 15, "stuck at " + GameManager.currentScene + " / " + GameManager.sceneState + " going to " + GameManager.destinationScene + "; " + string.Join(" | ", errors));
+				Assert.True(watch.Elapsed.TotalSeconds < 15, "stuck at " + GameManager.currentScene + " / " + GameManager.sceneState + "; " + string.Join("\n", errors));
 				EngineLoop.Tick(1f / 30f);
 				Thread.Sleep(2);
 			}
@@ -57,16 +77,30 @@ namespace Game.Tests
 			GameManager.signInDay = -1;
 		}
 
+		// Opens a screen from the menu, as a menu button does, and waits until it listens.
+		void Open(CurrentScene screen, Page page = 0)
+		{
+			GameManager.currentPage = GameManager.currentDailyPage = GameManager.currentPurchasePage = GameManager.currentUpgradePage = page;
+			GameManager.SceneTransition(CurrentScene.Menu, screen);
+			Until(() => At(screen, State.Listening));
+		}
+
+		void Back(CurrentScene screen)
+		{
+			GameManager.SceneTransition(screen, CurrentScene.Menu);
+			Menu();
+		}
+
 		[Fact]
 		public void BootLogsInLoadsTheSaveAndShowsTheMenu()
 		{
-			GameManager gm = Boot();
-			Menu();
+			Boot();
 			Assert.Equal("30,000", gm.menuManager.currencyText.text);
-			Assert.Equal(GameManager.gameSave.PlayerName, gm.menuManager.nameText.text);
-			Assert.False(GameManager.gameSave.IsFirstTime);
-			// The first run's save went to the SDK's store (ObscuredPrefs "ZendeNex").
+			Assert.Equal(save.PlayerName, gm.menuManager.nameText.text);
+			Assert.False(save.IsFirstTime);
+			// The first run's save went to the SDK's store (ObscuredPrefs "ZendeNex") and the server.
 			Assert.True(ObscuredPrefs.HasKey("ZendeNex"));
+			Assert.Contains("\"IsFirstTime\":false", ZendeNex.GetGameData());
 			Assert.Empty(errors);
 		}
 
@@ -74,7 +108,6 @@ namespace Game.Tests
 		public void EveryScreenAndPageOpensAndReturnsToTheMenu()
 		{
 			Boot();
-			Menu();
 			var screens = new (CurrentScene, Page)[] { (CurrentScene.Quest, Page.MainQuest), (CurrentScene.Quest, Page.Daily), (CurrentScene.Quest, Page.Achievement),
 				(CurrentScene.Daily, Page.MainDaily), (CurrentScene.Daily, Page.All), (CurrentScene.Daily, Page.Coin), (CurrentScene.Daily, Page.Diamond),
 				(CurrentScene.Purchase, Page.MainPurchase), (CurrentScene.Purchase, Page.Diamond), (CurrentScene.Purchase, Page.Coin), (CurrentScene.Purchase, Page.Other),
@@ -83,11 +116,8 @@ namespace Game.Tests
 				(CurrentScene.History, 0), (CurrentScene.Setting, 0), (CurrentScene.Rename, 0), (CurrentScene.Personal, 0) };
 			foreach ((CurrentScene screen, Page page) in screens)
 			{
-				GameManager.currentPage = GameManager.currentDailyPage = GameManager.currentPurchasePage = GameManager.currentUpgradePage = page;
-				GameManager.SceneTransition(CurrentScene.Menu, screen);
-				Until(() => At(screen, State.Listening));
-				GameManager.SceneTransition(screen, CurrentScene.Menu);
-				Menu();
+				Open(screen, page);
+				Back(screen);
 				Assert.True(errors.Count == 0, screen + " " + page + ": " + string.Join("\n", errors));
 			}
 		}
@@ -95,10 +125,8 @@ namespace Game.Tests
 		[Fact]
 		public void ALevelStartsTheTableAndReturningToTheLobbyClosesIt()
 		{
-			GameManager gm = Boot();
-			Menu();
-			GameManager.SceneTransition(CurrentScene.Menu, CurrentScene.Level);
-			Until(() => At(CurrentScene.Level, State.Listening));
+			Boot();
+			Open(CurrentScene.Level);
 			GameManager.SceneTransition(CurrentScene.Level, CurrentScene.Gameplay);
 			Until(() => GameManager.currentScene == CurrentScene.Gameplay && GameManager.root_Obj != null);
 			Assert.False(gm.mainCamera.activeSelf);
@@ -107,6 +135,270 @@ namespace Game.Tests
 			Menu();
 			Assert.Null(GameObject.Find("Root"));
 			Assert.True(errors.Count == 0, string.Join("\n", errors));
+		}
+
+		[Fact]
+		public void SigningInGivesTheDaysCoinsSavesAndReturnsToTheMenu()
+		{
+			Boot();
+			Open(CurrentScene.SignIn);
+			gm.signInManager.SignIn();
+			Until(() => GameManager.sceneState == State.AutoReturning);
+			Assert.Equal(40000, (long)save.Currency);
+			Assert.Contains("\"Currency\":40000", ZendeNex.GetGameData());
+			Menu();
+			// Reopened the same day: today's tile shows the signed word in the player's language.
+			Open(CurrentScene.SignIn);
+			Assert.Equal("signed_word_EN_US", gm.signInManager.signIn_Transforms[0].Find("btn_Off/signed_word_").GetComponent<tk2dSprite>().spriteName);
+			Back(CurrentScene.SignIn);
+
+			// The next day by the server while the client's cooldown still runs: the screen still opens.
+			server.Advance(TimeSpan.FromDays(1));
+			Open(CurrentScene.SignIn);
+			Assert.True(ZendeNexGamble.SignInCooldown > 0 && !ZendeNexGamble.IsSignInToday);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void AnOpenedChestPaysAndTheScreenReturnsToTheMenu()
+		{
+			Boot();
+			Open(CurrentScene.Chest);
+			long reward = ZendeNexGamble.TreasureReward;
+			Assert.True(reward > 0);
+			gm.chestManager.OpenChest("normal");
+			Until(() => GameManager.sceneState == State.Transition || GameManager.currentScene == CurrentScene.Menu);
+			Menu();
+			Assert.Equal(30000 + reward, (long)save.Currency);
+			Assert.True(ZendeNexGamble.TreasureCooldown > 0);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void EnteringTheTableFromTheDailyScreenClosesIt()
+		{
+			Boot();
+			Open(CurrentScene.Daily, Page.Coin);
+			Assert.True(gm.dailyManager.daily_Obj.activeSelf);
+			GameManager.SceneTransition(CurrentScene.Daily, CurrentScene.Gameplay);
+			Until(() => GameManager.currentScene == CurrentScene.Gameplay);
+			Assert.False(gm.dailyManager.daily_Obj.activeSelf);
+		}
+
+		[Fact]
+		public void SendingAFriendsCodeCountsTheInvitationAndALongFriendListStaysWhereItIsScrolled()
+		{
+			Boot();
+			Open(CurrentScene.Friend);
+			string mine = ZendeNexGamble.GetInviteCode;
+			for (int i = 0; i < 6; i++)
+			{
+				string token = (string)Call("", "action", "user_register")["token"];
+				Call(token, "action", "user_set_name", "name", "Friend" + i);
+				Call(token, "action", "invite_code_send", "invite_code", mine);
+			}
+			string theirs = (string)Call((string)Call("", "action", "user_register")["token"], "action", "invite_info")["invite_code"];
+			ZendeNexGamble.GambleInvite(gm, gm.friendManager.gameObject, "OnSendInviteSuccess", theirs);
+			Until(() => (int)save.Daily_RequestInvite == 1);
+			GameManager.ClosePopUpMessage();
+			Assert.Equal(1, (int)save.Achievement_RequestInvite);
+			Assert.Equal(10, (int)save.Diamond);
+			Assert.Equal(0, (int)save.Daily_SuccessfulInvite);
+
+			Back(CurrentScene.Friend);
+			Open(CurrentScene.Friend);
+			Assert.Equal(6, gm.friendManager.friendCounts);
+			gm.friendManager.goal = 1.5f;
+			EngineLoop.Run(1f);
+			Assert.Equal(1.5f, gm.friendManager.goal);
+			Assert.Equal(1.5f, gm.friendManager.friendList_Transform.position.y, 1);
+			Assert.Empty(errors);
+		}
+
+		Hashtable Call(string token, params string[] fields)
+		{
+			var f = new System.Collections.Generic.Dictionary<string, string> { { "token", token } };
+			for (int i = 0; i < fields.Length; i += 2) f[fields[i]] = fields[i + 1];
+			return (Hashtable)JSON.JsonDecode(server.Handle(f));
+		}
+
+		[Fact]
+		public void ATitlesRevisitKeepsTheScreenScaledScrollGoal()
+		{
+			Screen.SetResolution(1024, 768, true);
+			Boot();
+			save.CurrentTitle = 3;
+			Open(CurrentScene.Titles, Page.Titles);
+			Back(CurrentScene.Titles);
+			Open(CurrentScene.Titles, Page.Titles);
+			// 5 × scale − 3 × 5 × scale with scale 0.75 (a 4:3 screen).
+			Assert.Equal(-7.5f, gm.titlesManager.goal, 3);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void QuestAtItsThirdLevelWithNothingToClaimShowsAnEmptyCrown()
+		{
+			Boot();
+			save.Daily_Played = 50;
+			save.Daily_Played_Level = 3;
+			gm.questAchievementManager.Reset();
+			Transform crown = gm.questAchievementManager.dailyQuest_Transforms[0].Find("Crown");
+			Assert.True(crown.gameObject.activeSelf);
+			Assert.False(crown.Find("Crown").gameObject.activeSelf);
+			Assert.True(crown.parent.Find("Star_3/Star_3").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TheUnlockPopupOnTheLevelScreenNamesTheChosenLevelsPrice()
+		{
+			Boot();
+			Open(CurrentScene.Level);
+			GameManager.currentLevel = 6;
+			GameManager.popUp_Manager.Initialization(GameManager.TextString(GameManager.MESSAGE, GameManager.TEXT_NOTICE_UNLOCK, "EN_US"), new[] { "No", "Yes" });
+			Assert.Equal("Unlock this table for 200 diamonds?", GameManager.popUp_Manager.popUpMessage_Text.text);
+		}
+
+		[Fact]
+		public void CurrencyIsShownInMillionsBillionsAndTrillionsRoundedDown()
+		{
+			Main();
+			Assert.Equal("999,999", GameManager.CurrencyType(999999));
+			Assert.Equal("1.00M", GameManager.CurrencyType(1000000));
+			Assert.Equal("1.15M", GameManager.CurrencyType(1150000));
+			Assert.Equal("999.99M", GameManager.CurrencyType(999999999));
+			Assert.Equal("1.00B", GameManager.CurrencyType(GameManager.currency_Bil));
+			Assert.Equal("999.99B", GameManager.CurrencyType(GameManager.currency_T - 1));
+			Assert.Equal("1.00T", GameManager.CurrencyType(GameManager.currency_T));
+			Assert.Equal("1,000T", GameManager.CurrencyType(GameManager.currency_Tri));
+			Assert.Equal("+2.50M", GameManager.CurrencyType(1000, 2500, "+"));
+		}
+
+		[Fact]
+		public void CoinsAndDiamondsStayWithinTheirLimitsAndFeedTheCounters()
+		{
+			Main();
+			GameManager.CoinUpdate(500, false);
+			Assert.Equal(30500, (long)save.Currency);
+			Assert.Equal("30,500", gm.menuManager.currencyText.text);
+			GameManager.CoinUpdate(-100000, false);
+			Assert.Equal(0, (long)save.Currency);
+			Assert.Equal(-99500, (long)save.Daily_Coin);
+			Assert.Equal(-99500, (long)save.Achievement_Coin);
+			GameManager.SetCurrency(GameManager.limit + 5);
+			Assert.Equal(GameManager.limit, GameManager.GetCurrency());
+			Assert.Equal(GameManager.limit, GameManager.AddCurrency(GameManager.limit - 1, 5));
+			Assert.Equal(0, GameManager.AddCurrency(3, -5));
+
+			GameManager.DiamondUpdate(5, false);
+			Assert.Equal(5, (int)save.Diamond);
+			Assert.Equal(5, (int)save.Daily_Diamond);
+			Assert.Equal(5, (int)save.Achievement_Diamond);
+			// Saving also refreshes the menu's badges (a new day clears the daily counters first).
+			GameManager.DiamondUpdate(1, true);
+			Assert.Contains("\"Diamond\":6", ZendeNex.GetGameData());
+		}
+
+		[Fact]
+		public void PlayedHandsAndWinsGiveTitleExpUpToTheNextTitleLevel()
+		{
+			Main();
+			save.CurrentTitleLevelExp = 8;
+			GameManager.ReportProgress(Achievement.Played, 1);
+			Assert.Equal(1, (int)save.Daily_Played);
+			Assert.Equal(9, (int)save.CurrentTitleLevelExp);
+			Assert.Equal(1, (int)save.CurrentTitleLevel);
+			// A win counts and gives EXP too: 10 reaches TitleLevel_2.
+			GameManager.ReportProgress(Achievement.Wins, 1);
+			Assert.Equal(1, (int)save.Achievement_Win);
+			Assert.Equal(10, (int)save.CurrentTitleLevelExp);
+			Assert.Equal(2, (int)save.CurrentTitleLevel);
+			// Double EXP doubles it.
+			save.expDoubleTime = 1;
+			GameManager.ReportProgress(Achievement.Played, 1);
+			Assert.Equal(12, (int)save.CurrentTitleLevelExp);
+			GameManager.ReportProgress(Achievement.Coins, 3000000000L);
+			Assert.Equal(3000000000L, (long)save.Daily_Coin);
+		}
+
+		[Fact]
+		public void HistoryKeepsTheLastFiftyGamesInARing()
+		{
+			Main();
+			GameManager.historyData = new System.Collections.Generic.List<Hashtable>();
+			for (int i = 1; i <= 52; i++) GameManager.ReportHistory(i % 2 == 0, i);
+			Assert.Equal(50, (int)save.historyCounts);
+			Assert.Equal(2, (int)save.historyIndex);
+			GameHistory[] ten = GameManager.GetHistoryInfo();
+			Assert.Equal(10, ten.Length);
+			// Slots 0 and 1 hold games 51 (lost) and 52 (won); slot 2 still game 3.
+			Assert.Equal(-51L, ten[0].Result);
+			Assert.False(ten[0].DidWin);
+			Assert.Equal(52L, ten[1].Result);
+			Assert.Equal(-3L, ten[2].Result);
+		}
+
+		[Fact]
+		public void LevelInfoUnlocksByFlagAndDropsCommissionWhileCommissionFree()
+		{
+			Main();
+			save.Level_5_Unlocked = true;
+			LevelInfo[] levels = GameManager.GetLevelInfo();
+			Assert.True(levels[3].isUnlocked);
+			Assert.True(levels[4].isUnlocked);
+			Assert.False(levels[5].isUnlocked);
+			Assert.Equal(new[] { 1, 1, 1, 1, 2, 3, 4, 5, 7, 9 }, Array.ConvertAll(levels, l => l.coinLevel));
+			Assert.Equal(50000000L, levels[4].condition);
+			Assert.Equal(100000L, levels[4].price);
+			Assert.Equal(0.05f, levels[4].commision);
+			save.removeCommision = 1;
+			Assert.Equal(0f, GameManager.GetLevelInfo()[9].commision);
+		}
+
+		[Fact]
+		public void ASavedGameLoadsBackIntoANewSave()
+		{
+			Main();
+			save.PlayerName = "Alice";
+			save.Currency = 123456789012L;
+			save.Diamond = 77;
+			save.CurrentTitle = 4;
+			save.GameSpeed = 2;
+			save.Level_7_Unlocked = true;
+			save.Achievement_Folded = 9;
+			save.avatarList.Add("3_2");
+			save.CurrentAvatarFrame = "3_2";
+			GameManager.ReportHistory(true, 5000);
+			GameManager.SaveGame();
+
+			// The next run reads the SDK's store (ObscuredPrefs) into a fresh GameSave.
+			EngineLoop.Reset();
+			Main();
+			Assert.Equal(30000, (long)save.Currency);
+			gm.LoadSave(JSON.JsonDecode(ZendeNex.GetGameData()));
+			Assert.Equal("Alice", save.PlayerName);
+			Assert.Equal(123456789012L, (long)save.Currency);
+			Assert.Equal(77, (int)save.Diamond);
+			Assert.Equal(4, (int)save.CurrentTitle);
+			Assert.Equal(2, save.GameSpeed);
+			Assert.True(save.Level_7_Unlocked);
+			Assert.Equal(9, (int)save.Achievement_Folded);
+			Assert.Equal("3_2", save.CurrentAvatarFrame);
+			Assert.True(Array.Find(save.avatarFrames, f => f.id == "3_2").unlocked);
+			Assert.Equal(1, (int)save.historyCounts);
+			Assert.Contains("5000", save.gameHistory[0]);
+		}
+
+		[Fact]
+		public void AFrameOfTierTenTakesItsColourFromItsLastDigit()
+		{
+			Main();
+			SpriteRenderer profile = gm.profileSprite;
+			GameManager.ChangeAvatarFrame(profile, "10_3");
+			Assert.Equal(PurchaseManager.blueColor[0], profile.transform.Find("front_Frame").GetComponent<SpriteRenderer>().color);
+			Assert.Equal(PurchaseManager.blueColor[1], profile.transform.Find("back_Frame").GetComponent<SpriteRenderer>().color);
+			GameManager.ChangeAvatarFrame(profile, "2_5");
+			Assert.Equal(PurchaseManager.redColor[0], profile.transform.Find("front_Frame").GetComponent<SpriteRenderer>().color);
 		}
 	}
 }
