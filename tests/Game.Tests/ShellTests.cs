@@ -223,15 +223,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ATitlesRevisitKeepsTheScreenScaledScrollGoal()
+		public void TheTitlesListKeepsItsScreenScaledScrollGoalWhenItCloses()
 		{
 			Screen.SetResolution(1024, 768, true);
 			Boot();
 			save.CurrentTitle = 3;
 			Open(CurrentScene.Titles, Page.Titles);
+			// 5 × scale − 3 × 5 × scale with scale 0.75 (a 4:3 screen), kept when the screen closes.
+			Assert.Equal(-7.5f, gm.titlesManager.goal, 3);
 			Back(CurrentScene.Titles);
-			Open(CurrentScene.Titles, Page.Titles);
-			// 5 × scale − 3 × 5 × scale with scale 0.75 (a 4:3 screen).
 			Assert.Equal(-7.5f, gm.titlesManager.goal, 3);
 			Assert.Empty(errors);
 		}
