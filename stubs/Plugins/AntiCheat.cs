@@ -51,6 +51,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static string GetString(string key, string defaultValue) { return Get(key, 's') ?? defaultValue; }
 		public static void SetBool(string key, bool value) { Set(key, 'b', value ? "1" : "0"); }
 		public static bool GetBool(string key, bool defaultValue) { string v = Get(key, 'b'); return v == null ? defaultValue : v == "1"; }
+		public static void SetFloat(string key, float value) { Set(key, 'f', value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static float GetFloat(string key, float defaultValue)
 		{
 			string v = Get(key, 'f');
