@@ -128,6 +128,9 @@ public static class Scenes
 		for (int i = 0; i < 5; i++) gm.currencySign[i] = Text(gm.transform, "CurrencySign_" + (i + 1));
 		Fill(gm, "popUpMessageListner");
 
+		// The screens are closed at load: each one's Initialization opens it.
+		foreach (GameObject screen in new[] { gm.signInManager.signIn_Obj, gm.questAchievementManager.questAchievement_Obj, gm.dailyManager.daily_Obj, gm.leaderboardsManager.leaderboards_Obj, gm.titlesManager.title_Obj, gm.levelManager.level_Obj, gm.purchaseManager.purchase_Obj, gm.historyManager.history_Obj, gm.chestManager.chest_Obj, gm.settingManager.setting_Obj, gm.friendManager.friend_Obj, gm.renameManager.rename_Obj, gm.personalInfoManager.personalInfo_Obj })
+			screen.SetActive(false);
 		foreach (GameObject root in roots) root.SetActive(true);
 		return gm;
 	}
@@ -233,8 +236,8 @@ public static class Scenes
 		// The menu's buttons (the touch handling goes by these names); the first one shows
 		// btn_setting in the menu and btn_home on the other screens.
 		m.button_Sprite = Button(t, "btn_Setting").GetComponent<tk2dSprite>();
-		foreach (string b in new[] { "btn_Play", "btn_Quest", "btn_Daily", "btn_Purchase", "btn_Chest", "btn_Friend", "btn_Leaderboards", "btn_Titles", "btn_Personal" })
-			Button(m.buttons_Transform, b);
+		m.button_Sprite.transform.localPosition = new Vector3(-5f, 2.7f, 0f);
+		Row(m.buttons_Transform, 0.6f, "btn_Play", "btn_Quest", "btn_Daily", "btn_Purchase", "btn_Chest", "btn_Friend", "btn_Leaderboards", "btn_Titles", "btn_Personal");
 		m.questRewards = Badge(m.buttons_Transform.Find("btn_Quest"));
 		m.chestRewards = Badge(m.buttons_Transform.Find("btn_Chest"));
 		m.icon_Obj = Node(t, "Icon");
@@ -280,9 +283,10 @@ public static class Scenes
 	{
 		AddAnim(m.questAchievement_Anim.gameObject, "MainQuest_In", "MainQuest_Out", "QuestAchievement_In", "QuestAchievement_Out");
 		Transform main = Node(m.questAchievement_Anim.transform, "Main").transform;
-		m.quest_Icon = Badge(Button(main, "btn_Daily").transform);
-		m.achievement_Icon = Badge(Button(main, "btn_Achievement").transform);
-		m.signIn_Icon = Badge(Button(main, "btn_SignIn").transform);
+		Row(main, 2.5f, "btn_Daily", "btn_Achievement", "btn_SignIn");
+		m.quest_Icon = Badge(main.Find("btn_Daily"));
+		m.achievement_Icon = Badge(main.Find("btn_Achievement"));
+		m.signIn_Icon = Badge(main.Find("btn_SignIn"));
 		m.iconSprite.name = "Icon";
 		m.resolution_Transforms = new[] { m.questAchievement_Obj.transform, m.iconSprite.transform };
 	}
@@ -291,11 +295,12 @@ public static class Scenes
 	{
 		AddAnim(m.daily_Anim.gameObject, "Main_Daily_In", "Main_Daily_Out", "Rules_In", "Rules_Out", "Daily_In", "Daily_Out");
 		Transform main = Node(m.daily_Anim.transform, "Main").transform;
-		foreach (string b in new[] { "btn_All", "btn_Coin", "btn_Diamond" }) Button(main, b);
+		Row(main, 1.5f, "btn_All", "btn_Coin", "btn_Diamond");
 		m.iconSprite.name = "Icon";
 		m.resolution_Transforms = new[] { m.daily_Obj.transform, m.iconSprite.transform };
 		m.coin_Transforms = TextCards(m.coin_Anchor, "Coin_", 4);
 		m.diamond_Transforms = TextCards(m.diamond_Anchor, "Diamond_", 4);
+		foreach (Transform anchor in new[] { m.all_Anchor, m.coin_Anchor, m.diamond_Anchor }) anchor.gameObject.SetActive(false);	// shown by page
 	}
 
 	// Cards with a title and a content text, named <prefix>1…, 5 units apart.
@@ -339,11 +344,11 @@ public static class Scenes
 	{
 		AddAnim(m.title_Anim.gameObject, "MainUpgrade_In", "MainUpgrade_Out", "CoinUpgrade_In", "CoinUpgrade_Out", "Titles_In", "Titles_In_NotFirstTime", "Titles_Out");
 		AddAnim(m.upgrade_Anim.gameObject, "Upgrade");
-		Button(m.transform, "arrow_Transform");
+		Button(m.transform, "arrow_Transform").transform.localPosition = new Vector3(0f, -2.5f, 0f);
 		AddAnim(m.arrow_Transform.gameObject, "Arrow_Active")["Arrow_Active"].wrapMode = WrapMode.Loop;
 		m.iconSprite.name = "Icon";
 		m.resolution_Transforms = new[] { m.title_Obj.transform, m.iconSprite.transform };
-		foreach (string b in new[] { "btn_Titles", "btn_CoinUpgrade" }) Button(m.title_Obj.transform, b);
+		Row(m.title_Obj.transform, 2.5f, "btn_Titles", "btn_CoinUpgrade");
 		m.title_Transforms = new Transform[35];
 		for (int i = 0; i < 35; i++)
 		{
@@ -357,6 +362,7 @@ public static class Scenes
 			Node(card, "Frame/Ribbons/Right", typeof(tk2dSprite));
 			Node(card, "Frame/Mask", typeof(tk2dSprite));
 			Text(Button(card, "btn_TitleUpgrade/btn_Purchase").transform, "Text");
+			card.Find("btn_TitleUpgrade").gameObject.SetActive(false);	// shown on the title to buy next
 			Node(card, "icon_Received", typeof(tk2dSprite));
 			m.title_Transforms[i] = card;
 		}
@@ -390,13 +396,12 @@ public static class Scenes
 		// The avatar-frame page is the anchor's parent (shown and hidden by page).
 		m.avatarFrame_Anchor.SetParent(Node(m.purchase_Obj.transform, "AvatarFrames").transform, false);
 		m.resolution_Transforms = new[] { m.purchase_Obj.transform, m.main_Anchor, m.iconSprite.transform, m.discount_Obj.transform };
-		string[] mains = { "btn_Diamond", "btn_Coin", "btn_Other", "btn_AvatarFrame", "btn_VIP" };
-		m.main_Transforms = new Transform[mains.Length];
-		for (int i = 0; i < mains.Length; i++) m.main_Transforms[i] = Button(m.main_Anchor, mains[i]).transform;
+		m.main_Transforms = Row(m.main_Anchor, 2.5f, "btn_Diamond", "btn_Coin", "btn_Other", "btn_AvatarFrame", "btn_VIP");
 		m.diamond_Transforms = new Transform[6];
 		for (int i = 0; i < 5; i++)
 		{
 			Transform pack = Node(m.diamond_Anchor, (i + 1).ToString(), typeof(tk2dSprite)).transform;
+			pack.localPosition = new Vector3(-5f + 5f * i, -1f, 0f);
 			Text(pack, "Reward");
 			Text(pack, "Diamond");
 			Node(pack, "Icon_Diamond", typeof(tk2dSprite));
@@ -443,8 +448,7 @@ public static class Scenes
 	static void Setting(SettingManager m)
 	{
 		AddAnim(m.setting_Anim.gameObject, "Setting_In", "Setting_Out");
-		foreach (string b in new[] { "btn_Music", "btn_Effect", "btn_Speed", "btn_History", "btn_Home", "btn_Support", "btn_ZH_TW", "btn_EN_US" })
-			Button(m.buttons_Transform, b);
+		Row(m.buttons_Transform, 0f, "btn_Music", "btn_Effect", "btn_Speed", "btn_History", "btn_Home", "btn_Support", "btn_ZH_TW", "btn_EN_US");
 		Node(m.buttons_Transform, "btn_ZH_TW/Setting_ZH_TW_", typeof(tk2dSprite));
 		Node(m.buttons_Transform, "btn_EN_US/Setting_EN_US_", typeof(tk2dSprite));
 		foreach (string name in new[] { "Music", "Effect", "Speed", "Support", "Leave" }) Text(m.texts_Transform, name);
@@ -502,11 +506,13 @@ public static class Scenes
 		}
 		m.avatarButton_Sprite.name = "btn_Avatar_";
 		Button(m.transform, m.avatarButton_Sprite.name);
+		Button(m.personalInfo_Obj.transform, "btn_Rename").transform.localPosition = new Vector3(0f, -2.5f, 0f);
 	}
 
 	static PopUpMessage PopUp(List<GameObject> roots)
 	{
 		GameObject root = Root("PopUp", roots);
+		root.transform.position = new Vector3(0f, 0f, -1f);	// in front of the screens
 		Node(root.transform, "Mask", typeof(tk2dSprite));
 		PopUpMessage p = Node(root.transform, "PopUpMessage").AddComponent<PopUpMessage>();
 		p.popUpMessage_Obj = Node(p.transform, "Window");
@@ -562,7 +568,7 @@ public static class Scenes
 		Node(t, "Icon", typeof(tk2dSprite));
 		Node(t, "Coin", typeof(tk2dSprite));
 		foreach (string name in new[] { "Rank", "Name", "Value", "Level" }) Text(t, "Texts/" + name);
-		Button(t, "btn_Opponent");
+		Button(t, "btn_Leaderboard_Opponent");
 	}
 
 	static void QuestPrefab(Transform t)
@@ -664,6 +670,18 @@ public static class Scenes
 		GameObject go = Node(parent, path, typeof(tk2dSprite), typeof(BoxCollider));
 		go.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.2f);
 		return go;
+	}
+
+	/// <summary>Buttons side by side, 1.2 apart, centred at height y.</summary>
+	static Transform[] Row(Transform parent, float y, params string[] names)
+	{
+		Transform[] row = new Transform[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			row[i] = Button(parent, names[i]).transform;
+			row[i].localPosition = new Vector3(1.2f * (i - (names.Length - 1) / 2f), y, 0f);
+		}
+		return row;
 	}
 
 	/// <summary>An Animation with these clips (0.3 s each), played only when the code asks.</summary>

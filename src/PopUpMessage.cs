@@ -52,7 +52,7 @@ public class PopUpMessage : MonoBehaviour
 			text = text.Replace("%", rewards.ToString());
 			break;
 		case CurrentScene.Level:
-			text = text.Replace("%", GameManager.TextString("Level", "Level_" + GameManager.currentLevel, "Diamond"));
+			text = text.Replace("%", GameManager.TextString("Level", "Level_" + GameManager.level_Manager.currentLevel, "Diamond"));
 			text = text.Replace("#", GameManager.TextString("Others", "Game", GameManager.language_Type));
 			break;
 		case CurrentScene.Titles:

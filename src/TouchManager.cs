@@ -36,7 +36,7 @@ public class TouchManager : MonoBehaviour {
 			return;
 		}
 		if (GameManager.currentScene == CurrentScene.Gameplay) {
-			Setting(tapped.name);
+			Setting(tapped);
 		}
 		else if (GameManager.sceneState == State.Listening || GameManager.sceneState == State.AutoReturning) {
 			Tap(tapped);
@@ -226,12 +226,10 @@ public class TouchManager : MonoBehaviour {
 		case CurrentScene.Menu:
 			switch (name) {
 			case "btn_Purchase": GameManager.currentPurchasePage = Page.MainPurchase; Go(CurrentScene.Purchase); break;
-			case "btn_Coin": GameManager.currentPurchasePage = Page.Coin; Go(CurrentScene.Purchase); break;
-			case "btn_Diamond": GameManager.currentPurchasePage = Page.Diamond; Go(CurrentScene.Purchase); break;
 			// The quests open through the sign-in check: today's sign-in first if it is due.
 			case "btn_Quest": GameManager.currentPage = Page.MainQuest; GameManager.sceneState = State.SignInCheck; break;
 			case "btn_Friend": Go(CurrentScene.Friend); break;
-			case "btn_Leaderboard": Go(CurrentScene.Leaderboard); break;
+			case "btn_Leaderboards": Go(CurrentScene.Leaderboard); break;
 			case "btn_Chest": Go(CurrentScene.Chest); break;
 			case "btn_Daily": GameManager.currentDailyPage = Page.MainDaily; Go(CurrentScene.Daily); break;
 			case "btn_Titles": GameManager.currentUpgradePage = Page.MainUpgrade; Go(CurrentScene.Titles); break;
@@ -252,7 +250,7 @@ public class TouchManager : MonoBehaviour {
 			break;
 
 		case CurrentScene.Setting:
-			Setting(name);
+			Setting(tapped);
 			break;
 
 		case CurrentScene.Rename:
@@ -352,13 +350,22 @@ public class TouchManager : MonoBehaviour {
 
 	#region Setting
 	/// <summary>
-	/// The settings panel, in the menu's Setting screen or over the table.
+	/// The settings panel, in the menu's Setting screen or over the table, where the corner button
+	/// closes it.
 	/// </summary>
-	void Setting(string name){
+	void Setting(Transform tapped){
 		bool atTable = GameManager.currentScene == CurrentScene.Gameplay;
 		GameManager.IGambleBehavior table = atTable ? GameManager.gambleBehavior : null;
 		GameManager game = GameManager.game_Manager;
 
+		if (atTable && tapped == GameManager.menu_Manager.button_Sprite.transform) {
+			GameManager.CloseSetting();
+			if (table != null) {
+				table.RequestReturnToGameplay();
+			}
+			return;
+		}
+		string name = tapped.name;
 		switch (name) {
 		case "btn_Music":
 			GameManager.musicVolume = NextVolume(GameManager.musicVolume);
@@ -422,17 +429,6 @@ public class TouchManager : MonoBehaviour {
 				PopUp(GameManager.TEXT_NOTICE_QUIT, new string[]{GameManager.BTN_TEXT_RETURN, GameManager.BTN_TEXT_LEAVEGAME, GameManager.BTN_TEXT_GOLOOK}, 0);
 			}
 			break;
-		case "btn_Close":
-			if (atTable) {
-				GameManager.CloseSetting();
-				if (GameManager.gambleBehavior != null) {
-					GameManager.gambleBehavior.RequestReturnToGameplay();
-				}
-			}
-			else {
-				Go(CurrentScene.Menu);
-			}
-			break;
 		default:
 			return;
 		}
@@ -446,7 +442,7 @@ public class TouchManager : MonoBehaviour {
 
 	void Rename(Transform tapped){
 		RenameManager rename = GameManager.rename_Manager;
-		if (tapped == rename.nameText.transform) {
+		if (tapped.name == "btn_RenameInput") {
 			rename.keyboard = TouchScreenKeyboard.Open(string.Empty);
 		}
 		else if (tapped.name == "btn_RenameConfirm" && !string.IsNullOrEmpty(rename.nameText.text)) {
@@ -556,8 +552,9 @@ public class TouchManager : MonoBehaviour {
 		switch (tapped.name) {
 		case "btn_Titles": GameManager.currentUpgradePage = Page.Titles; Go(CurrentScene.Titles); return;
 		case "btn_CoinUpgrade": GameManager.currentUpgradePage = Page.CoinUpgrade; Go(CurrentScene.Titles); return;
-		case "btn_TitleUpgrade":
-			titles.currentTitle = tapped.parent.name;
+		case "btn_Purchase":
+			// The buy button of the card after the current title (btn_TitleUpgrade/btn_Purchase).
+			titles.currentTitle = tapped.parent.parent.name;
 			Ask(long.Parse(GameManager.TextString(GameManager.TITLE, "Title_" + titles.currentTitle, "Coin")) > 0 ? GameManager.TEXT_NOTICE_COIN_UPGRADE : GameManager.TEXT_NOTICE_DIAMOND_UPGRADE);
 			return;
 		}
@@ -763,6 +760,11 @@ public class TouchManager : MonoBehaviour {
 			return;
 		}
 
+		if (name != "btn_Buy" && name != "btn_purchase_buyframe") {
+			return;
+		}
+		Transform card = tapped.parent;
+		name = card.name;
 		switch (purchase.page) {
 		case Page.Diamond:
 			int pack;
@@ -773,8 +775,8 @@ public class TouchManager : MonoBehaviour {
 		case Page.Coin:
 			// The card shows its price in diamonds and the coins it gives.
 			pending = name;
-			price = Number(tapped, "Price");
-			amount = Number(tapped, "Coin");
+			price = Number(card, "Price");
+			amount = Number(card, "Coin");
 			if (price > 0 && amount > 0) {
 				GameManager.popUp_Manager.rewards = price;
 				GameManager.popUp_Manager.currency = amount;
@@ -784,17 +786,14 @@ public class TouchManager : MonoBehaviour {
 		case Page.Other:
 			// Double EXP or no commission for the days in the card's name, at the card's price.
 			pending = name;
-			price = Number(tapped, "Price");
+			price = Number(card, "Price");
 			if ((name.StartsWith("ExpDouble_") || name.StartsWith("CommisionFree_")) && price > 0) {
 				GameManager.popUp_Manager.rewards = price;
 				Ask(GameManager.TEXT_NOTICE_ITEMS);
 			}
 			break;
 		case Page.AvatarFrame:
-			if (name != "btn_purchase_buyframe") {
-				break;
-			}
-			pending = tapped.parent.name;
+			pending = name;
 			AvatarFrame frame = Frame(pending);
 			if (frame == null) {
 				break;
