@@ -344,7 +344,7 @@ public static class Scenes
 	{
 		AddAnim(m.title_Anim.gameObject, "MainUpgrade_In", "MainUpgrade_Out", "CoinUpgrade_In", "CoinUpgrade_Out", "Titles_In", "Titles_In_NotFirstTime", "Titles_Out");
 		AddAnim(m.upgrade_Anim.gameObject, "Upgrade");
-		Button(m.transform, "arrow_Transform").transform.localPosition = new Vector3(0f, -2.5f, 0f);
+		Button(m.transform, "arrow_Transform").transform.localPosition = new Vector3(2.5f, -1.8f, 0f);
 		AddAnim(m.arrow_Transform.gameObject, "Arrow_Active")["Arrow_Active"].wrapMode = WrapMode.Loop;
 		m.iconSprite.name = "Icon";
 		m.resolution_Transforms = new[] { m.title_Obj.transform, m.iconSprite.transform };
@@ -429,6 +429,7 @@ public static class Scenes
 			Button(m.other_Transforms[i], "btn_Buy");
 		}
 		for (int i = 0; i < 4; i++) Node(m.pageTransform, (i + 1).ToString(), typeof(tk2dSprite));
+		foreach (Transform anchor in new[] { m.diamond_Anchor, m.coin_Anchor, m.other_Anchor }) anchor.gameObject.SetActive(false);	// shown by page
 	}
 
 	static void Chest(ChestManager m)
@@ -448,6 +449,7 @@ public static class Scenes
 	static void Setting(SettingManager m)
 	{
 		AddAnim(m.setting_Anim.gameObject, "Setting_In", "Setting_Out");
+		m.buttons_Transform.SetParent(m.setting_Obj.transform, false);	// the panel's buttons
 		Row(m.buttons_Transform, 0f, "btn_Music", "btn_Effect", "btn_Speed", "btn_History", "btn_Home", "btn_Support", "btn_ZH_TW", "btn_EN_US");
 		Node(m.buttons_Transform, "btn_ZH_TW/Setting_ZH_TW_", typeof(tk2dSprite));
 		Node(m.buttons_Transform, "btn_EN_US/Setting_EN_US_", typeof(tk2dSprite));

@@ -79,6 +79,13 @@ public class TouchManager : MonoBehaviour {
 					ZendeNex.ShowOfferWall(GameManager.gameManager_Obj, "OnMissionWallBack");
 				}
 			}
+			else if (GameManager.sceneState == State.QuerySignIn && GameManager.signIn_Manager.isFromMenu) {
+				// No network for the sign-in asked from the menu's quests: on to the quests, as
+				// when the sign-in query fails.
+				GameManager.currentScene = CurrentScene.Quest;
+				GameManager.currentPage = Page.MainQuest;
+				GameManager.sceneState = State.Initialization;
+			}
 			else if (GameManager.sceneState == State.QuerySignIn || GameManager.sceneState == State.QueryInvite || GameManager.sceneState == State.QueryLeaderboards || GameManager.sceneState == State.QueryTreasure) {
 				// No network for this screen: back to the menu.
 				GameManager.SceneTransition(GameManager.currentScene, CurrentScene.Menu);
@@ -143,15 +150,17 @@ public class TouchManager : MonoBehaviour {
 	/// </summary>
 	Transform Track(bool scroll){
 		Vector3 position;
-		bool held, released;
+		bool began, held, released;
 		if (Input.touchCount > 0) {
 			Touch touch = Input.GetTouch(0);
 			position = touch.position;
+			began = touch.phase == TouchPhase.Began;
 			released = touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled;
 			held = !released;
 		}
 		else {
 			position = Input.mousePosition;
+			began = Input.GetMouseButtonDown(0);
 			held = Input.GetMouseButton(0);
 			released = Input.GetMouseButtonUp(0);
 		}
@@ -160,7 +169,7 @@ public class TouchManager : MonoBehaviour {
 		position.z = Mathf.Abs(camera.transform.position.z);
 		Vector3 world = camera.ScreenToWorldPoint(position);
 
-		if (held && !pressed) {
+		if (began || (held && !pressed)) {
 			pressed = true;
 			moved = false;
 			pressPosition = position;
@@ -564,7 +573,9 @@ public class TouchManager : MonoBehaviour {
 				PopUp(GameManager.TEXT_NOTICE_COINUPGRADE, new string[]{GameManager.BTN_TEXT_NO, GameManager.BTN_TEXT_YES}, 10);
 			}
 			else {
-				Tell(GameManager.TEXT_ERROR_COINUPGRADE);
+				// Type 11, as the exchange's other notices: on this screen the popup of any other
+				// type shows a title's price.
+				PopUp(GameManager.TEXT_ERROR_COINUPGRADE, new string[]{GameManager.BTN_TEXT_SUBMIT}, 11);
 			}
 		}
 	}

@@ -34,6 +34,8 @@ namespace Game.Tests
 		readonly GameManager gm;
 		readonly Camera cam;
 		PopUpMessage PopUp { get { return gm.popUpMessageManager; } }
+		// The popup's text, its wrapping undone.
+		string Shown { get { return PopUp.popUpMessage_Text.text.Replace("\n", " "); } }
 
 		public TouchManagerTests()
 		{
@@ -49,6 +51,11 @@ namespace Game.Tests
 			GameManager.currentScene = CurrentScene.Init;
 			GameManager.sceneState = State.GettingName;
 			Until(() => GameManager.currentScene == CurrentScene.Menu && GameManager.sceneState == State.WaitingForCallBack);
+		}
+
+		// No lobby message today: the menu goes on to take taps.
+		void MenuReady()
+		{
 			gm.SendMessage("OnMessageCallBack", new string[0]);
 			Until(() => GameManager.sceneState == State.Listening);
 		}
@@ -88,6 +95,7 @@ namespace Game.Tests
 		[Fact]
 		public void AMenuButtonOpensItsScreen()
 		{
+			MenuReady();
 			Tap(gm.menuManager.buttons_Transform.Find("btn_Titles"));
 			Until(() => GameManager.currentScene == CurrentScene.Titles && GameManager.sceneState == State.Listening);
 			Assert.Equal(Page.MainUpgrade, gm.titlesManager.upgradePage);
@@ -147,7 +155,7 @@ namespace Game.Tests
 			GameManager.currentUpgradePage = Page.Titles;
 			Open(CurrentScene.Titles);
 			Tap(gm.titlesManager.title_Transforms[1].Find("btn_TitleUpgrade").Find("btn_Purchase"));
-			Assert.Equal("Buy this title for 10,000 coins?", PopUp.popUpMessage_Text.text);
+			Assert.Equal("Buy this title for 10,000 coins?", Shown);
 			Answer(PopUp.btn_Yes_Obj);
 			Assert.Equal(20000L, (long)GameManager.gameSave.Currency);
 			Assert.Equal(2, (int)GameManager.gameSave.CurrentTitle);
@@ -156,7 +164,7 @@ namespace Game.Tests
 			Until(() => Mathf.Abs(gm.titlesManager.title_Anchor.position.x - gm.titlesManager.goal) < 0.01f);	// scrolled to the next title
 			Tap(gm.titlesManager.title_Transforms[2].Find("btn_TitleUpgrade").Find("btn_Purchase"));
 			Answer(PopUp.btn_Yes_Obj);
-			Assert.Equal("You don't have enough coins.", PopUp.popUpMessage_Text.text);
+			Assert.Equal("You don't have enough coins.", Shown);
 			Assert.Equal(5000L, (long)GameManager.gameSave.Currency);
 			Assert.Equal(2, (int)GameManager.gameSave.CurrentTitle);
 			Assert.Empty(errors);
@@ -172,7 +180,7 @@ namespace Game.Tests
 			Assert.Equal(1, GameManager.rewardCounts);
 
 			Tap(claim);
-			Assert.Equal("You received 500 coins!", PopUp.popUpMessage_Text.text);
+			Assert.Equal("You received 500 coins!", Shown);
 			Answer(PopUp.btn_No_Obj);
 			Assert.False(PopUp.popUpMessage_Obj.activeSelf);
 			Tap(claim);
@@ -191,7 +199,7 @@ namespace Game.Tests
 			Application.platform = RuntimePlatform.Android;
 			Tap(gm.purchaseManager.diamond_Transforms[0].Find("btn_Buy"));
 			Until(() => PopUp.popUpMessage_Obj.activeSelf);
-			Assert.Equal("The purchase was cancelled.", PopUp.popUpMessage_Text.text);
+			Assert.Equal("The purchase was cancelled.", Shown);
 			Assert.Equal(0, (int)GameManager.gameSave.Diamond);
 			Assert.Equal(99L, GameManager.gameSave.buyTime);
 			Assert.Empty(errors);
@@ -213,6 +221,112 @@ namespace Game.Tests
 			Assert.Equal(moved, gm.questAchievementManager.dailyQuest_Anchor.position.x, 3);
 			Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
 			EngineLoop.Tick(0.05f);
+			Assert.Empty(errors);
+		}
+		[Fact]
+		public void ATableIsUnlockedForItsDiamondsAndPlayedAtItsCoinLevel()
+		{
+			GameManager.gameSave.Currency = 60000000;
+			Open(CurrentScene.Level);
+			gm.levelManager.goal = -21.6f;	// table 5 in the middle
+			Until(() => Mathf.Abs(gm.levelManager.level_Anchor.position.x + 21.6f) < 0.01f);
+			Transform table5 = gm.levelManager.level_Transforms[4].Find("btn_Level");
+
+			Tap(table5);
+			Assert.Equal("Unlock this table for 100 diamonds?", Shown);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal("You don't have enough diamonds.", Shown);
+			Assert.False(GameManager.gameSave.Level_5_Unlocked);
+			Answer(PopUp.btn_No_Obj);
+
+			GameManager.gameSave.Diamond = 150;
+			Tap(table5);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.True(GameManager.gameSave.Level_5_Unlocked);
+			Assert.Equal(50, (int)GameManager.gameSave.Diamond);
+
+			Tap(table5);	// coin level 1: table 5 asks for 2
+			Assert.Equal("You don't have enough coins for this table.", Shown);
+			Answer(PopUp.btn_No_Obj);
+			GameManager.gameSave.CurrencyLevel = 2;
+			Tap(table5);
+			Assert.Equal(5, GameManager.currentLevel);
+			Assert.Equal(CurrentScene.Gameplay, GameManager.destinationScene);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void CoinsAreExchangedForTheNextLevelOnlyFromABillion()
+		{
+			GameManager.currentUpgradePage = Page.CoinUpgrade;
+			Open(CurrentScene.Titles);
+			Tap(gm.titlesManager.arrow_Transform);
+			Assert.Equal("You need at least 1,000,000,000 coins to exchange.", Shown);
+			Answer(PopUp.btn_No_Obj);
+			Assert.Equal(1, (int)GameManager.gameSave.CurrencyLevel);
+
+			GameManager.gameSave.Currency = 1234567890;
+			Tap(gm.titlesManager.arrow_Transform);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal(2, (int)GameManager.gameSave.CurrencyLevel);
+			Assert.Equal(12345L, (long)GameManager.gameSave.Currency);
+			Until(() => PopUp.popUpMessage_Obj.activeSelf);
+			Assert.Equal("Exchange complete! Your coins are now level 2.", Shown);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void AnAvatarFrameIsBoughtForItsDiamondsThenWorn()
+		{
+			GameManager.currentPurchasePage = Page.AvatarFrame;
+			Open(CurrentScene.Purchase);
+			Transform frame = gm.purchaseManager.avatarFrame_Anchor.Find("S2"), buy = frame.Find("btn_purchase_buyframe");
+			Tap(buy);
+			Assert.Equal("Buy this avatar frame for 100 diamonds?", Shown);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal("You don't have enough diamonds.", Shown);
+			Answer(PopUp.btn_No_Obj);
+
+			GameManager.gameSave.Diamond = 100;
+			Tap(buy);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal(0, (int)GameManager.gameSave.Diamond);
+			Assert.Contains("S2", GameManager.gameSave.avatarList);
+			Tap(buy);
+			Assert.Equal("S2", GameManager.gameSave.CurrentAvatarFrame);
+			Assert.False(buy.GetComponent<BoxCollider>().enabled);	// worn: "current"
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void LeavingTheTableFromTheSettingsOffersAnotherGameOrTheLobby()
+		{
+			TableStandIn table = Make<TableStandIn>("Table");
+			GameManager.currentScene = CurrentScene.Gameplay;
+			GameManager.currentLevel = 1;
+			GameManager.InitSetting(table);
+			EngineLoop.Tick(0.05f);
+			Tap(gm.settingManager.buttons_Transform.Find("btn_Home"));
+			Assert.Equal("Play another game at this table?", Shown);
+			Answer(PopUp.btn_No_Obj);
+			Assert.False(GameManager.isSettingActive);
+			Assert.Equal(new[] { "lobby" }, table.calls);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void TheLobbysMessageAndTheQuitPopupAreAnswered()
+		{
+			gm.SendMessage("OnMessageCallBack", new[] { "Welcome back!", "Go", "Later", "notice" });
+			Answer(PopUp.btn_No_Obj);
+			Until(() => GameManager.sceneState == State.Listening);	// the menu goes on
+
+			Tap(gm.menuManager.button_Sprite.transform);
+			Until(() => GameManager.currentScene == CurrentScene.Setting && GameManager.sceneState == State.Listening);
+			Tap(gm.settingManager.buttons_Transform.Find("btn_Home"));
+			Assert.Equal("Do you really want to leave the game?", Shown);
+			Answer(PopUp.btn_Leave_Obj);
+			Assert.True(Application.quitRequested);
 			Assert.Empty(errors);
 		}
 	}
