@@ -39,10 +39,11 @@ namespace Game.Tests
 
 		public TouchManagerTests()
 		{
+			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 			Scenes.Init();
 			ZendeNex.DEV_HAS_NETWORK = false;
 			GameManager.language_Type = "EN_US";
-			GameManager.isSettingActive = false;
+			GameManager.isSettingActive = GameManager.isQuering = false;
 			GameManager.gambleBehavior = null;
 			gm = Scenes.Main();
 			cam = gm.mainCamera.GetComponent<Camera>();
