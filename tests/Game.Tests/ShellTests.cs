@@ -254,7 +254,7 @@ namespace Game.Tests
 		{
 			Boot();
 			Open(CurrentScene.Level);
-			GameManager.currentLevel = 6;
+			GameManager.level_Manager.currentLevel = 6;	// the level tapped (TouchManager)
 			GameManager.popUp_Manager.Initialization(GameManager.TextString(GameManager.MESSAGE, GameManager.TEXT_NOTICE_UNLOCK, "EN_US"), new[] { "No", "Yes" });
 			Assert.Equal("Unlock this table for 200 diamonds?", GameManager.popUp_Manager.popUpMessage_Text.text);
 		}

@@ -1,0 +1,334 @@
+using System;
+using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The table's side of the settings and popups, as GamePlay answers them.</summary>
+	public class TableStandIn : MonoBehaviour, GameManager.IGambleBehavior
+	{
+		public readonly List<string> calls = new List<string>();
+		public void SetMusicVolume(float volume) { calls.Add("music " + volume); }
+		public void SetSFXVolume(float volume) { calls.Add("sfx " + volume); }
+		public void SetSpeed(int speed) { calls.Add("speed " + speed); }
+		public void SetLanguage(string language) { calls.Add("language " + language); }
+		public void RequestReturnToLobby() { calls.Add("lobby"); }
+		public void RequestReturnToGameplay() { calls.Add("gameplay"); }
+		public void PopUpButtonPressed(int index) { calls.Add("popup " + index); }
+		public void CPUInfo(CPUProfile[] cpuInfo) { }
+	}
+
+	/// <summary>A server popup's listener (as ZendeNexGamble's onPopupBack).</summary>
+	public class PopupListener : MonoBehaviour
+	{
+		public readonly List<int> answers = new List<int>();
+		void onPopupBack(int index) { answers.Add(index); }
+	}
+
+	/// <summary>Taps and drags through the stand-in's input on the main scene's buttons, booted past
+	/// the login (offline) to the menu.</summary>
+	public class TouchManagerTests : Scene
+	{
+		readonly GameManager gm;
+		readonly Camera cam;
+		PopUpMessage PopUp { get { return gm.popUpMessageManager; } }
+		// The popup's text, its wrapping undone.
+		string Shown { get { return PopUp.popUpMessage_Text.text.Replace("\n", " "); } }
+
+		public TouchManagerTests()
+		{
+			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+			Scenes.Init();
+			ZendeNex.DEV_HAS_NETWORK = false;
+			GameManager.language_Type = "EN_US";
+			GameManager.isSettingActive = GameManager.isQuering = false;
+			GameManager.gambleBehavior = null;
+			gm = Scenes.Main();
+			cam = gm.mainCamera.GetComponent<Camera>();
+			// The save is loaded; the boot goes on from the player's name to the menu, which then
+			// waits for the lobby's message (none here).
+			GameManager.currentScene = CurrentScene.Init;
+			GameManager.sceneState = State.GettingName;
+			Until(() => GameManager.currentScene == CurrentScene.Menu && GameManager.sceneState == State.WaitingForCallBack);
+		}
+
+		// No lobby message today: the menu goes on to take taps.
+		void MenuReady()
+		{
+			gm.SendMessage("OnMessageCallBack", new string[0]);
+			Until(() => GameManager.sceneState == State.Listening);
+		}
+
+		void Until(Func<bool> done)
+		{
+			for (int i = 0; i < 300 && !done(); i++) EngineLoop.Tick(0.05f);
+			Assert.True(done(), "stuck at " + GameManager.currentScene + " / " + GameManager.sceneState);
+		}
+
+		void Open(CurrentScene screen)
+		{
+			GameManager.currentScene = screen;
+			GameManager.sceneState = State.Initialization;
+			Until(() => GameManager.sceneState == State.Listening);
+		}
+
+		// A press and a release of the mouse on the button.
+		void Tap(Transform button)
+		{
+			Vector3 p = cam.WorldToScreenPoint(button.position);
+			Input.SetMouse(p, true);
+			EngineLoop.Tick(0.05f);
+			Input.SetMouse(p, false);
+			EngineLoop.Tick(0.05f);
+		}
+
+		void Answer(GameObject button)
+		{
+			Assert.True(PopUp.popUpMessage_Obj.activeSelf);
+			// The end pose of the window's In clip (Transition leaves it at scale 0; the scene's
+			// clips here are blank).
+			PopUp.popUpMessage_Obj.transform.localScale = Vector3.one;
+			Tap(button.transform);
+		}
+
+		[Fact]
+		public void AMenuButtonOpensItsScreen()
+		{
+			MenuReady();
+			Tap(gm.menuManager.buttons_Transform.Find("btn_Titles"));
+			Until(() => GameManager.currentScene == CurrentScene.Titles && GameManager.sceneState == State.Listening);
+			Assert.Equal(Page.MainUpgrade, gm.titlesManager.upgradePage);
+			Assert.True(gm.titlesManager.title_Obj.activeSelf);
+
+			Tap(gm.titlesManager.title_Obj.transform.Find("btn_Titles"));
+			Until(() => gm.titlesManager.upgradePage == Page.Titles && GameManager.sceneState == State.Listening);
+			Tap(gm.menuManager.button_Sprite.transform);
+			Until(() => GameManager.currentScene == CurrentScene.Menu && GameManager.sceneState == State.WaitingForCallBack);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void APopupsYesAndNoAnswerItsListenerByTheButtonsIndex()
+		{
+			PopupListener listener = Make<PopupListener>("Listener");
+			gm.PopupMessage("Try again?", new[] { "Close", "Retry" }, listener.gameObject, "onPopupBack");
+			EngineLoop.Tick(0.05f);
+			Answer(PopUp.btn_Yes_Obj);
+			gm.PopupMessage("Try again?", new[] { "Close", "Retry" }, listener.gameObject, "onPopupBack");
+			EngineLoop.Tick(0.05f);
+			Answer(PopUp.btn_No_Obj);
+			Assert.False(PopUp.popUpMessage_Obj.activeSelf);
+			Assert.Equal(new[] { 1, 0 }, listener.answers);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void SettingsAtTheTableWriteTheirPrefsAndReachTheTable()
+		{
+			TableStandIn table = Make<TableStandIn>("Table");
+			GameManager.currentScene = CurrentScene.Gameplay;
+			GameManager.InitSetting(table);
+			EngineLoop.Tick(0.05f);
+			Transform buttons = gm.settingManager.buttons_Transform;
+
+			Tap(buttons.Find("btn_Music"));
+			Assert.Equal(0f, GameManager.musicVolume);
+			Assert.Equal(0f, ObscuredPrefs.GetFloat("MusicVolume", 1f));
+			Assert.Equal("Music: Off", gm.settingManager.texts_Transform.Find("Music").GetComponent<TextMesh>().text);
+			Tap(buttons.Find("btn_Music"));
+			Assert.Equal(0.25f, ObscuredPrefs.GetFloat("MusicVolume", 1f));
+			Tap(buttons.Find("btn_Speed"));
+			Assert.Equal(2, GameManager.gameSave.GameSpeed);
+			Tap(buttons.Find("btn_ZH_TW"));
+			Assert.Equal("ZH_TW", ObscuredPrefs.GetString("Language", ""));
+
+			Tap(gm.menuManager.button_Sprite.transform);
+			Assert.False(GameManager.isSettingActive);
+			Assert.Equal(new[] { "music 0", "music 0.25", "speed 2", "language ZH_TW", "gameplay" }, table.calls);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void BuyingATitleTakesItsPriceAndIsRefusedWithoutTheCoins()
+		{
+			GameManager.currentUpgradePage = Page.Titles;
+			Open(CurrentScene.Titles);
+			Tap(gm.titlesManager.title_Transforms[1].Find("btn_TitleUpgrade").Find("btn_Purchase"));
+			Assert.Equal("Buy this title for 10,000 coins?", Shown);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal(20000L, (long)GameManager.gameSave.Currency);
+			Assert.Equal(2, (int)GameManager.gameSave.CurrentTitle);
+
+			GameManager.gameSave.Currency = 5000;
+			Until(() => Mathf.Abs(gm.titlesManager.title_Anchor.position.x - gm.titlesManager.goal) < 0.01f);	// scrolled to the next title
+			Tap(gm.titlesManager.title_Transforms[2].Find("btn_TitleUpgrade").Find("btn_Purchase"));
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal("You don't have enough coins.", Shown);
+			Assert.Equal(5000L, (long)GameManager.gameSave.Currency);
+			Assert.Equal(2, (int)GameManager.gameSave.CurrentTitle);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void AQuestClaimGrantsItsRewardOnce()
+		{
+			GameManager.gameSave.Daily_Played = 10;	// quest 1's first level
+			GameManager.currentPage = Page.Daily;
+			Open(CurrentScene.Quest);
+			Transform claim = gm.questAchievementManager.dailyQuest_Transforms[0].Find("btn_GetReward");
+			Assert.Equal(1, GameManager.rewardCounts);
+
+			Tap(claim);
+			Assert.Equal("You received 500 coins!", Shown);
+			Answer(PopUp.btn_No_Obj);
+			Assert.False(PopUp.popUpMessage_Obj.activeSelf);
+			Tap(claim);
+			Assert.False(PopUp.popUpMessage_Obj.activeSelf);
+			Assert.Equal(30500L, (long)GameManager.gameSave.Currency);
+			Assert.Equal(1, (int)GameManager.gameSave.Daily_Played_Level);
+			Assert.Equal(0, GameManager.rewardCounts);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void ADiamondPackAnsweredUnpaidGrantsNothing()
+		{
+			GameManager.currentPurchasePage = Page.Diamond;
+			Open(CurrentScene.Purchase);
+			Application.platform = RuntimePlatform.Android;
+			Tap(gm.purchaseManager.diamond_Transforms[0].Find("btn_Buy"));
+			Until(() => PopUp.popUpMessage_Obj.activeSelf);
+			Assert.Equal("The purchase was cancelled.", Shown);
+			Assert.Equal(0, (int)GameManager.gameSave.Diamond);
+			Assert.Equal(99L, GameManager.gameSave.buyTime);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void ADragMovesTheScreensScrollTarget()
+		{
+			GameManager.currentPage = Page.Daily;
+			Open(CurrentScene.Quest);
+			Vector3 from = cam.WorldToScreenPoint(new Vector3(1f, -2f, 0f)), to = from - new Vector3(150f, 0f, 0f);
+			float moved = cam.ScreenToWorldPoint(to).x - cam.ScreenToWorldPoint(from).x;
+
+			Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+			EngineLoop.Tick(0.05f);
+			Input.SetTouches(new Touch { position = to, phase = TouchPhase.Moved });
+			EngineLoop.Tick(0.05f);
+			Assert.Equal(moved, gm.questAchievementManager.goal, 3);
+			Assert.Equal(moved, gm.questAchievementManager.dailyQuest_Anchor.position.x, 3);
+			Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
+			EngineLoop.Tick(0.05f);
+			Assert.Empty(errors);
+		}
+		[Fact]
+		public void ATableIsUnlockedForItsDiamondsAndPlayedAtItsCoinLevel()
+		{
+			GameManager.gameSave.Currency = 60000000;
+			Open(CurrentScene.Level);
+			gm.levelManager.goal = -21.6f;	// table 5 in the middle
+			Until(() => Mathf.Abs(gm.levelManager.level_Anchor.position.x + 21.6f) < 0.01f);
+			Transform table5 = gm.levelManager.level_Transforms[4].Find("btn_Level");
+
+			Tap(table5);
+			Assert.Equal("Unlock this table for 100 diamonds?", Shown);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal("You don't have enough diamonds.", Shown);
+			Assert.False(GameManager.gameSave.Level_5_Unlocked);
+			Answer(PopUp.btn_No_Obj);
+
+			GameManager.gameSave.Diamond = 150;
+			Tap(table5);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.True(GameManager.gameSave.Level_5_Unlocked);
+			Assert.Equal(50, (int)GameManager.gameSave.Diamond);
+
+			Tap(table5);	// coin level 1: table 5 asks for 2
+			Assert.Equal("You don't have enough coins for this table.", Shown);
+			Answer(PopUp.btn_No_Obj);
+			GameManager.gameSave.CurrencyLevel = 2;
+			Tap(table5);
+			Assert.Equal(5, GameManager.currentLevel);
+			Assert.Equal(CurrentScene.Gameplay, GameManager.destinationScene);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void CoinsAreExchangedForTheNextLevelOnlyFromABillion()
+		{
+			GameManager.currentUpgradePage = Page.CoinUpgrade;
+			Open(CurrentScene.Titles);
+			Tap(gm.titlesManager.arrow_Transform);
+			Assert.Equal("You need at least 1,000,000,000 coins to exchange.", Shown);
+			Answer(PopUp.btn_No_Obj);
+			Assert.Equal(1, (int)GameManager.gameSave.CurrencyLevel);
+
+			GameManager.gameSave.Currency = 1234567890;
+			Tap(gm.titlesManager.arrow_Transform);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal(2, (int)GameManager.gameSave.CurrencyLevel);
+			Assert.Equal(12345L, (long)GameManager.gameSave.Currency);
+			Until(() => PopUp.popUpMessage_Obj.activeSelf);
+			Assert.Equal("Exchange complete! Your coins are now level 2.", Shown);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void AnAvatarFrameIsBoughtForItsDiamondsThenWorn()
+		{
+			GameManager.currentPurchasePage = Page.AvatarFrame;
+			Open(CurrentScene.Purchase);
+			Transform frame = gm.purchaseManager.avatarFrame_Anchor.Find("S2"), buy = frame.Find("btn_purchase_buyframe");
+			Tap(buy);
+			Assert.Equal("Buy this avatar frame for 100 diamonds?", Shown);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal("You don't have enough diamonds.", Shown);
+			Answer(PopUp.btn_No_Obj);
+
+			GameManager.gameSave.Diamond = 100;
+			Tap(buy);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal(0, (int)GameManager.gameSave.Diamond);
+			Assert.Contains("S2", GameManager.gameSave.avatarList);
+			Tap(buy);
+			Assert.Equal("S2", GameManager.gameSave.CurrentAvatarFrame);
+			Assert.False(buy.GetComponent<BoxCollider>().enabled);	// worn: "current"
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void LeavingTheTableFromTheSettingsOffersAnotherGameOrTheLobby()
+		{
+			TableStandIn table = Make<TableStandIn>("Table");
+			GameManager.currentScene = CurrentScene.Gameplay;
+			GameManager.currentLevel = 1;
+			GameManager.InitSetting(table);
+			EngineLoop.Tick(0.05f);
+			Tap(gm.settingManager.buttons_Transform.Find("btn_Home"));
+			Assert.Equal("Play another game at this table?", Shown);
+			Answer(PopUp.btn_No_Obj);
+			Assert.False(GameManager.isSettingActive);
+			Assert.Equal(new[] { "lobby" }, table.calls);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void TheLobbysMessageAndTheQuitPopupAreAnswered()
+		{
+			gm.SendMessage("OnMessageCallBack", new[] { "Welcome back!", "Go", "Later", "notice" });
+			Answer(PopUp.btn_No_Obj);
+			Until(() => GameManager.sceneState == State.Listening);	// the menu goes on
+
+			Tap(gm.menuManager.button_Sprite.transform);
+			Until(() => GameManager.currentScene == CurrentScene.Setting && GameManager.sceneState == State.Listening);
+			Tap(gm.settingManager.buttons_Transform.Find("btn_Home"));
+			Assert.Equal("Do you really want to leave the game?", Shown);
+			Answer(PopUp.btn_Leave_Obj);
+			Assert.True(Application.quitRequested);
+			Assert.Empty(errors);
+		}
+	}
+}
