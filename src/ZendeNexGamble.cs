@@ -569,7 +569,7 @@ public class ZendeNexGamble : MonoBehaviour {
         // which chest type was asked for.
         paramStamp = table;
         if(listener == null){
-            ZendeNex.HttpRequestToServer(paramStamp, gameObject, string.Empty, string.Empty);
+            ZendeNex.HttpRequestToServer(paramStamp, null, string.Empty, string.Empty);
         }
         else if(!ZendeNex.HasNetwork() && (string)paramStamp[KEY_ACTION] == ACTION_CHECK_VERSION){
             initServerData();
@@ -855,6 +855,10 @@ public class ZendeNexGamble : MonoBehaviour {
                 message = getMessage(TEXT_ERROR_IRREGULAR).Replace("[value]", value);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
+            // any other code has no popup and reports failure, as onPopupBack does for it
+            default:
+                onPopupBack(0);
+                return;
             }
         }
         // The button arrays hold message keys. They are swapped for localized text in place just
