@@ -198,6 +198,8 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 	private bool menuSettingFlag;
 
+	private bool useDebugDeck;
+
 	private long obtainMoneyStamp;
 
 	/// <summary>
@@ -251,13 +253,14 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 	/// <summary>
 	/// Seat 0 is the human. With nobody in seat 0, as during fast-forward before joining, the deck
-	/// is never weighted.
+	/// is never weighted. Otherwise the debug deck deals the cards a tester chose, or else the
+	/// weighted deck of CreateCoordinateCards.
 	/// </summary>
 	public Card[] CreateCustomCards(Core core, int setCount) {
 		if (core.getPlayerInPlay(0) == null) {
 			return Core.CreateStandardCards(3);
 		}
-		return CreateCoordinateCards(core);
+		return testCheater.getCards(core, computers);
 	}
 
 	/// <summary>
@@ -688,6 +691,9 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		btnWindow70PerItem.OnClickUIItem += onButtonClicked;
 		btnWindow100PerItem.OnClickUIItem += onButtonClicked;
 
+		// A debug deck left active in the scene opens before each hand the human plays (see
+		// restartUpdateState); otherwise it stays hidden.
+		useDebugDeck = testCheater.gameObject.activeSelf;
 		testCheater.gameObject.SetActive(false);
 		initGame();
 
@@ -843,6 +849,10 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		}
 
 		operatePlayer = TexasHoldEmPoker.Player.Create(this, null);
+		// The title's win bonus adds to what the human wins beyond their own stake.
+		if (hasGameManager()) {
+			operatePlayer.setWinAddition(GameManager.GetCurrentTitleBonus());
+		}
 		// The buy-in becomes the baseline for the win or loss of the first hand.
 		operatePlayer.gameMoney = (long)selectMoney;
 		playerStartMoney = selectMoney;
@@ -899,6 +909,11 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	}
 
 	void restartUpdateState() {
+		if (useDebugDeck) {
+			// The tester chooses the next deal first; Start (the chosen cards) or Skip resumes.
+			testCheater.open(gameObject, "resumeAnimating");
+			return;
+		}
 		gameState = STATE_UPDATE;
 	}
 
@@ -2260,6 +2275,8 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			}
 		}
 		potLengthStamp = allPots.Length - 1;
+		// With more pots than piles, the last pile stands for the newest pots.
+		int lastPile = Mathf.Min(allPots.Length, potChipAnimation.Length) - 1;
 
 		if (gameState == STATE_FAST_FORWARD) {
 			return;
@@ -2275,7 +2292,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			Vector3[] worldPos = relationPlayerPos[i].ToArray();
 			// Players not linked to any pot send chips toward the newest pot.
 			if (worldPos.Length <= 0) {
-				worldPos = new Vector3[] { potChipAnimation[allPots.Length - 1].getWorldOrigin() };
+				worldPos = new Vector3[] { potChipAnimation[lastPile].getWorldOrigin() };
 			}
 			if (player.behaviour is ComputerPlayer) {
 				ComputerPlayer comp = (ComputerPlayer)player.behaviour;
@@ -2358,6 +2375,8 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		}
 
 		allPots = core.getAllPots();
+		// With more pots than piles, the last pile stands for the newest pots.
+		int lastPile = Mathf.Min(allPots.Length, potChipAnimation.Length) - 1;
 		if (player.behaviour == this) {
 			for (int i = 0; i < betButtons.Length; ++i) {
 				betButtons[i].setEnable(false, true);
@@ -2380,13 +2399,13 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			selectDecision = DecisionType.None;
 			CocosAction.RunAction(gameObject, GameSystem.TweenMoneyText(1f * GameSystem.Sys().gameSpeed, playerMoneyTextObj, GameSystem.GetMoneyText(playerMoneyTextObj), player.gameMoney));
 			// The newest pot is always the last entry in allPots.
-			playerChipAnimation.tweenChip(1f * GameSystem.Sys().gameSpeed, GameSystem.GetMoneyText(playerChipAnimation.chipTextObj), player.roundBet, potChipAnimation[allPots.Length - 1].getWorldOrigin());
+			playerChipAnimation.tweenChip(1f * GameSystem.Sys().gameSpeed, GameSystem.GetMoneyText(playerChipAnimation.chipTextObj), player.roundBet, potChipAnimation[lastPile].getWorldOrigin());
 		} else {
 			ComputerPlayer comp = (ComputerPlayer)player.behaviour;
-			comp.tweenInfo(player, 1f * GameSystem.Sys().gameSpeed, potChipAnimation[allPots.Length - 1].getWorldOrigin());
+			comp.tweenInfo(player, 1f * GameSystem.Sys().gameSpeed, potChipAnimation[lastPile].getWorldOrigin());
 			comp.updateBetAction(player, false);
 		}
-		CocosAction.RunAction(gameObject, CCActionTween.Create(1.0f * GameSystem.Sys().gameSpeed, new CCActionTween.TweenLongWithoutParam(potChipAnimation[allPots.Length - 1].updateChip), GameSystem.GetMoneyText(potChipAnimation[allPots.Length - 1].chipTextObj), allPots[allPots.Length - 1], false));
+		CocosAction.RunAction(gameObject, CCActionTween.Create(1.0f * GameSystem.Sys().gameSpeed, new CCActionTween.TweenLongWithoutParam(potChipAnimation[lastPile].updateChip), GameSystem.GetMoneyText(potChipAnimation[lastPile].chipTextObj), allPots[lastPile], false));
 		gameState = STATE_ANIMATING_PLAYER;
 		Invoke("resumeAnimating", 1.0f * GameSystem.Sys().gameSpeed);
 

@@ -486,8 +486,14 @@ namespace TexasHoldEmPoker
 						cachePotWinners.Add (new Player[]{ winner });
 					}
 					else {
+						// Winners are listed per pot as getAllPots merges the pots, so entry i of
+						// getAllPotsWinners names who won pot i there.
+						int potIndex = 0;
 						for (int numRound = 0; numRound < gameRoundCount; numRound++) {
 							for (int n = 0; n < gamePot.getPotCount (numRound); n++) {
+								if (n >= 1) {
+									potIndex++;
+								}
 								Player[] potPlayers = gamePot.getPotRelationPlayers (numRound, n);
 								if (gamePot.getPot (numRound, n) == 0 && potPlayers.Length == 0) {
 									continue;
@@ -548,7 +554,12 @@ namespace TexasHoldEmPoker
 								// The pot is rewritten to the amount actually paid, so getAllPots
 								// after the showdown shows the post-commission payouts.
 								gamePot.setPot (numRound, n, counting);
-								cachePotWinners.Add (potWinners.ToArray ());
+								while (cachePotWinners.Count <= potIndex) {
+									cachePotWinners.Add (new Player[0]);
+								}
+								List<Player> merged = new List<Player> (cachePotWinners [potIndex]);
+								merged.AddRange (potWinners.FindAll (p => !merged.Contains (p)));
+								cachePotWinners [potIndex] = merged.ToArray ();
 							}
 						}
 					}

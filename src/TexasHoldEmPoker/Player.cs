@@ -227,7 +227,7 @@ namespace TexasHoldEmPoker
 		internal Card.CardSet resultSet;
 
 		/// <summary>
-		/// 胜利额外奖励（未开放）
+		/// 胜利额外奖励
 		/// </summary>
 		float winAddition;
 
