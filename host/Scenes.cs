@@ -174,7 +174,75 @@ public static class Scenes
 		Fill(g);
 		foreach (FieldInfo f in typeof(GamePlay).GetFields())
 			if (f.FieldType == typeof(tk2dUIItem)) ((tk2dUIItem)f.GetValue(g)).gameObject.AddComponent<BoxCollider>();
+		TableParts(g);
 		return Activate(g);
+	}
+
+	/// <summary>What the table's scripts read beyond their fields' objects: seats facing the world
+	/// camera; the UI camera in front of it; the buttons where a tap finds them (in front of the
+	/// main scene), the windows' parts under their windows; the bet slider (a knob to grab on a
+	/// -4…4 track, a full-screen drag surface); the debug deck's panel (seven hands, the board,
+	/// Random/Start/Skip), left inactive as shipped.</summary>
+	static void TableParts(GamePlay g)
+	{
+		DebugTestCheater deck = g.testCheater;
+		foreach (ComputerPlayer seat in g.computers)
+		{
+			UnityEngine.Object.DestroyImmediate(seat.faceCamera.gameObject);
+			seat.faceCamera = g.worldCamera;
+			seat.headPositionObj.AddComponent<SpriteRenderer>();
+		}
+		g.uiCamera.GetComponent<Camera>().depth = 1f;
+		Action<Component, Transform, float, float> place = (c, parent, x, y) => {
+			if (parent != null) c.transform.SetParent(parent, false);
+			c.transform.localPosition = new Vector3(x, y, parent == null ? -5f : 0f);
+		};
+		for (int i = 0; i < g.betButtons.Length; i++) place(g.betButtons[i].item, null, 2f + 2f * i, -4f);
+		place(g.btnSettingItem, null, -8f, 4f);
+		Transform window = g.betWindowObj.transform, share = g.sharePageObj.transform;
+		window.localPosition = share.localPosition = new Vector3(0f, 0f, -6f);
+		foreach (tk2dUIItem item in new[] { g.btnWindowBetItem, g.btnWindowAllInItem, g.btnWindowBuyInItem }) place(item, window, 4f, -2f);
+		place(g.btnWindowCloseItem, window, 6f, 2f);
+		tk2dUIItem[] percents = { g.btnWindow10PerItem, g.btnWindow30PerItem, g.btnWindow50PerItem, g.btnWindow70PerItem, g.btnWindow100PerItem };
+		for (int i = 0; i < percents.Length; i++) place(percents[i], window, -6f + 2f * i, 2f);
+		foreach (GameObject text in new[] { g.betWindowTextObj, g.btnWindowBetTextObj, g.btnWindowAllInTextObj, g.btnWindowBuyInTextObj }) text.transform.SetParent(window, false);
+		g.betLeft = -4f;
+		g.betRight = 4f;
+		place(g.betScrollObj.transform, window, g.betLeft, -1f);
+		place(g.betScrollTouch, g.betScrollObj.transform, 0f, 0f);
+		g.betScrollTouch.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.2f);
+		g.fullScreenTouch.gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 24f, 0.2f);
+		place(g.btnConfirmItem, share, -3f, -3f);
+		place(g.btnShareItem, share, 0f, -3f);
+		place(g.btnReturnItem, share, 3f, -3f);
+		foreach (GameObject text in new[] { g.shareMessageTextObj, g.btnConfirmTextObj, g.btnShareTextObj, g.btnReturnTextObj }) text.transform.SetParent(share, false);
+		place(g.sharePageTouch, share, 0f, 0f);
+		g.sharePageTouch.transform.localPosition = new Vector3(0f, 0f, 0.5f);
+		g.sharePageTouch.gameObject.AddComponent<BoxCollider>().size = new Vector3(10f, 8f, 0.2f);
+
+		deck.transform.localPosition = new Vector3(0f, 0f, -7f);
+		deck.playerObjs = Objs(deck.transform, "Seat", 7);
+		for (int i = 0; i < deck.playerObjs.Length; i++) deck.playerObjs[i].transform.localPosition = new Vector3(-6f + 2f * i, 3f, 0f);
+		DebugPlayer hand = deck.playerPrototype;
+		place(hand, deck.playerObjs[0].transform, 0f, 0f);
+		foreach (tk2dUIItem item in new[] { hand.item01, hand.item02 }) Button(item.transform.parent, item.name);
+		hand.item01.transform.localPosition = hand.card01.transform.localPosition = new Vector3(-0.45f, 0f, 0f);
+		hand.item02.transform.localPosition = hand.card02.transform.localPosition = new Vector3(0.45f, 0f, 0f);
+		foreach (PokerCard card in new[] { hand.card01, hand.card02 }) card.gameObject.AddComponent<tk2dSprite>();
+		deck.boardCards = Cards(deck.transform, "Board", 5);
+		deck.boardCardItems = new tk2dUIItem[5];
+		for (int i = 0; i < 5; i++)
+		{
+			deck.boardCardItems[i] = Button(deck.transform, "btn_Board_" + (i + 1)).AddComponent<tk2dUIItem>();
+			deck.boardCardItems[i].transform.localPosition = deck.boardCards[i].transform.localPosition = new Vector3(-4f + 2f * i, 0f, 0f);
+		}
+		tk2dUIItem[] deckButtons = { deck.btnRandom, deck.btnStart, deck.btnSkip };
+		for (int i = 0; i < deckButtons.Length; i++)
+		{
+			Button(deck.transform, deckButtons[i].name);
+			deckButtons[i].transform.localPosition = new Vector3(-3f + 3f * i, -3f, 0f);
+		}
+		deck.gameObject.SetActive(false);
 	}
 
 	static PokerCard[] Cards(Transform parent, string prefix, int count)
