@@ -179,10 +179,10 @@ public static class Scenes
 	}
 
 	/// <summary>What the table's scripts read beyond their fields' objects: seats facing the world
-	/// camera; the UI camera in front of it; the buttons where a tap finds them (in front of the
-	/// main scene), the windows' parts under their windows; the bet slider (a knob to grab on a
-	/// -4…4 track, a full-screen drag surface); the debug deck's panel (seven hands, the board,
-	/// Random/Start/Skip), left inactive as shipped.</summary>
+	/// camera; the UI camera in front of it; pots, the human's chips and the deck apart; the buttons
+	/// where a tap finds them (in front of the main scene), the windows' parts under their windows;
+	/// the bet slider (a knob to grab on a -4…4 track, a full-screen drag surface); the debug deck's
+	/// panel (seven hands, the board, Random/Start/Skip), left inactive as shipped.</summary>
 	static void TableParts(GamePlay g)
 	{
 		DebugTestCheater deck = g.testCheater;
@@ -193,6 +193,9 @@ public static class Scenes
 			seat.headPositionObj.AddComponent<SpriteRenderer>();
 		}
 		g.uiCamera.GetComponent<Camera>().depth = 1f;
+		for (int i = 0; i < g.potChipAnimation.Length; i++) g.potChipAnimation[i].transform.localPosition = new Vector3(-3f + 1.2f * i, 1f, 0f);
+		g.playerChipAnimation.transform.localPosition = new Vector3(0f, -2.5f, 0f);
+		g.dealCardFromObj.transform.localPosition = new Vector3(0f, 3f, 0f);
 		Action<Component, Transform, float, float> place = (c, parent, x, y) => {
 			if (parent != null) c.transform.SetParent(parent, false);
 			c.transform.localPosition = new Vector3(x, y, parent == null ? -5f : 0f);

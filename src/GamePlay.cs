@@ -2275,7 +2275,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			}
 		}
 		potLengthStamp = allPots.Length - 1;
-		// With more pots than piles, the last pile stands for the newest pots.
+		// With more pots than piles, the pots beyond the last pile are not shown; their chips fly to it.
 		int lastPile = Mathf.Min(allPots.Length, potChipAnimation.Length) - 1;
 
 		if (gameState == STATE_FAST_FORWARD) {
@@ -2375,7 +2375,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		}
 
 		allPots = core.getAllPots();
-		// With more pots than piles, the last pile stands for the newest pots.
+		// With more pots than piles, the pots beyond the last pile are not shown; their chips fly to it.
 		int lastPile = Mathf.Min(allPots.Length, potChipAnimation.Length) - 1;
 		if (player.behaviour == this) {
 			for (int i = 0; i < betButtons.Length; ++i) {
