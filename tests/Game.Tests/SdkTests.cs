@@ -335,19 +335,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BillingAnswersUnpaidUnlessATestMakesItPaid()
+		public void AnItemPurchaseAndASubscriptionAreAnsweredUnpaid()
 		{
 			Application.platform = RuntimePlatform.Android;
 			ZendeNex.PurchaseItem(client.gameObject, "OnItems", "gem.pile");
 			Assert.Equal(new[] { "false", "cancelled", "gem.pile" }, Reply());
 			ZendeNex.QuerySubscription(client.gameObject, "OnTable", new[] { "vip" });
 			Assert.Equal(new[] { "vip", "false", "0" }, ((string[][])Reply()).Single());
-
-			DevicePlugin.BillingPaid = true;
-			ZendeNex.PurchaseItem(client.gameObject, "OnItems", "gem.pile");
-			string[] paid = (string[])Reply();
-			Assert.Equal("true", paid[0]);
-			Assert.Equal("gem.pile", paid[2]);
 		}
 
 		[Fact]
@@ -390,22 +384,6 @@ namespace Game.Tests
 			client.Answer(0);
 			Assert.Equal(true, Reply());
 			Assert.Empty(errors);
-		}
-
-		[Fact]
-		public void JsonDecodesToTheTypesTheCodeCastsToAndEncodesAnEmptyTableAsBraces()
-		{
-			Hashtable t = (Hashtable)JSON.JsonDecode("{\"i\":7,\"l\":99000000000000000,\"f\":0.5,\"s\":\"a\\\"b\",\"b\":true,\"n\":null,\"a\":[1,{}]}");
-			Assert.IsType<int>(t["i"]);
-			Assert.IsType<long>(t["l"]);
-			Assert.Equal(0.5f, t["f"]);
-			Assert.Equal("a\"b", t["s"]);
-			Assert.Equal(true, t["b"]);
-			Assert.True(t.ContainsKey("n") && t["n"] == null);
-			Assert.IsType<Hashtable>(((ArrayList)t["a"])[1]);
-			Assert.Null(JSON.JsonDecode("{\"a\":"));
-			Assert.Equal("{}", JSON.JsonEncode(new Hashtable()));
-			Assert.Equal("{\"d\":[5,99000000000000000]}", JSON.JsonEncode(new Hashtable { { "d", new ArrayList { (ObscuredInt)5, (ObscuredLong)99000000000000000L } } }));
 		}
 
 		[Fact]

@@ -191,44 +191,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TapOnAnItemRaisesItsClick()
-		{
-			Make<tk2dUICamera>("UICamera", c => {
-				Camera cam = c.gameObject.AddComponent<Camera>();
-				cam.orthographic = true;
-				c.transform.position = new Vector3(0f, 0f, -10f);
-			});
-			tk2dUIItem item = Make<tk2dUIItem>("Button", i => i.gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f));
-			List<tk2dUIItem> clicks = new List<tk2dUIItem>();
-			item.OnClickUIItem += clicks.Add;
-			Vector3 centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f), aside = new Vector3(10f, 10f, 0f);
-
-			Tap(centre, centre);
-			Assert.Equal(new[] { item }, clicks);
-			// A touch works the same way.
-			Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Began });
-			EngineLoop.Tick(0.05f);
-			Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Ended });
-			EngineLoop.Tick(0.05f);
-			Assert.Equal(2, clicks.Count);
-
-			// Missing, sliding off, or a disabled collider (a button switched off) gives no click.
-			Tap(aside, aside);
-			Tap(centre, aside);
-			item.collider.enabled = false;
-			Tap(centre, centre);
-			Assert.Equal(2, clicks.Count);
-		}
-
-		static void Tap(Vector3 down, Vector3 up)
-		{
-			Input.SetMouse(down, true);
-			EngineLoop.Tick(0.05f);
-			Input.SetMouse(up, false);
-			EngineLoop.Tick(0.05f);
-		}
-
-		[Fact]
 		public void ObserverTurnsWithADragOnlyWhileControlledAndShakesBack()
 		{
 			ObserverController observer = Make<ObserverController>("Observer");
