@@ -11,11 +11,11 @@
 //   Start(), Stop(), Port, Url = "http://127.0.0.1:PORT/" (any path is served: the client posts to
 //     Url + APPKEY + "/v" + VERSION + "/").
 //   RequiredVersion: below it every action answers common_3 (old version). 0 = never.
-//   AdoptUnknownTokens (default true): a token the server does not know (saved by a client before the
-//     stand-in restarted) becomes a new user; false answers common_4 (account failed).
+//   A token the server does not know (saved by a client before the stand-in restarted) becomes a new
+//     user.
 //   Clock: the local time the server goes by (default DateTime.Now); Advance(TimeSpan) moves it on.
-//   NormalBonus/VipBonus (coins per chest, times coin_level + 1), NormalCooldown/VipCooldown,
-//   AddOffer(...) to fill the offer wall, Log (one line per request; null = quiet),
+//   Chests give 2000 / 20000 coins times (coin_level + 1) and cool down 4 / 8 hours. The offer wall is
+//     the device plug-in's: the stand-in holds no offers. Log (one line per request; null = quiet),
 //   Handle(fields) answers one request's fields without HTTP and returns the JSON text.
 // Replies: a JSON object, "result" the string "true" or "false", "err_code" on failure. The stand-in's
 // own codes: common_1 unknown action, common_2 bad hash, common_3 old version, common_4 no such user.
@@ -49,13 +49,6 @@ namespace GameServer
 			public DateTime NormalNext, VipNext;
 			public int Unclaimed, ExtraCount;
 			public List<User> Invitees = new List<User>();
-			public HashSet<string> Redeemed = new HashSet<string>();
-		}
-
-		private class Offer
-		{
-			public string Id, Name, Description, LogoUrl, DownloadId;
-			public int Prize;
 		}
 
 		// Fields every request carries (addBaseData) or that name the request; user_update stores the rest.
@@ -68,6 +61,9 @@ namespace GameServer
 		private static readonly HashSet<string> UserActions = new HashSet<string> {
 			"user_bind", "user_update", "user_set_name", "sign_info", "sign_sign", "treasure_check", "treasure_open", "game_rank",
 			"game_random_user", "invite_info", "invite_code_send", "invite_redeem", "invite_redeem_extra", "purchase_complete", "offerwall_redeem" };
+		private const long NormalBonus = 2000, VipBonus = 20000;
+		private static readonly TimeSpan NormalCooldown = TimeSpan.FromHours(4), VipCooldown = TimeSpan.FromHours(8);
+		private const int RankListSize = 50, RandomUserCount = 20;
 		private const string CodeLetters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 		private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -75,19 +71,11 @@ namespace GameServer
 		public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
 		public int LatestVersion { get; set; }
 		public int RequiredVersion { get; set; }
-		public bool AdoptUnknownTokens { get; set; } = true;
 		public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
-		public long NormalBonus { get; set; } = 2000;
-		public long VipBonus { get; set; } = 20000;
-		public TimeSpan NormalCooldown { get; set; } = TimeSpan.FromHours(4);
-		public TimeSpan VipCooldown { get; set; } = TimeSpan.FromHours(8);
-		public int RankListSize { get; set; } = 50;
-		public int RandomUserCount { get; set; } = 20;
 		public Action<string> Log { get; set; }
 
 		private readonly string hashKey;
 		private readonly List<User> users = new List<User>();
-		private readonly List<Offer> offers = new List<Offer>();
 		private readonly HashSet<string> purchases = new HashSet<string>();
 		private readonly Random random = new Random();
 		private int nextUid = 1;
@@ -112,14 +100,6 @@ namespace GameServer
 		{
 			Func<DateTime> before = Clock;
 			Clock = () => before() + by;
-		}
-
-		public void AddOffer(string id, string name, int prize, string description = "", string logoUrl = "", string downloadId = "")
-		{
-			lock(users)
-			{
-				offers.Add(new Offer { Id = id, Name = name, Prize = prize, Description = description, LogoUrl = logoUrl, DownloadId = downloadId });
-			}
 		}
 
 		public void Start()
@@ -276,13 +256,7 @@ namespace GameServer
 			case "game_content":
 				return Ok(("data", "[]"));
 			case "offerwall_list":
-				JsonArray wall = new JsonArray();
-				foreach(Offer o in offers)
-				{
-					wall.Add(new JsonObject { ["id"] = o.Id, ["name"] = o.Name, ["description"] = o.Description,
-						["logo_url"] = o.LogoUrl, ["download_id"] = o.DownloadId, ["prize"] = o.Prize });
-				}
-				return Ok(("wall", Text(wall)));
+				return Ok(("wall", "[]"));
 			case "user_get_info":
 				HashSet<string> ids = new HashSet<string>(Get(f, "ids").Split(',', StringSplitOptions.RemoveEmptyEntries));
 				return Ok(("data", Text(Profiles(users.Where(u => (u.GameId != string.Empty && ids.Contains(u.GameId)) || ids.Contains(u.Uid.ToString()))))));
@@ -414,12 +388,7 @@ namespace GameServer
 				}
 				return purchases.Add(payload) ? Ok() : Fail("purchase_complete_2");	// duplicate
 			case "offerwall_redeem":
-				Offer offer = offers.Find(o => o.Id == Get(f, "id"));
-				if(offer == null)
-				{
-					return Fail("offerwall_redeem_1");
-				}
-				return me.Redeemed.Add(offer.Id) ? Ok(("prize", offer.Prize)) : Fail("offerwall_redeem_2");
+				return Fail("offerwall_redeem_1");	// no such offer
 			default:
 				return Fail("common_1");
 			}
@@ -447,7 +416,7 @@ namespace GameServer
 				return null;
 			}
 			User user = users.Find(u => u.Token == token);
-			return user ?? (AdoptUnknownTokens ? NewUser(token, deviceId) : null);
+			return user ?? NewUser(token, deviceId);
 		}
 
 		private User BoundTo(string gameId)
