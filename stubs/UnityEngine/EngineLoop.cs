@@ -73,7 +73,7 @@ namespace UnityEngine
 					foreach (Component c in go.components.ToArray())
 						if (c is Behaviour b && !(c is MonoBehaviour) && b.isEnabledNow) b.EngineTick(Time.deltaTime);
 			foreach (MonoBehaviour mb in Scripts()) RunInvokes(mb);
-			foreach (MonoBehaviour mb in Scripts()) RunCoroutines(mb, false);
+			foreach (MonoBehaviour mb in Scripts()) RunCoroutines(mb);
 			foreach (MonoBehaviour mb in scripts) if (Live(mb) && mb.started) Guard(() => mb.CallMessage("LateUpdate"));
 			foreach (Coroutine co in endOfFrame.ToArray()) { endOfFrame.Remove(co); if (!co.done) { co.waitingOn = null; Advance(co); } }
 			EndOfFrame();
@@ -106,7 +106,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void RunCoroutines(MonoBehaviour mb, bool _)
+		static void RunCoroutines(MonoBehaviour mb)
 		{
 			if (mb.destroyed || mb.coroutines.Count == 0) return;
 			foreach (Coroutine co in mb.coroutines.ToArray())

@@ -261,7 +261,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			if (!Messages.Send(this, methodName, value, options != SendMessageOptions.RequireReceiver ? 1 : 0) && options == SendMessageOptions.RequireReceiver)
+			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -270,13 +270,13 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			bool received = false;
-			foreach (GameObject go in transform.Tree()) received |= Messages.Send(go, methodName, parameter, 1);
+			foreach (GameObject go in transform.Tree()) received |= Messages.Send(go, methodName, parameter);
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent) received |= Messages.Send(t.gameObject, methodName, value, 1);
+			for (Transform t = transform; t != null; t = t.parent) received |= Messages.Send(t.gameObject, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}
 
@@ -533,7 +533,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static bool Send(GameObject go, string name, object arg, int _)
+		internal static bool Send(GameObject go, string name, object arg)
 		{
 			if (!go.activeInHierarchy) return false;
 			bool received = false;
