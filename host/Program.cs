@@ -1,5 +1,6 @@
-// The Unity player's part and no more: sets the stand-in's Resources and save folders and the
-// screen, builds each scene the game loads (Scenes), runs frames in real time, follows
+// The Unity player's part on the phone the game ships on (Android) and no more: sets the
+// stand-in's Resources and save folders and the screen, builds each scene the game loads (Scenes),
+// runs frames in real time with the player's input read from standard input (PlayerInput), follows
 // Application.LoadLevel and prints the engine's log as Unity's console would.
 // Options: --seconds N (how long to run), --save DIR (the save folder), --server URL (the game
 // server, in the SDK's form ".../APP_KEY/vVERSION/").
@@ -22,6 +23,7 @@ static class Program
 			else if (args[i] == "--seconds") seconds = float.Parse(args[i + 1], System.Globalization.CultureInfo.InvariantCulture);
 			else if (args[i] == "--server") Scenes.ServerUrl = args[i + 1];
 		}
+		Application.platform = RuntimePlatform.Android;
 		Application.persistentDataPath = save;
 		Screen.SetResolution(1280, 720, true);
 		Debug.Logged += (type, text) => Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
@@ -32,15 +34,12 @@ static class Program
 		};
 
 		EngineLoop.SceneLoader(0, false);
+		PlayerInput player = new PlayerInput(Console.In, Console.Out);
 		const float frame = 1f / 30f;
 		Stopwatch clock = Stopwatch.StartNew();
-		string shown = null;
-		for (float t = 0; t < seconds && !Application.quitRequested; t += frame)
+		for (float t = 0; t < seconds && !Application.quitRequested && !player.quit; t += frame)
 		{
-			EngineLoop.Tick(frame);
-			// The game's screen and step, printed when they change (GameManager logs them only in debug).
-			string now = Application.loadedLevel == 2 ? GameManager.currentScene + " / " + GameManager.sceneState : null;
-			if (now != null && now != shown) Console.WriteLine("host: " + (shown = now));
+			player.Frame(frame);
 			int ahead = (int)((t + frame) * 1000 - clock.ElapsedMilliseconds);
 			if (ahead > 0) Thread.Sleep(ahead);
 		}
