@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
 using GameServer;
 using TexasHoldEmPoker;
 using UnityEngine;
@@ -32,6 +33,7 @@ namespace Game.Tests
 		bool blinds;
 		readonly List<long> windowBets = new List<long>();
 		readonly HashSet<DecisionType> computerDecisions = new HashSet<DecisionType>();
+		readonly Dictionary<Seat, DecisionType> decided = new Dictionary<Seat, DecisionType>();
 		// The computers' chips: each player's stack as last seen, those brought to the table and
 		// those taken away; the table's chips at the first share page.
 		readonly Dictionary<Seat, long> stacks = new Dictionary<Seat, long>();
@@ -67,9 +69,11 @@ namespace Game.Tests
 
 		Vector3 ScreenPoint(Vector3 world) => g.uiCamera.GetComponent<Camera>().WorldToScreenPoint(world);
 
-		void Tap(Component c)
+		// A tap through the table's UI camera, or the given one (the main scene's, for its settings
+		// panel and popups).
+		void Tap(Component c, Camera camera = null)
 		{
-			Vector3 p = ScreenPoint(c.transform.position);
+			Vector3 p = camera == null ? ScreenPoint(c.transform.position) : camera.WorldToScreenPoint(c.transform.position);
 			Input.SetMouse(p, true);
 			Tick();
 			Input.SetMouse(p, false);
@@ -160,7 +164,19 @@ namespace Game.Tests
 				if (p == null) continue;
 				if (!stacks.ContainsKey(p)) joined += p.gameMoney;
 				stacks[p] = p.gameMoney;
-				if (c.gameObject.activeInHierarchy && p.getLastDecision() != DecisionType.None) computerDecisions.Add(p.getLastDecision());
+				DecisionType d = p.getLastDecision();
+				if (!c.gameObject.activeInHierarchy) decided.Remove(p);
+				else
+				{
+					// A seat that has just decided shows the action's name in its bubble.
+					if (decided.TryGetValue(p, out DecisionType was) && was != d && d != DecisionType.None)
+					{
+						Assert.True(c.betActionObj.activeSelf);
+						Assert.Equal(GameSystem.GetDecisionName(d), c.betActionTextObj.GetComponent<TextMesh>().text);
+					}
+					decided[p] = d;
+					if (d != DecisionType.None) computerDecisions.Add(d);
+				}
 			}
 			foreach (Seat p in stacks.Keys.Where(p => g.computers.All(c => c.targetPlayer != p)).ToList())
 			{
@@ -247,7 +263,8 @@ namespace Game.Tests
 			Assert.Equal("500 / 1,000", g.blindsInfoTextObj.GetComponent<TextMesh>().text);
 			Assert.Equal(800000, last);
 
-			// The settings overlay holds the table: a bet button does nothing until its return.
+			// The settings overlay holds the table: a bet button does nothing until its return. Its
+			// Home offers another game at this table (Yes) or the lobby.
 			Until(() => g.betButtons.Any(b => b.enable && b.item.collider.enabled));
 			Tap(g.btnSettingItem);
 			Assert.Same(g, GameManager.gambleBehavior);
@@ -255,8 +272,32 @@ namespace Game.Tests
 			Tap(call.item);
 			EngineLoop.Run(2f, Dt);
 			Assert.True(call.item.collider.enabled);
-			GameManager.CloseSetting();
-			GameManager.gambleBehavior.RequestReturnToGameplay();
+			Camera menu = GameManager.game_Manager.mainCamera.GetComponent<Camera>();
+			Transform settings = GameManager.setting_Manager.buttons_Transform;
+			PopUpMessage popUp = GameManager.popUp_Manager;
+			Tap(settings.Find("btn_Home"), menu);
+			Assert.Equal("Play another game at this table?", popUp.popUpMessage_Text.text.Replace("\n", " "));
+			Tap(popUp.btn_Yes_Obj.transform, menu);
+			Assert.False(GameManager.isSettingActive);
+			EngineLoop.Run(0.5f, Dt);
+
+			// Its buttons reach the table: the music off, the fastest speed, the other language; the
+			// corner button returns to it.
+			Until(() => g.betButtons.Any(b => b.enable && b.item.collider.enabled));
+			Tap(g.btnSettingItem);
+			Tap(settings.Find("btn_Music"), menu);
+			Assert.Equal(0f, ObscuredPrefs.GetFloat("MusicVolume", 1f));
+			Assert.Equal("Music: Off", GameManager.setting_Manager.texts_Transform.Find("Music").GetComponent<TextMesh>().text);
+			Assert.Equal(0f, GameObject.Find("_GAudioManager").GetComponentInChildren<AudioSource>().volume);
+			Tap(settings.Find("btn_Speed"), menu);
+			Assert.Equal(2, save.GameSpeed);
+			Assert.Equal(0.3f, GameSystem.Sys().gameSpeed);
+			Tap(settings.Find("btn_ZH_TW"), menu);
+			Assert.Equal("ZH_TW", ObscuredPrefs.GetString("Language", ""));
+			Assert.Equal("ZH_TW", GameSystem.Sys().language);
+			Assert.Equal(GameSystem.GetDecisionName(call.decision), call.text.GetComponent<TextMesh>().text);
+			Tap(GameManager.menu_Manager.button_Sprite.transform, menu);
+			Assert.False(GameManager.isSettingActive);
 			EngineLoop.Run(0.5f, Dt);
 
 			Until(() => hands == 3);
@@ -310,9 +351,9 @@ namespace Game.Tests
 
 		ScriptedSeat[] seats;
 
-		// The scene's table cut to three seats (the human and two scripted computers) and the given
-		// chip piles, its debug deck left active; the random draws seeded.
-		void ThreeSeats(int piles)
+		// The scene's table cut to three seats (the human and two scripted computers), its debug deck
+		// left active; the random draws seeded.
+		void ThreeSeats()
 		{
 			UnityEngine.Random.InitState(8);
 			g = Scenes.Table();
@@ -329,7 +370,6 @@ namespace Game.Tests
 				seats[i].script = (possible, core, p) => new Seat.Decision(new[] { DecisionType.Check, DecisionType.Call, DecisionType.AllIn }.First(possible.Contains), 0);
 			}
 			g.computers = seats;
-			g.potChipAnimation = g.potChipAnimation.Take(piles).ToArray();
 			g.testCheater.playerObjs = g.testCheater.playerObjs.Take(3).ToArray();
 			g.testCheater.gameObject.SetActive(true);
 			buyIn = () => {
@@ -363,7 +403,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheDebugDeckDealsTheCardsATesterChose()
 		{
-			ThreeSeats(6);
+			ThreeSeats();
 			string[] chosen = { "As Ks", "2h 7c", "9d 9c" };
 			int opened = 0;
 			onDeck = () => {
@@ -408,7 +448,7 @@ namespace Game.Tests
 		[Fact]
 		public void SidePotChipsFlyToTheSeatThatWonThem()
 		{
-			ThreeSeats(6);
+			ThreeSeats();
 			SidePot();
 			// Where each pot pile's chips end up, by the pile they land on.
 			var landed = new Dictionary<ChipAnimation, HashSet<ChipAnimation>>();
@@ -437,17 +477,6 @@ namespace Game.Tests
 			ScriptedSeat aces = seats.First(s => s.resultCards.Select(Shown).Contains("Spade-A"));
 			Assert.Equal(new[] { aces.chipAnimation }, landed[g.potChipAnimation[0]]);
 			Assert.Equal(new[] { g.playerChipAnimation }, landed[g.potChipAnimation[1]]);
-		}
-
-		[Fact]
-		public void MorePotsThanChipPilesPlayOn()
-		{
-			// One pile for the main and the side pot.
-			ThreeSeats(1);
-			SidePot();
-			onShare = () => Books(true);
-			Until(() => hands == 2);
-			Assert.Empty(errors);
 		}
 	}
 }

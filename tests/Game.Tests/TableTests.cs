@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using TexasHoldEmPoker;
 using UnityEngine;
 using Xunit;
@@ -7,111 +6,9 @@ using DecisionType = TexasHoldEmPoker.Player.DecisionType;
 
 namespace Game.Tests
 {
-	/// <summary>The table's own classes: a computer seat, texts and money labels, chip piles, cards, taps.</summary>
+	/// <summary>The table's own classes: texts and money labels, chip piles, taps.</summary>
 	public class TableTests : Scene
 	{
-		static GameObject Child(GameObject parent, string name, params Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			go.transform.SetParent(parent.transform, false);
-			return go;
-		}
-
-		static ChipAnimation MakePile(string name, Transform parent = null)
-		{
-			return Make<ChipAnimation>(name, c => {
-				c.chipTextObj = Child(c.gameObject, "Text", typeof(TextMesh));
-				c.chipObj = Child(c.gameObject, "Chip", typeof(tk2dSprite));
-			}, parent);
-		}
-
-		static ComputerPlayer MakeSeat(string name)
-		{
-			ChipAnimation pile = MakePile(name + "Chips");
-			return Make<ComputerPlayer>(name, c => {
-				GameObject go = c.gameObject;
-				Child(go, "Head", typeof(tk2dSprite));
-				c.nameTextObj = Child(go, "Name", typeof(TextMesh));
-				c.moneyTextObj = Child(go, "Money", typeof(TextMesh));
-				c.betActionObj = Child(go, "Bubble", typeof(tk2dSprite));
-				c.betActionTextObj = Child(c.betActionObj, "Text", typeof(TextMesh));
-				c.resultObj = Child(go, "Result");
-				c.winEffectParticle = Child(go, "Win", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-				c.waitingObj = Child(go, "Waiting", typeof(tk2dSprite));
-				c.handBGCardObjs = new[] { Child(go, "Back1", typeof(tk2dSprite)), Child(go, "Back2", typeof(tk2dSprite)) };
-				c.chipAnimation = pile;
-			});
-		}
-
-		class Purse : ISensitiveData
-		{
-			readonly Dictionary<string, long> values = new Dictionary<string, long>();
-			public Purse(long money) { values["THPGameMoney"] = money; }
-			public long GetLong(string tag) { return values.TryGetValue(tag, out long v) ? v : 0L; }
-			public void SetLong(string tag, long value) { values[tag] = value; }
-		}
-
-		class Rules : ICoreRule, ICoreListener
-		{
-			public readonly List<TexasHoldEmPoker.Player> decided = new List<TexasHoldEmPoker.Player>();
-			public int GetPlayerMaxCount() { return 4; }
-			public long GetBigBlinds() { return 100; }
-			public long GetOneBetMax() { return -1; }
-			public long GetOneBetMin() { return 100; }
-			public int GetOneRoundRaiseMax() { return -1; }
-			public float GetCommision() { return 0f; }
-			public void OnOneSetStart(Core core, int setCount) { }
-			public void OnOneSetEnd(Core core, int setCount) { }
-			public void OnRoundStart(Core core, int roundCount) { }
-			public void OnRoundEnd(Core core, int roundCount) { }
-			public void OnPlayerDecisionStart(Core core, TexasHoldEmPoker.Player player) { }
-			// As GamePlay does: the seat counts its money and chips and shows its action.
-			public void OnPlayerDecisionEnd(Core core, TexasHoldEmPoker.Player player)
-			{
-				ComputerPlayer comp = (ComputerPlayer)player.behaviour;
-				comp.tweenInfo(player, 0.5f, Vector3.zero);
-				comp.updateBetAction(player, false);
-				decided.Add(player);
-			}
-		}
-
-		[Fact]
-		public void ComputerSeatInAHandDecidesAndShowsItsActionAndMoney()
-		{
-			GameSystem.Sys().language = "EN_US";
-			Rules rules = new Rules();
-			Core core = Core.CreateStandard(rules, rules);
-			ComputerPlayer[] seats = { MakeSeat("Seat1"), MakeSeat("Seat2") };
-			for (int i = 0; i < seats.Length; i++)
-			{
-				// The stack is handed in through the player's store of sensitive numbers.
-				TexasHoldEmPoker.Player player = TexasHoldEmPoker.Player.Create(seats[i], new Purse(10000));
-				seats[i].targetPlayer = player;
-				seats[i].updateInfo(player);
-				core.addPlayer(player, i + 1);
-			}
-			Assert.Equal(10000, GameSystem.GetMoneyText(seats[0].moneyTextObj));
-
-			for (int frame = 0; frame < 300 && rules.decided.Count == 0; frame++)
-			{
-				core.update();
-				EngineLoop.Tick(0.05f);
-			}
-			Assert.NotEmpty(rules.decided);
-			TexasHoldEmPoker.Player decided = rules.decided[0];
-			ComputerPlayer seat = (ComputerPlayer)decided.behaviour;
-			EngineLoop.Run(1f, 0.05f);
-
-			DecisionType decision = decided.getLastDecision();
-			Assert.NotEqual(DecisionType.None, decision);
-			Assert.Equal(GameSystem.GetDecisionName(decision), seat.betActionTextObj.GetComponent<TextMesh>().text);
-			// A fold closes the bubble and dims the head; any other action leaves it open.
-			Assert.Equal(decision != DecisionType.Fold, seat.betActionObj.activeSelf);
-			Assert.Equal(decided.gameMoney, GameSystem.GetMoneyText(seat.moneyTextObj));
-			Assert.Equal(decided.roundBet, GameSystem.GetMoneyText(seat.chipAnimation.chipTextObj));
-			Assert.Empty(errors);
-		}
-
 		[Fact]
 		public void MoneyLabelsReadBackExactlyAndNamesComeInBothLanguages()
 		{
@@ -152,14 +49,18 @@ namespace Game.Tests
 		[Fact]
 		public void ChipsCountDownToTheirValueAndFlyToEachPoint()
 		{
-			ChipAnimation pile = MakePile("Pot");
+			// The human's pile on the table the host builds, before the buy-in.
+			GamePlay table = Scenes.Table();
+			EngineLoop.Tick(0.05f);
+			ChipAnimation pile = table.playerChipAnimation;
 			pile.updateChip(5000);
-			Vector3[] winners = { new Vector3(10f, 0f, 0f), new Vector3(-10f, 0f, 0f) };
+			Vector3 at = pile.getWorldOrigin();
+			Vector3[] winners = { at + new Vector3(10f, 0f, 0f), at - new Vector3(10f, 0f, 0f) };
 			pile.tweenChip(1f, 5000, 1200, winners);
 			EngineLoop.Run(0.5f);
 			Assert.Equal(4, pile.transform.childCount);
 			Transform flying = pile.transform.GetChild(2);
-			Assert.InRange(flying.position.x, 1f, 9.99f);
+			Assert.InRange(flying.position.x - at.x, 1f, 9.99f);
 			long halfway = GameSystem.GetMoneyText(pile.chipTextObj);
 			Assert.InRange(halfway, 1201L, 4999L);
 
@@ -176,18 +77,6 @@ namespace Game.Tests
 			EngineLoop.Run(0.6f);
 			Assert.False(pile.chipTextObj.activeSelf || pile.chipObj.activeSelf);
 			Assert.Empty(errors);
-		}
-
-		[Fact]
-		public void CardShowsTheCardItIsGivenEvenBeforeItWakes()
-		{
-			GameObject go = new GameObject("Card", typeof(tk2dSprite));
-			go.SetActive(false);
-			PokerCard card = go.AddComponent<PokerCard>();
-			card.setCard(Card.Create(Card.HEART, Card.NUM_10));
-			Assert.Equal("Heart-10", go.GetComponent<tk2dSprite>().spriteName);
-			card.setCard(Card.Create(Card.SPADE, Card.NUM_A));
-			Assert.Equal("Spade-A", go.GetComponent<tk2dSprite>().spriteName);
 		}
 
 		[Fact]

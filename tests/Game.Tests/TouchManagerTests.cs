@@ -6,20 +6,6 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The table's side of the settings and popups, as GamePlay answers them.</summary>
-	public class TableStandIn : MonoBehaviour, GameManager.IGambleBehavior
-	{
-		public readonly List<string> calls = new List<string>();
-		public void SetMusicVolume(float volume) { calls.Add("music " + volume); }
-		public void SetSFXVolume(float volume) { calls.Add("sfx " + volume); }
-		public void SetSpeed(int speed) { calls.Add("speed " + speed); }
-		public void SetLanguage(string language) { calls.Add("language " + language); }
-		public void RequestReturnToLobby() { calls.Add("lobby"); }
-		public void RequestReturnToGameplay() { calls.Add("gameplay"); }
-		public void PopUpButtonPressed(int index) { calls.Add("popup " + index); }
-		public void CPUInfo(CPUProfile[] cpuInfo) { }
-	}
-
 	/// <summary>A server popup's listener (as ZendeNexGamble's onPopupBack).</summary>
 	public class PopupListener : MonoBehaviour
 	{
@@ -121,32 +107,6 @@ namespace Game.Tests
 			Answer(PopUp.btn_No_Obj);
 			Assert.False(PopUp.popUpMessage_Obj.activeSelf);
 			Assert.Equal(new[] { 1, 0 }, listener.answers);
-			Assert.Empty(errors);
-		}
-
-		[Fact]
-		public void SettingsAtTheTableWriteTheirPrefsAndReachTheTable()
-		{
-			TableStandIn table = Make<TableStandIn>("Table");
-			GameManager.currentScene = CurrentScene.Gameplay;
-			GameManager.InitSetting(table);
-			EngineLoop.Tick(0.05f);
-			Transform buttons = gm.settingManager.buttons_Transform;
-
-			Tap(buttons.Find("btn_Music"));
-			Assert.Equal(0f, GameManager.musicVolume);
-			Assert.Equal(0f, ObscuredPrefs.GetFloat("MusicVolume", 1f));
-			Assert.Equal("Music: Off", gm.settingManager.texts_Transform.Find("Music").GetComponent<TextMesh>().text);
-			Tap(buttons.Find("btn_Music"));
-			Assert.Equal(0.25f, ObscuredPrefs.GetFloat("MusicVolume", 1f));
-			Tap(buttons.Find("btn_Speed"));
-			Assert.Equal(2, GameManager.gameSave.GameSpeed);
-			Tap(buttons.Find("btn_ZH_TW"));
-			Assert.Equal("ZH_TW", ObscuredPrefs.GetString("Language", ""));
-
-			Tap(gm.menuManager.button_Sprite.transform);
-			Assert.False(GameManager.isSettingActive);
-			Assert.Equal(new[] { "music 0", "music 0.25", "speed 2", "language ZH_TW", "gameplay" }, table.calls);
 			Assert.Empty(errors);
 		}
 
@@ -296,22 +256,6 @@ namespace Game.Tests
 			Tap(buy);
 			Assert.Equal("S2", GameManager.gameSave.CurrentAvatarFrame);
 			Assert.False(buy.GetComponent<BoxCollider>().enabled);	// worn: "current"
-			Assert.Empty(errors);
-		}
-
-		[Fact]
-		public void LeavingTheTableFromTheSettingsOffersAnotherGameOrTheLobby()
-		{
-			TableStandIn table = Make<TableStandIn>("Table");
-			GameManager.currentScene = CurrentScene.Gameplay;
-			GameManager.currentLevel = 1;
-			GameManager.InitSetting(table);
-			EngineLoop.Tick(0.05f);
-			Tap(gm.settingManager.buttons_Transform.Find("btn_Home"));
-			Assert.Equal("Play another game at this table?", Shown);
-			Answer(PopUp.btn_No_Obj);
-			Assert.False(GameManager.isSettingActive);
-			Assert.Equal(new[] { "lobby" }, table.calls);
 			Assert.Empty(errors);
 		}
 
