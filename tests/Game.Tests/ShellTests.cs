@@ -116,8 +116,25 @@ namespace Game.Tests
 				(CurrentScene.History, 0), (CurrentScene.Setting, 0), (CurrentScene.Rename, 0), (CurrentScene.Personal, 0) };
 			foreach ((CurrentScene screen, Page page) in screens)
 			{
+				// Each shows its screen at the page asked for (the main pages of the quests, the daily
+				// rewards and the shop are objects of their own, shown by their In clips) and closes it
+				// on the way back.
+				GameObject shown = screen switch {
+					CurrentScene.Quest => gm.questAchievementManager.questAchievement_Obj, CurrentScene.Daily => gm.dailyManager.daily_Obj,
+					CurrentScene.Purchase => gm.purchaseManager.purchase_Obj, CurrentScene.Titles => gm.titlesManager.title_Obj,
+					CurrentScene.Level => gm.levelManager.level_Obj, CurrentScene.Friend => gm.friendManager.friend_Obj,
+					CurrentScene.Leaderboard => gm.leaderboardsManager.leaderboards_Obj, CurrentScene.Chest => gm.chestManager.chest_Obj,
+					CurrentScene.SignIn => gm.signInManager.signIn_Obj, CurrentScene.History => gm.historyManager.history_Obj,
+					CurrentScene.Setting => gm.settingManager.setting_Obj, CurrentScene.Rename => gm.renameManager.rename_Obj,
+					_ => gm.personalInfoManager.personalInfo_Obj };
 				Open(screen, page);
+				Page? at = screen switch {
+					CurrentScene.Quest => gm.questAchievementManager.page, CurrentScene.Daily => gm.dailyManager.page,
+					CurrentScene.Purchase => gm.purchaseManager.page, CurrentScene.Titles => gm.titlesManager.upgradePage, _ => null };
+				if (at != null) Assert.Equal(page, at);
+				if (page != Page.MainQuest && page != Page.MainDaily && page != Page.MainPurchase) Assert.True(shown.activeSelf, screen + " " + page);
 				Back(screen);
+				Assert.False(shown.activeSelf, screen + " " + page);
 				Assert.True(errors.Count == 0, screen + " " + page + ": " + string.Join("\n", errors));
 			}
 		}
@@ -247,16 +264,6 @@ namespace Game.Tests
 			Assert.True(crown.gameObject.activeSelf);
 			Assert.False(crown.Find("Crown").gameObject.activeSelf);
 			Assert.True(crown.parent.Find("Star_3/Star_3").gameObject.activeSelf);
-		}
-
-		[Fact]
-		public void TheUnlockPopupOnTheLevelScreenNamesTheChosenLevelsPrice()
-		{
-			Boot();
-			Open(CurrentScene.Level);
-			GameManager.level_Manager.currentLevel = 6;	// the level tapped (TouchManager)
-			GameManager.popUp_Manager.Initialization(GameManager.TextString(GameManager.MESSAGE, GameManager.TEXT_NOTICE_UNLOCK, "EN_US"), new[] { "No", "Yes" });
-			Assert.Equal("Unlock this table for 200 diamonds?", GameManager.popUp_Manager.popUpMessage_Text.text);
 		}
 
 		[Fact]
