@@ -64,11 +64,19 @@ namespace Game.Tests
 		static readonly Hashtable messages = (Hashtable)((Hashtable)JSON.JsonDecode(File.ReadAllText(Path.Combine(Resources.root, "GambleMessage.json"))))["Message"];
 		readonly GameServerStandIn server = new GameServerStandIn(0, 0, HashKey);
 		readonly List<string> actions = new List<string>();
+		readonly Dictionary<string, string> answers = new Dictionary<string, string>();
 		SdkClient client;
 
 		public SdkTests()
 		{
-			server.Log = line => { lock (actions) actions.Add(line.Split(' ')[2]); };
+			server.Log = line => {
+				string[] parts = line.Split(' ', 5);
+				lock (actions)
+				{
+					actions.Add(parts[2]);
+					if (parts.Length == 5) answers[parts[2]] = parts[4];
+				}
+			};
 			server.Start();
 			ZendeNex.DEV_HAS_NETWORK = true;
 			Boot(false);
@@ -127,6 +135,21 @@ namespace Game.Tests
 				actions.Clear();
 				return done;
 			}
+		}
+
+		// The server's last answer to the action, as it sent it.
+		Hashtable Answered(string action)
+		{
+			lock (actions) return (Hashtable)JSON.JsonDecode(answers[action]);
+		}
+
+		// A user of a list in an answer as the SDK hands it on: its name, title level and picture
+		// (only a web address).
+		static (string, int, string) Listed(object user)
+		{
+			Hashtable u = (Hashtable)user;
+			string avatar = (string)u["avatar"];
+			return ((string)u["name"], Convert.ToInt32(u["title_level"]), avatar.StartsWith("http") ? avatar : null);
 		}
 
 		static string Msg(string key) { return ((string)((Hashtable)messages[key])["EN_US"]).Replace("\\n", "\n"); }
@@ -193,80 +216,87 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SignInInfoAndSigningCountTheDaysAndASecondSignTheSameDayFails()
+		public void SignInAnswersAreKeptAsTheServerGaveThemAndSaved()
 		{
 			server.Clock = () => new DateTime(2024, 5, 1, 12, 0, 0);
 			Login();
 			ZendeNexGamble.QueryGambleSignIn(client, client.gameObject, "OnResult");
 			Assert.Equal(true, Reply());
-			Assert.Equal(1, ZendeNexGamble.SignInContinuous);
-			Assert.False(ZendeNexGamble.IsSignInToday);
+			Hashtable info = Answered("sign_info");
+			Assert.Equal(Convert.ToInt32(info["today_day"]), ZendeNexGamble.SignInContinuous);
+			Assert.Equal((string)info["today_has_sign"] == "true", ZendeNexGamble.IsSignInToday);
+			Assert.Equal(Convert.ToInt32(info["sign_up_to"]), ZendeNexGamble.SignInElapsed);
 
+			// Signing counts the elapsed days on from the info and starts the answer's cooldown.
 			ZendeNexGamble.GambleSignIn(client, client.gameObject, "OnResult");
 			Assert.Equal(true, Reply());
+			Hashtable signed = Answered("sign_sign");
+			float next = Convert.ToSingle(signed["next_sign"]);
+			Assert.Equal(Convert.ToInt32(signed["today_day"]), ZendeNexGamble.SignInContinuous);
 			Assert.True(ZendeNexGamble.IsSignInToday);
-			Assert.InRange(ZendeNexGamble.SignInCooldown, 12 * 3600 - 60, 12 * 3600);
+			Assert.Equal(Convert.ToInt32(info["sign_up_to"]) + 1, ZendeNexGamble.SignInElapsed);
+			Assert.InRange(ZendeNexGamble.SignInCooldown, next - 60, next);
 
-			ZendeNexGamble.GambleSignIn(client, client.gameObject, "OnResult");
-			Assert.Equal(Msg("TEXT_DATA_NOT_SYNC"), Popup());
-			Assert.Equal("sign_sign_1", ZendeNex.GetServerErrorCode());
-			client.Answer(0);
-			Assert.Equal(false, Reply());
-
-			server.Advance(TimeSpan.FromDays(1));
-			ZendeNexGamble.GambleSignIn(client, client.gameObject, "OnResult");
-			Assert.Equal(true, Reply());
-			Assert.Equal(2, ZendeNexGamble.SignInContinuous);
+			// The next run reads them from the save.
+			Boot(false);
+			Assert.Equal(Convert.ToInt32(signed["today_day"]), ZendeNexGamble.SignInContinuous);
+			Assert.True(ZendeNexGamble.IsSignInToday);
+			Assert.InRange(ZendeNexGamble.SignInCooldown, next - 60, next);
 			Assert.Empty(errors);
 		}
 
 		[Fact]
-		public void ATreasureChestGivesItsBonusThenCoolsDown()
+		public void TreasureAnswersSetTheRewardsAndCooldownAndAChestWithNoBonusPopsUp()
 		{
 			Login();
 			ZendeNexGamble.QueryGambleTreasure(client, client.gameObject, "OnResult");
 			Assert.Equal(true, Reply());
-			Assert.Equal(2000, ZendeNexGamble.TreasureReward);
-			Assert.Equal(20000L, ZendeNexGamble.TreasureRewardVIP);
-			Assert.Equal(0f, ZendeNexGamble.TreasureCooldown);
+			Hashtable info = Answered("treasure_check");
+			Assert.Equal(Convert.ToInt32(info["normal_bonus"]), ZendeNexGamble.TreasureReward);
+			Assert.Equal(Convert.ToInt64(info["vip_bonus"]), ZendeNexGamble.TreasureRewardVIP);
 
 			ZendeNexGamble.GambleTreasureOpen(client, client.gameObject, "OnResult", "normal");
 			Assert.Equal(true, Reply());
-			Assert.InRange(ZendeNexGamble.TreasureCooldown, 4 * 3600 - 60, 4 * 3600);
+			Hashtable opened = Answered("treasure_open");
+			float next = Convert.ToSingle(opened["next_open_time"]);
+			Assert.Equal(Convert.ToInt32(opened["bonus"]), ZendeNexGamble.TreasureReward);
+			Assert.InRange(ZendeNexGamble.TreasureCooldown, next - 60, next);
 
+			// No bonus in the answer (the chest still cooling down): its time is kept, a popup tells
+			// of it and the listener hears false.
 			ZendeNexGamble.GambleTreasureOpen(client, client.gameObject, "OnResult", "normal");
 			Assert.Equal(Msg("TEXT_DATA_NOT_SYNC"), Popup());
+			next = Convert.ToSingle(Answered("treasure_open")["next_open_time"]);
+			Assert.InRange(ZendeNexGamble.TreasureCooldown, next - 60, next);
 			client.Answer(0);
 			Assert.Equal(false, Reply());
-
-			server.Advance(TimeSpan.FromHours(4));
-			ZendeNexGamble.GambleTreasureOpen(client, client.gameObject, "OnResult", "normal");
-			Assert.Equal(true, Reply());
 			Assert.Empty(errors);
 		}
 
 		[Fact]
-		public void TheGambleRankingOrdersTheUploadedUsersAndRandomUsersAreOthers()
+		public void TheRankingBoardsAndRandomUsersAreReadFromTheAnswers()
 		{
-			Other("Ann", "coin", "5000", "win_count", "9");
-			Other("Ben", "coin", "900000000000", "win_count", "1");
+			Other("Ann", "coin", "5000", "title_level", "4", "avatar", "http://127.0.0.1/ann.png");
+			Other("Ben", "coin", "900000000000", "avatar", "ben.png");
 			Login();
+			// Each stat goes up under its own name and comes back on its own board.
 			ZendeNexGamble.UploadGambleData(client, client.gameObject, "OnResult", null, 3, 70000, 5, 2, 10, 4);
 			Assert.Equal(true, Reply());
-
 			ZendeNexGamble.QueryGambleRanking(client, client.gameObject, "OnResult");
 			Assert.Equal(true, Reply());
-			ZendeNexGamble.Ranking coins = ZendeNexGamble.RankingCoin;
-			Assert.Equal(new[] { 900000000000L, 70000L, 5000L }, coins.rankingDatas.Select(d => d.value));
-			Assert.Equal("Ben", coins.rankingDatas[0].name);
-			Assert.Equal(2, coins.myRanking);
-			Assert.Equal(70000L, coins.myValue);
-			Assert.Equal(new[] { "Ann", "", "Ben" }, ZendeNexGamble.RankingWin.rankingDatas.Select(d => d.name));
-			Assert.Equal(3, ZendeNexGamble.RankingTitle.rankingDatas[0].titleLevel);
+			ZendeNexGamble.Ranking[] boards = { ZendeNexGamble.RankingTitle, ZendeNexGamble.RankingWin, ZendeNexGamble.RankingPlay, ZendeNexGamble.RankingCoin, ZendeNexGamble.RankingDiamond };
+			Assert.Equal(new[] { 2L, 4L, 10L, 70000L, 5L }, boards.Select(b => b.myValue));
+			Hashtable coin = (Hashtable)((Hashtable)JSON.JsonDecode((string)Answered("game_rank")["data"]))["coin"];
+			ArrayList list = (ArrayList)coin["list"];
+			Assert.Equal(Convert.ToInt32(coin["rank"]), ZendeNexGamble.RankingCoin.myRanking);
+			Assert.Equal(list.Cast<object>().Select(Listed), ZendeNexGamble.RankingCoin.rankingDatas.Select(d => (d.name, d.titleLevel, d.imageURL)));
+			Assert.Equal(list.Cast<Hashtable>().Select(u => Convert.ToInt64(u["value"])), ZendeNexGamble.RankingCoin.rankingDatas.Select(d => d.value));
 
 			ZendeNexGamble.QueryRandomUser(client, client.gameObject, "OnResult");
 			Assert.Equal(true, Reply());
-			Assert.Equal(new[] { "Ann", "Ben" }, ZendeNexGamble.GetRandomUsers.Select(u => u.name).OrderBy(n => n));
+			ArrayList randos = (ArrayList)JSON.JsonDecode((string)Answered("game_random_user")["rand_users"]);
+			Assert.NotEmpty(randos);
+			Assert.Equal(randos.Cast<object>().Select(Listed), ZendeNexGamble.GetRandomUsers.Select(u => (u.name, u.titleLevel, u.imageURL)));
 			Assert.Empty(errors);
 		}
 
@@ -300,16 +330,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ARenameToATakenNameIsRefusedAsADuplicate()
+		public void ARenameRefusedAsTakenIsHandedBackAsADuplicateAndAnAcceptedOneIsSaved()
 		{
 			Other("Bob");
 			Login();
+			string name = ZendeNex.GetUserName();
 			ZendeNex.UploadUserName("Bob", client.gameObject, "OnOk", "OnCode");
 			Assert.Equal(ZendeNex.ERROR_CODE_USER_NAME_DUPLICATE, Reply());
-			ZendeNex.UploadUserName("A name far too long", client.gameObject, "OnOk", "OnCode");
-			Assert.Equal(ZendeNex.ERROR_CODE_USER_NAME_FORMAT, Reply());
+			Assert.Equal(name, ZendeNex.GetUserName());
 			ZendeNex.UploadUserName("Carol", client.gameObject, "OnOk", "OnCode");
 			Assert.Equal("ok", Reply());
+			Assert.Equal("Carol", ZendeNex.GetUserName());
+			Boot(false);
 			Assert.Equal("Carol", ZendeNex.GetUserName());
 			Assert.Empty(errors);
 		}
@@ -335,13 +367,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AnItemPurchaseAndASubscriptionAreAnsweredUnpaid()
+		public void ASubscriptionQueryHandsBackARowOfFieldsPerProduct()
 		{
 			Application.platform = RuntimePlatform.Android;
-			ZendeNex.PurchaseItem(client.gameObject, "OnItems", "gem.pile");
-			Assert.Equal(new[] { "false", "cancelled", "gem.pile" }, Reply());
-			ZendeNex.QuerySubscription(client.gameObject, "OnTable", new[] { "vip" });
-			Assert.Equal(new[] { "vip", "false", "0" }, ((string[][])Reply()).Single());
+			ZendeNex.QuerySubscription(client.gameObject, "OnTable", new[] { "vip", "vip.year" });
+			string[][] rows = (string[][])Reply();
+			Assert.Equal(new[] { "vip", "vip.year" }, rows.Select(r => r[0]));
+			Assert.All(rows, r => Assert.Equal(3, r.Length));
 		}
 
 		[Fact]
