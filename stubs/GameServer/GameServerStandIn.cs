@@ -14,6 +14,9 @@
 //   A token the server does not know (saved by a client before the stand-in restarted) becomes a new
 //     user.
 //   Clock: the local time the server goes by (default DateTime.Now); Advance(TimeSpan) moves it on.
+//   purchase_complete answers not verified (purchase_complete_1): the store's receipt can't be checked
+//     here. Only a test sets PurchasesVerified, which makes it answer verified (a payload seen before
+//     answers duplicate, purchase_complete_2).
 //   Chests give 2000 / 20000 coins times (coin_level + 1) and cool down 4 / 8 hours. The offer wall is
 //     the device plug-in's: the stand-in holds no offers. Log (one line per request; null = quiet),
 //   Handle(fields) answers one request's fields without HTTP and returns the JSON text.
@@ -73,6 +76,8 @@ namespace GameServer
 		public int RequiredVersion { get; set; }
 		public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
 		public Action<string> Log { get; set; }
+		/// <summary>For tests only: makes purchase_complete answer verified (true) or not verified (false, the default).</summary>
+		public bool PurchasesVerified { get; set; }
 
 		private readonly string hashKey;
 		private readonly List<User> users = new List<User>();
@@ -382,9 +387,9 @@ namespace GameServer
 				return Ok();
 			case "purchase_complete":
 				string payload = Get(f, "google_payload");
-				if(payload == string.Empty || Get(f, "google_signature") == string.Empty)
+				if(!PurchasesVerified || payload == string.Empty || Get(f, "google_signature") == string.Empty)
 				{
-					return Fail("purchase_complete_1");	// not verified
+					return Fail("purchase_complete_1");	// not verified: the store's receipt can't be checked here
 				}
 				return purchases.Add(payload) ? Ok() : Fail("purchase_complete_2");	// duplicate
 			case "offerwall_redeem":

@@ -387,6 +387,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnUnverifiedPurchaseQuitsTheGameWithoutACallbackAndAVerifiedOneReportsTrue()
+		{
+			Login();
+			ZendeNexGamble.VerifyPurchase("{\"orderId\":\"made-up\"}", "not-a-signature", client, client.gameObject, "OnResult");
+			Wait(() => Application.quitRequested);
+			Assert.Equal("purchase_complete_1", ZendeNex.GetServerErrorCode());
+			Assert.Null(client.popup);
+			EngineLoop.Tick(0.02f);
+			Assert.Empty(client.results);
+
+			server.PurchasesVerified = true;
+			ZendeNexGamble.VerifyPurchase("{\"orderId\":\"GPA.1\"}", "signature", client, client.gameObject, "OnResult");
+			Assert.Equal(true, Reply());
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void FixedFaultsOfTheOnlineFlows()
 		{
 			Login();
