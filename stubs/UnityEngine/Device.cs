@@ -46,6 +46,8 @@ namespace UnityEngine
 		/// <summary>What GetVersionCode and GetVersionName answer.</summary>
 		public static int VersionCode = 1;
 		public static string VersionName = "1.0.0";
+		/// <summary>What GetPackageName answers: the app's id, which the store product ids (GameManager.IAB_*) begin with.</summary>
+		public static string PackageName = "com.zendenexgame.texaspokerbeta";
 		/// <summary>Seconds a paid subscription runs.</summary>
 		const int SubscriptionSeconds = 30 * 24 * 3600;
 		static int orders;
@@ -60,6 +62,7 @@ namespace UnityEngine
 			{
 			case "GetVersionCode": return VersionCode;
 			case "GetVersionName": return VersionName;
+			case "GetPackageName": return PackageName;
 			case "LoginGPGS": Reply(a[0], a[2], "no account"); break;
 			case "LoadInterstitialAd": Reply(a[1], a[3], "no fill"); break;
 			case "QueryGooglePlusFriends": Reply(a[0], a[1], ""); break;

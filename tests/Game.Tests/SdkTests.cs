@@ -317,6 +317,7 @@ namespace Game.Tests
 		[Fact]
 		public void ANewerVersionIsSuggestedAndAnOldOneIsSentToTheStoreAndQuits()
 		{
+			Application.platform = RuntimePlatform.Android;
 			server.LatestVersion = DevicePlugin.VersionCode + 1;
 			ZendeNexGamble.Login(client, client.gameObject, "OnResult");
 			Assert.Equal(Msg("TEXT_SUGGEST_UPDATE"), Popup());
@@ -329,7 +330,7 @@ namespace Game.Tests
 			Assert.Equal(Msg("TEXT_ERROR_OLD_VERSION"), Popup());
 			client.Answer(0);
 			Assert.True(Application.quitRequested);
-			Assert.Equal(ZendeNex.GetAppURL(null), Application.openedUrls.Last());
+			Assert.Equal("market://details?id=com.zendenexgame.texaspokerbeta", Application.openedUrls.Last());
 			Assert.Empty(client.results);
 			Assert.Empty(errors);
 		}
