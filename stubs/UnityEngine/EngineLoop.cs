@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's frame loop: EngineLoop.Tick(deltaTime) runs one frame
-// (Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame Destroy and level
-// loads). The host program and the tests drive the game through it, so Time is deterministic.
+// (Start, FixedUpdate, trigger messages, Update, Invoke, coroutines, LateUpdate, end-of-frame
+// Destroy and level loads). The host program and the tests drive the game through it, so Time is
+// deterministic.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,7 +49,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) go.DestroyNow();
 			objects.Clear(); destroyQueue.Clear(); delayedDestroy.Clear(); endOfFrame.Clear();
 			pendingLevel = null; SceneLoader = null; BeforeFrame = null;
-			Time.Reset(); Input.Reset(); Application.Reset();
+			Time.Reset(); Input.Reset(); Application.Reset(); Triggers.Reset();
 		}
 
 		/// <summary>Runs as many frames of the given length as fit in the given time.</summary>
@@ -67,6 +68,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in scripts)
 				if (Live(mb) && !mb.started) { mb.started = true; Guard(() => mb.CallMessage("Start")); }
 			foreach (MonoBehaviour mb in scripts) if (Live(mb) && mb.started) Guard(() => mb.CallMessage("FixedUpdate"));
+			Triggers.Step();
 			foreach (MonoBehaviour mb in scripts) if (Live(mb) && mb.started) Guard(() => mb.CallMessage("Update"));
 			foreach (GameObject go in AllObjects())
 				if (go.activeInHierarchy)
