@@ -25,11 +25,11 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			List<Collider> all = new List<Collider>();
-			List<Rigidbody> bodies = new List<Rigidbody>();
 			foreach (GameObject go in EngineLoop.AllObjects())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Collider col && col.enabled && !col.destroyed) { all.Add(col); bodies.Add(col.GetComponentInParent<Rigidbody>()); }
+				foreach (Component c in go.components)
+					if (c is Collider col && col.enabled && !col.destroyed && go.activeInHierarchy) all.Add(col);
+			if (touching.Count == 0 && !all.Exists(c => c.isTrigger)) return;
+			List<Rigidbody> bodies = all.ConvertAll(c => c.GetComponentInParent<Rigidbody>());
 			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
