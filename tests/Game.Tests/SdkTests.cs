@@ -349,6 +349,7 @@ namespace Game.Tests
 		[Fact]
 		public void ANewerVersionIsSuggestedAndAnOldOneIsSentToTheStoreAndQuits()
 		{
+			Application.platform = RuntimePlatform.Android;
 			server.LatestVersion = DevicePlugin.VersionCode + 1;
 			ZendeNexGamble.Login(client, client.gameObject, "OnResult");
 			Assert.Equal(Msg("TEXT_SUGGEST_UPDATE"), Popup());
@@ -361,7 +362,7 @@ namespace Game.Tests
 			Assert.Equal(Msg("TEXT_ERROR_OLD_VERSION"), Popup());
 			client.Answer(0);
 			Assert.True(Application.quitRequested);
-			Assert.Equal(ZendeNex.GetAppURL(null), Application.openedUrls.Last());
+			Assert.Equal("market://details?id=com.zendenexgame.texaspokerbeta", Application.openedUrls.Last());
 			Assert.Empty(client.results);
 			Assert.Empty(errors);
 		}
@@ -414,6 +415,23 @@ namespace Game.Tests
 			Assert.Equal(Msg("TEXT_ERROR_NO_NETWORK"), Popup());
 			ZendeNex.DEV_HAS_NETWORK = true;
 			client.Answer(0);
+			Assert.Equal(true, Reply());
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void AnUnverifiedPurchaseQuitsTheGameWithoutACallbackAndAVerifiedOneReportsTrue()
+		{
+			Login();
+			ZendeNexGamble.VerifyPurchase("{\"orderId\":\"made-up\"}", "not-a-signature", client, client.gameObject, "OnResult");
+			Wait(() => Application.quitRequested);
+			Assert.Equal("purchase_complete_1", ZendeNex.GetServerErrorCode());
+			Assert.Null(client.popup);
+			EngineLoop.Tick(0.02f);
+			Assert.Empty(client.results);
+
+			server.PurchasesVerified = true;
+			ZendeNexGamble.VerifyPurchase("{\"orderId\":\"GPA.1\"}", "signature", client, client.gameObject, "OnResult");
 			Assert.Equal(true, Reply());
 			Assert.Empty(errors);
 		}
