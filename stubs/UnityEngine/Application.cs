@@ -288,10 +288,51 @@ namespace UnityEngine
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
+	/// <summary>A value over time, straight between its two keys and held beyond them.</summary>
+	public class AnimationCurve
+	{
+		float timeStart, valueStart, timeEnd, valueEnd;
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve { timeStart = timeStart, valueStart = valueStart, timeEnd = timeEnd, valueEnd = valueEnd };
+		}
+		public float Evaluate(float time)
+		{
+			if (time <= timeStart) return valueStart;
+			if (time >= timeEnd) return valueEnd;
+			return valueStart + (valueEnd - valueStart) * (time - timeStart) / (timeEnd - timeStart);
+		}
+	}
+
+	/// <summary>A clip: its length and the curves a scene gave it (a transform's localScale.x/y/z,
+	/// a GameObject's m_IsActive), each on the object at its path under the animated object.</summary>
 	public partial class AnimationClip : Object
 	{
+		readonly List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>> curves = new List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>>();
 		public float length { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add(new KeyValuePair<string, KeyValuePair<string, AnimationCurve>>(relativePath, new KeyValuePair<string, AnimationCurve>(propertyName, curve)));
+		}
+		// Sets each curve's value at the time on its object.
+		internal void Sample(Transform root, float time)
+		{
+			foreach (var c in curves)
+			{
+				Transform t = c.Key == "" ? root : root.Find(c.Key);
+				if (t == null) continue;
+				float v = c.Value.Value.Evaluate(time);
+				Vector3 s = t.localScale;
+				switch (c.Value.Key)
+				{
+				case "m_IsActive": t.gameObject.SetActive(v > 0.5f); break;
+				case "localScale.x": t.localScale = new Vector3(v, s.y, s.z); break;
+				case "localScale.y": t.localScale = new Vector3(s.x, v, s.z); break;
+				case "localScale.z": t.localScale = new Vector3(s.x, s.y, v); break;
+				}
+			}
+		}
 	}
 
 	public partial class AnimationState
@@ -306,7 +347,8 @@ namespace UnityEngine
 		public float normalizedTime { get { return length > 0 ? time / length : 1f; } set { time = value * length; } }
 	}
 
-	/// <summary>Legacy animation: plays named clips over time (IsPlaying, Play, Stop); nothing moves.</summary>
+	/// <summary>Legacy animation: plays named clips over time (IsPlaying, Play, Stop), setting their
+	/// curves' values as they play; a clip that ends sets its last values.</summary>
 	[ClonedFields]
 	public partial class Animation : Behaviour, System.Collections.IEnumerable
 	{
@@ -350,6 +392,7 @@ namespace UnityEngine
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+				s.clip.Sample(transform, Math.Min(s.time, s.length));
 				if (s.time >= s.length && mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever) s.enabled = false;
 			}
 		}
