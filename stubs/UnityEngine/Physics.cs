@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics queries as far as a tap needs them: Ray, RaycastHit, Bounds,
 // Collider, BoxCollider, SphereCollider and Physics.Raycast, which tests a ray
-// against the world boxes (bounds) of the enabled colliders of active objects. No simulation.
+// against the world boxes (bounds) of the enabled colliders of active objects (a box of zero size
+// is not hit). No simulation.
 using System;
 
 namespace UnityEngine
@@ -60,7 +61,8 @@ namespace UnityEngine
 		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
 		{
 			hit = new RaycastHit();
-			if (!bounds.IntersectRay(ray, out float d) || d > maxDistance) return false;
+			Bounds box = bounds;
+			if (box.size == Vector3.zero || !box.IntersectRay(ray, out float d) || d > maxDistance) return false;
 			hit = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
 			return true;
 		}
