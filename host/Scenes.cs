@@ -276,9 +276,10 @@ public static class Scenes
 	static GameObject MakeCamera(string name, List<GameObject> roots, float depth)
 	{
 		GameObject go = Root(name, roots);
+		// Unity's default size, 5 (±8.9 by ±5 at 16:9): the widest page, the frames' five cards at
+		// -6…6, is in view.
 		Camera cam = go.AddComponent<Camera>();
 		cam.orthographic = true;
-		cam.orthographicSize = 3.2f;
 		cam.depth = depth;
 		go.transform.position = new Vector3(0f, 0f, -10f);
 		return go;
@@ -291,6 +292,9 @@ public static class Scenes
 		m.menu_Obj = Node(t, "Menu_Obj");
 		m.menu_Anim = AddAnim(m.gameObject, "Menu_Button_In", "Menu_Button_Out", "Menu_Idle", "Menu_Mask_In", "Menu_Mask_Out");
 		m.menu_Anim["Menu_Idle"].wrapMode = WrapMode.Loop;
+		// The button row leaves with the menu and comes back with it.
+		Shows(m.menu_Anim, "Menu_Button_Out", "Menu_Obj/Buttons", false);
+		Shows(m.menu_Anim, "Menu_Button_In", "Menu_Obj/Buttons", true);
 		m.currency_Transform = Node(m.menu_Obj.transform, "Currency_Anchor").transform;
 		m.personal_Transform = Node(m.menu_Obj.transform, "Personal_Anchor").transform;
 		m.buttons_Transform = Node(m.menu_Obj.transform, "Buttons").transform;
@@ -307,7 +311,7 @@ public static class Scenes
 		// The menu's buttons (the touch handling goes by these names); the first one shows
 		// btn_setting in the menu and btn_home on the other screens.
 		m.button_Sprite = Button(t, "btn_Setting").GetComponent<tk2dSprite>();
-		m.button_Sprite.transform.localPosition = new Vector3(-5f, 2.7f, 0f);
+		m.button_Sprite.transform.localPosition = new Vector3(-5f, 2.7f, -8f);	// over the table too
 		Row(m.buttons_Transform, 0.6f, "btn_Play", "btn_Quest", "btn_Daily", "btn_Purchase", "btn_Chest", "btn_Friend", "btn_Leaderboards", "btn_Titles", "btn_Personal");
 		m.questRewards = Badge(m.buttons_Transform.Find("btn_Quest"));
 		m.chestRewards = Badge(m.buttons_Transform.Find("btn_Chest"));
@@ -334,6 +338,7 @@ public static class Scenes
 		for (int i = 0; i < 7; i++)
 		{
 			Transform day = Node(m.signIn_Obj.transform, (i + 1).ToString()).transform;
+			day.localPosition = new Vector3(-4.5f + 1.5f * i, 0f, 0f);
 			AddAnim(day.gameObject, "SignIn_Open");
 			Node(day, "Main", typeof(tk2dSprite));
 			Transform on = Button(day, "btn_On").transform;
@@ -348,6 +353,10 @@ public static class Scenes
 			Node(day, "Number_Off", typeof(tk2dSprite));
 			m.signIn_Transforms[i] = day;
 		}
+		// After the sign-in a tap anywhere returns (shown by the code).
+		m.touch_Obj.transform.SetParent(m.signIn_Obj.transform, false);
+		m.touch_Obj.transform.localPosition = new Vector3(0f, 0f, -0.5f);
+		m.touch_Obj.AddComponent<BoxCollider>().size = new Vector3(18f, 10f, 0.2f);
 	}
 
 	static void QuestAchievement(QuestAchievementManager m)
@@ -358,6 +367,9 @@ public static class Scenes
 		m.quest_Icon = Badge(main.Find("btn_Daily"));
 		m.achievement_Icon = Badge(main.Find("btn_Achievement"));
 		m.signIn_Icon = Badge(main.Find("btn_SignIn"));
+		main.gameObject.SetActive(false);
+		Shows(m.questAchievement_Anim, "MainQuest_In", "Main", true);
+		foreach (Transform anchor in new[] { m.dailyQuest_Anchor, m.achievement_Anchor }) anchor.SetParent(m.questAchievement_Obj.transform, false);
 		m.iconSprite.name = "Icon";
 		m.resolution_Transforms = new[] { m.questAchievement_Obj.transform, m.iconSprite.transform };
 	}
@@ -367,11 +379,17 @@ public static class Scenes
 		AddAnim(m.daily_Anim.gameObject, "Main_Daily_In", "Main_Daily_Out", "Rules_In", "Rules_Out", "Daily_In", "Daily_Out");
 		Transform main = Node(m.daily_Anim.transform, "Main").transform;
 		Row(main, 1.5f, "btn_All", "btn_Coin", "btn_Diamond");
+		main.gameObject.SetActive(false);
+		Shows(m.daily_Anim, "Main_Daily_In", "Main", true);
 		m.iconSprite.name = "Icon";
 		m.resolution_Transforms = new[] { m.daily_Obj.transform, m.iconSprite.transform };
 		m.coin_Transforms = TextCards(m.coin_Anchor, "Coin_", 4);
 		m.diamond_Transforms = TextCards(m.diamond_Anchor, "Diamond_", 4);
-		foreach (Transform anchor in new[] { m.all_Anchor, m.coin_Anchor, m.diamond_Anchor }) anchor.gameObject.SetActive(false);	// shown by page
+		foreach (Transform anchor in new[] { m.all_Anchor, m.coin_Anchor, m.diamond_Anchor })
+		{
+			anchor.SetParent(m.daily_Obj.transform, false);
+			anchor.gameObject.SetActive(false);	// shown by page
+		}
 	}
 
 	// Cards with a title and a content text, named <prefix>1…, 5 units apart.
@@ -391,20 +409,26 @@ public static class Scenes
 
 	static void Leaderboards(LeaderboardsManager m)
 	{
-		AddAnim(m.leaderboards_Anim.gameObject, "Leaderboards_In", "Leaderboards_Out", "LeaderboardInfo_In", "LeaderboardInfo_Out");
-		List<Transform> tabs = new List<Transform>();
-		foreach (string name in new[] { "btn_Coin", "btn_Diamond", "btn_Played", "btn_Won", "btn_Title", "btn_Village" })
+		// The screen's animation is on its parent, which keeps the opponent panel once
+		// Initialization has moved the panel there.
+		GameObject ui = new GameObject("Leaderboards_UI");
+		m.transform.SetParent(ui.transform, false);
+		Object.DestroyImmediate(m.leaderboards_Anim.gameObject);
+		m.leaderboards_Anim = AddAnim(ui, "Leaderboards_In", "Leaderboards_Out", "LeaderboardInfo_In", "LeaderboardInfo_Out");
+		Grows(m.leaderboards_Anim, "LeaderboardInfo_In", "Panel/opponentInfo");
+		m.leaderboards_Transforms = Row(m.leaderboards_Obj.transform, 2.5f, "btn_Coin", "btn_Diamond", "btn_Played", "btn_Won", "btn_Title", "btn_Village");
+		foreach (Transform tab in m.leaderboards_Transforms)
 		{
-			Transform tab = Button(m.leaderboards_Obj.transform, name).transform;
+			tab.localPosition += new Vector3(0f, 0f, -0.2f);	// in front of the rows
 			Text(tab, "On").gameObject.tag = "On";
 			Text(tab, "Off").gameObject.tag = "Off";
-			tabs.Add(tab);
 		}
-		m.leaderboards_Transforms = tabs.ToArray();
+		m.rankList_Transform.SetParent(m.leaderboards_Obj.transform, false);
 		foreach (string name in new[] { "Name", "Rank", "Value" }) Text(m.selfTexts, name);
 		// The opponent panel sits two levels down; Initialization moves its container beside the screen.
 		m.opponentInfo.SetParent(Node(m.leaderboards_Obj.transform, "Info/Panel").transform, false);
-		Button(m.opponentInfo, "btn_Close");
+		m.opponentInfo.localPosition = new Vector3(0f, 0f, -0.5f);
+		Button(m.opponentInfo, "btn_Close").transform.localPosition = new Vector3(4.5f, 2f, 0f);
 		Profile(m.opponentSprite);
 		Text(m.transform, "Coin_Text");
 		Text(m.transform, "Record_Text");
@@ -416,6 +440,11 @@ public static class Scenes
 		AddAnim(m.title_Anim.gameObject, "MainUpgrade_In", "MainUpgrade_Out", "CoinUpgrade_In", "CoinUpgrade_Out", "Titles_In", "Titles_In_NotFirstTime", "Titles_Out");
 		AddAnim(m.upgrade_Anim.gameObject, "Upgrade");
 		Button(m.transform, "arrow_Transform").transform.localPosition = new Vector3(2.5f, -1.8f, 0f);
+		m.arrow_Transform.SetParent(m.title_Obj.transform, false);
+		// The titles' list is the page of Titles_In, hidden on the other pages.
+		m.title_Anim.transform.SetParent(m.title_Obj.transform, false);
+		m.title_Anchor.SetParent(m.title_Anim.transform, false);
+		foreach (string clip in new[] { "Titles_In", "Titles_In_NotFirstTime" }) Shows(m.title_Anim, clip, "title_Anchor", true);
 		AddAnim(m.arrow_Transform.gameObject, "Arrow_Active")["Arrow_Active"].wrapMode = WrapMode.Loop;
 		m.iconSprite.name = "Icon";
 		m.resolution_Transforms = new[] { m.title_Obj.transform, m.iconSprite.transform };
@@ -442,17 +471,18 @@ public static class Scenes
 	static void Level(LevelManager m)
 	{
 		AddAnim(m.level_Anim.gameObject, "Level_In", "Level_In_NotFirstTime", "Level_Out");
+		m.level_Anchor.SetParent(m.level_Obj.transform, false);
 		m.level_Transforms = new Transform[10];
 		for (int i = 0; i < 10; i++)
 		{
 			Transform row = Node(m.level_Anchor, "Level_" + (i + 1)).transform;
-			row.localPosition = new Vector3(5.4f * i, 0f, 0f);
+			row.localPosition = new Vector3(5.4f * (i - 1), 0f, 0f);	// the best level in the middle
 			Text(row, "Texts/Price");
 			Node(row, "Texts/Price/Icon", typeof(tk2dSprite));
 			Text(row, "Texts/Condition");
 			Node(row, "Best", typeof(tk2dSprite));
 			Button(row, "btn_Level");
-			Node(row, "Lock", typeof(tk2dSprite));
+			Node(row, "Lock", typeof(tk2dSprite)).SetActive(i >= 4);	// levels 5 to 10 locked until bought
 			if (i == 0) Node(row, "img_newbie_", typeof(tk2dSprite));
 			m.level_Transforms[i] = row;
 		}
@@ -468,6 +498,11 @@ public static class Scenes
 		m.avatarFrame_Anchor.SetParent(Node(m.purchase_Obj.transform, "AvatarFrames").transform, false);
 		m.resolution_Transforms = new[] { m.purchase_Obj.transform, m.main_Anchor, m.iconSprite.transform, m.discount_Obj.transform };
 		m.main_Transforms = Row(m.main_Anchor, 2.5f, "btn_Diamond", "btn_Coin", "btn_Other", "btn_AvatarFrame", "btn_VIP");
+		// The page tabs come in and go out with the shop.
+		m.main_Anchor.SetParent(m.purchase_Anim.transform, false);
+		m.main_Anchor.gameObject.SetActive(false);
+		foreach (string clip in new[] { "Main_Purchase_In", "Purchase_In" }) Shows(m.purchase_Anim, clip, "main_Anchor", true);
+		foreach (string clip in new[] { "Main_Purchase_Out", "Purchase_Out" }) Shows(m.purchase_Anim, clip, "main_Anchor", false);
 		m.diamond_Transforms = new Transform[6];
 		for (int i = 0; i < 5; i++)
 		{
@@ -483,24 +518,36 @@ public static class Scenes
 		m.diamond_Transforms[5] = Node(m.diamond_Anchor, "Invite", typeof(tk2dSprite)).transform;
 		Text(m.diamond_Transforms[5], "Title");
 		Text(m.diamond_Transforms[5], "Content");
+		// Coin packs: their price in diamonds and the coins they give, as the cards show them.
+		string[] prices = { "10", "50", "100", "300", "500" }, coins = { "20,000", "110,000", "240,000", "780,000", "1,400,000" };
 		m.coin_Transforms = new Transform[5];
 		for (int i = 0; i < 5; i++)
 		{
 			m.coin_Transforms[i] = Node(m.coin_Anchor, "Coin_" + (i + 1), typeof(tk2dSprite)).transform;
+			m.coin_Transforms[i].localPosition = new Vector3(-5f + 5f * i, -1f, 0f);
 			Node(m.coin_Transforms[i], "Icon_Coin", typeof(tk2dSprite));
+			Label(m.coin_Transforms[i], "Price", prices[i]);
+			Label(m.coin_Transforms[i], "Coin", coins[i]);
 			Button(m.coin_Transforms[i], "btn_Buy");
 		}
-		string[] items = { "ExpDouble_1", "ExpDouble_7", "CommisionFree_7", "CommisionFree_30", "RemoveAds" };
+		// Items, all in view (the page does not scroll); those bought with diamonds show their price.
+		string[] items = { "ExpDouble_1", "ExpDouble_7", "CommisionFree_7", "CommisionFree_30", "RemoveAds" }, itemPrices = { "20", "100", "100", "300", null };
 		m.other_Transforms = new Transform[items.Length];
 		for (int i = 0; i < items.Length; i++)
 		{
 			m.other_Transforms[i] = Node(m.other_Anchor, items[i], typeof(tk2dSprite)).transform;
+			m.other_Transforms[i].localPosition = new Vector3(-7f + 3.5f * i, -1f, 0f);
 			Text(m.other_Transforms[i], "Title");
 			Text(m.other_Transforms[i], "Day");
+			if (itemPrices[i] != null) Label(m.other_Transforms[i], "Price", itemPrices[i]);
 			Button(m.other_Transforms[i], "btn_Buy");
 		}
 		for (int i = 0; i < 4; i++) Node(m.pageTransform, (i + 1).ToString(), typeof(tk2dSprite));
-		foreach (Transform anchor in new[] { m.diamond_Anchor, m.coin_Anchor, m.other_Anchor }) anchor.gameObject.SetActive(false);	// shown by page
+		foreach (Transform anchor in new[] { m.diamond_Anchor, m.coin_Anchor, m.other_Anchor })
+		{
+			anchor.SetParent(m.purchase_Obj.transform, false);
+			anchor.gameObject.SetActive(false);	// shown by page
+		}
 	}
 
 	static void Chest(ChestManager m)
@@ -513,6 +560,13 @@ public static class Scenes
 		}
 		foreach (Transform open in new[] { m.open_Transform, m.vip_Open_Transform })
 			AddAnim(open.gameObject, "Chest_Sparkle")["Chest_Sparkle"].wrapMode = WrapMode.Loop;
+		// The normal chest on the left, the VIP one on the right, each opening where it stands.
+		Transform[] chests = { m.close_Transform, m.open_Transform, m.vip_Close_Transform, m.vip_Open_Transform };
+		for (int i = 0; i < chests.Length; i++)
+		{
+			chests[i].SetParent(m.chest_Obj.transform, false);
+			chests[i].localPosition = new Vector3(i < 2 ? -2.5f : 2.5f, 0f, 0f);
+		}
 		m.vip_CounterText.name = "CounterText_VIP";
 		m.vipCheck_Transforms = new[] { m.vip_Close_Transform, m.vip_CounterText.transform };
 	}
@@ -520,6 +574,7 @@ public static class Scenes
 	static void Setting(SettingManager m)
 	{
 		AddAnim(m.setting_Anim.gameObject, "Setting_In", "Setting_Out");
+		m.setting_Obj.transform.localPosition = new Vector3(0f, 0f, -8f);	// over the table
 		m.buttons_Transform.SetParent(m.setting_Obj.transform, false);	// the panel's buttons
 		Row(m.buttons_Transform, 0f, "btn_Music", "btn_Effect", "btn_Speed", "btn_History", "btn_Home", "btn_Support", "btn_ZH_TW", "btn_EN_US");
 		Node(m.buttons_Transform, "btn_ZH_TW/Setting_ZH_TW_", typeof(tk2dSprite));
@@ -542,7 +597,16 @@ public static class Scenes
 		Button(m.transform, m.btn_Confirm_Sprite.name);
 		Node(m.btn_Confirm_Sprite.transform, "Submit_", typeof(tk2dSprite));
 		Button(m.transform, m.inputCollider.name);
-		Button(m.opponentInfo, "btn_Close");
+		// The code's field and its buttons on the left, the friends' list on the right, the
+		// friend's panel in front of the list.
+		Component[] parts = { m.inputCollider, m.btn_Confirm_Sprite, m.btn_Retrieve_Sprite, m.btn_RetrieveExtra_Sprite, m.friendList_Transform, m.opponentInfo };
+		Vector3[] places = { new Vector3(-4f, 1.2f, 0f), new Vector3(-2.5f, 1.2f, 0f), new Vector3(-2.5f, -0.5f, 0f), new Vector3(-2.5f, -2f, 0f), new Vector3(4f, 0f, 0f), new Vector3(0f, 0f, -0.5f) };
+		for (int i = 0; i < parts.Length; i++)
+		{
+			parts[i].transform.SetParent(m.friend_Obj.transform, false);
+			parts[i].transform.localPosition = places[i];
+		}
+		Button(m.opponentInfo, "btn_Close").transform.localPosition = new Vector3(6.5f, 3.5f, 0f);
 		Profile(m.friendSprite);
 		m.resolution_Transforms = new[] { m.friend_Obj.transform };
 	}
@@ -553,7 +617,8 @@ public static class Scenes
 		Button(m.rename_Obj.transform, "btn_RenameConfirm");
 		m.btn_Confirm.transform.SetParent(m.rename_Obj.transform.Find("btn_RenameConfirm"), false);
 		m.btn_Confirm.name = "Confirm_";
-		Button(m.rename_Obj.transform, "btn_RenameInput");
+		Button(m.rename_Obj.transform, "btn_RenameInput").transform.localPosition = new Vector3(0f, 0.5f, 0f);
+		m.rename_Obj.transform.Find("btn_RenameConfirm").localPosition = new Vector3(0f, -1.5f, 0f);
 	}
 
 	static void PersonalInfo(PersonalInfoManager m)
@@ -579,18 +644,21 @@ public static class Scenes
 		}
 		m.avatarButton_Sprite.name = "btn_Avatar_";
 		Button(m.transform, m.avatarButton_Sprite.name);
+		m.avatarButton_Sprite.transform.SetParent(m.personalInfo_Obj.transform, false);
+		m.avatarButton_Sprite.transform.localPosition = new Vector3(-4f, 1f, 0f);
 		Button(m.personalInfo_Obj.transform, "btn_Rename").transform.localPosition = new Vector3(0f, -2.5f, 0f);
 	}
 
 	static PopUpMessage PopUp(List<GameObject> roots)
 	{
 		GameObject root = Root("PopUp", roots);
-		root.transform.position = new Vector3(0f, 0f, -1f);	// in front of the screens
+		root.transform.position = new Vector3(0f, 0f, -9f);	// in front of the screens and the table's settings
 		Node(root.transform, "Mask", typeof(tk2dSprite));
 		PopUpMessage p = Node(root.transform, "PopUpMessage").AddComponent<PopUpMessage>();
 		p.popUpMessage_Obj = Node(p.transform, "Window");
 		p.popUpMessage_Obj.SetActive(false);
 		p.popUpMessage_Anim = AddAnim(p.gameObject, "PopUpMessage_In");
+		Grows(p.popUpMessage_Anim, "PopUpMessage_In", "Window");
 		p.popUpMessage_Text = Text(p.popUpMessage_Obj.transform, "Message");
 		p.btn_Yes_Obj = Button(p.popUpMessage_Obj.transform, "btn_pop_Yes");
 		p.btn_No_Obj = Button(p.popUpMessage_Obj.transform, "btn_pop_No");
@@ -737,6 +805,13 @@ public static class Scenes
 		return go.GetComponent<TextMesh>();
 	}
 
+	/// <summary>A text showing its words (and its outline the same).</summary>
+	static void Label(Transform parent, string path, string words)
+	{
+		TextMesh text = Text(parent, path);
+		text.text = text.transform.Find("Outline").GetComponent<TextMesh>().text = words;
+	}
+
 	/// <summary>A button: a sprite with a collider to tap.</summary>
 	static GameObject Button(Transform parent, string path)
 	{
@@ -764,6 +839,21 @@ public static class Scenes
 		a.playAutomatically = false;
 		foreach (string c in clips) a.AddClip(new AnimationClip { name = c, length = 0.3f }, c);
 		return a;
+	}
+
+	/// <summary>The clip's pose: the object at the path under the animated object shown (or hidden)
+	/// while it plays and after.</summary>
+	static void Shows(Animation a, string clip, string path, bool shown)
+	{
+		float v = shown ? 1f : 0f;
+		a.GetClip(clip).SetCurve(path, typeof(GameObject), "m_IsActive", AnimationCurve.Linear(0f, v, a[clip].length, v));
+	}
+
+	/// <summary>The clip's pose: the object at the path grows from scale 0 to 1.</summary>
+	static void Grows(Animation a, string clip, string path)
+	{
+		foreach (string axis in new[] { "x", "y", "z" })
+			a.GetClip(clip).SetCurve(path, typeof(Transform), "localScale." + axis, AnimationCurve.Linear(0f, 0f, a[clip].length, 1f));
 	}
 
 	static Material Mat(string name) { return new Material(Shader.Find("Unlit/Transparent")) { name = name }; }

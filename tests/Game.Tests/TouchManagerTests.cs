@@ -41,23 +41,30 @@ namespace Game.Tests
 		{
 			System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 			Scenes.Init();
-			ZendeNex.DEV_HAS_NETWORK = false;
+			// A phone without network: the device plug-in answers the menu's lobby message.
+			Application.platform = RuntimePlatform.Android;
+			Application.internetReachability = NetworkReachability.NotReachable;
 			GameManager.language_Type = "EN_US";
 			GameManager.isSettingActive = GameManager.isQuering = false;
 			GameManager.gambleBehavior = null;
 			gm = Scenes.Main();
 			cam = gm.mainCamera.GetComponent<Camera>();
 			// The save is loaded; the boot goes on from the player's name to the menu, which then
-			// waits for the lobby's message (none here).
+			// waits for the lobby's message.
 			GameManager.currentScene = CurrentScene.Init;
 			GameManager.sceneState = State.GettingName;
 			Until(() => GameManager.currentScene == CurrentScene.Menu && GameManager.sceneState == State.WaitingForCallBack);
 		}
 
-		// No lobby message today: the menu goes on to take taps.
+		public override void Dispose()
+		{
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			base.Dispose();
+		}
+
+		// The device plug-in has no lobby message: the menu goes on to take taps.
 		void MenuReady()
 		{
-			gm.SendMessage("OnMessageCallBack", new string[0]);
 			Until(() => GameManager.sceneState == State.Listening);
 		}
 
@@ -67,11 +74,24 @@ namespace Game.Tests
 			Assert.True(done(), "stuck at " + GameManager.currentScene + " / " + GameManager.sceneState);
 		}
 
-		void Open(CurrentScene screen)
+		// A tap on a button of the screen shown once it listens; then the screen or popup it opens.
+		void Press(Transform button)
 		{
-			GameManager.currentScene = screen;
-			GameManager.sceneState = State.Initialization;
 			Until(() => GameManager.sceneState == State.Listening);
+			Tap(button);
+			Until(() => GameManager.sceneState == State.Listening || PopUp.popUpMessage_Obj.activeSelf);
+		}
+
+		Transform MenuButton(string name) { return gm.menuManager.buttons_Transform.Find(name); }
+
+		// The quests' daily page: through the sign-in check, which has no network to ask.
+		void DailyQuests()
+		{
+			Press(MenuButton("btn_Quest"));
+			Assert.Equal(CurrentScene.SignIn, GameManager.currentScene);
+			Answer(PopUp.btn_No_Obj);
+			Press(gm.questAchievementManager.questAchievement_Anim.transform.Find("Main/btn_Daily"));
+			Assert.Equal(Page.Daily, gm.questAchievementManager.page);
 		}
 
 		// A press and a release of the mouse on the button.
@@ -84,12 +104,11 @@ namespace Game.Tests
 			EngineLoop.Tick(0.05f);
 		}
 
+		// A tap on the popup's button once its window has come in.
 		void Answer(GameObject button)
 		{
 			Assert.True(PopUp.popUpMessage_Obj.activeSelf);
-			// The end pose of the window's In clip (Transition leaves it at scale 0; the scene's
-			// clips here are blank).
-			PopUp.popUpMessage_Obj.transform.localScale = Vector3.one;
+			Until(() => !PopUp.IsPlaying());
 			Tap(button.transform);
 		}
 
@@ -153,8 +172,8 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingATitleTakesItsPriceAndIsRefusedWithoutTheCoins()
 		{
-			GameManager.currentUpgradePage = Page.Titles;
-			Open(CurrentScene.Titles);
+			Press(MenuButton("btn_Titles"));
+			Press(gm.titlesManager.title_Obj.transform.Find("btn_Titles"));
 			Tap(gm.titlesManager.title_Transforms[1].Find("btn_TitleUpgrade").Find("btn_Purchase"));
 			Assert.Equal("Buy this title for 10,000 coins?", Shown);
 			Answer(PopUp.btn_Yes_Obj);
@@ -175,8 +194,7 @@ namespace Game.Tests
 		public void AQuestClaimGrantsItsRewardOnce()
 		{
 			GameManager.gameSave.Daily_Played = 10;	// quest 1's first level
-			GameManager.currentPage = Page.Daily;
-			Open(CurrentScene.Quest);
+			DailyQuests();
 			Transform claim = gm.questAchievementManager.dailyQuest_Transforms[0].Find("btn_GetReward");
 			Assert.Equal(1, GameManager.rewardCounts);
 
@@ -195,9 +213,8 @@ namespace Game.Tests
 		[Fact]
 		public void ADiamondPackAnsweredUnpaidGrantsNothing()
 		{
-			GameManager.currentPurchasePage = Page.Diamond;
-			Open(CurrentScene.Purchase);
-			Application.platform = RuntimePlatform.Android;
+			Press(MenuButton("btn_Purchase"));
+			Press(gm.purchaseManager.main_Anchor.Find("btn_Diamond"));
 			Tap(gm.purchaseManager.diamond_Transforms[0].Find("btn_Buy"));
 			Until(() => PopUp.popUpMessage_Obj.activeSelf);
 			Assert.Equal("The purchase was cancelled.", Shown);
@@ -207,10 +224,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACoinPackIsExchangedForTheDiamondsItsCardShows()
+		{
+			GameManager.gameSave.Diamond = 10;
+			Press(MenuButton("btn_Purchase"));
+			Press(gm.purchaseManager.main_Anchor.Find("btn_Coin"));
+			Tap(gm.purchaseManager.coin_Transforms[0].Find("btn_Buy"));
+			Assert.Equal("Exchange 10 diamonds for 20,000 coins?", Shown);
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal("You received 20,000 coins!", Shown);
+			Assert.Equal(0, (int)GameManager.gameSave.Diamond);
+			Assert.Equal(50000L, (long)GameManager.gameSave.Currency);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void ADragMovesTheScreensScrollTarget()
 		{
-			GameManager.currentPage = Page.Daily;
-			Open(CurrentScene.Quest);
+			DailyQuests();
 			Vector3 from = cam.WorldToScreenPoint(new Vector3(1f, -2f, 0f)), to = from - new Vector3(150f, 0f, 0f);
 			float moved = cam.ScreenToWorldPoint(to).x - cam.ScreenToWorldPoint(from).x;
 
@@ -228,9 +259,8 @@ namespace Game.Tests
 		public void ATableIsUnlockedForItsDiamondsAndPlayedAtItsCoinLevel()
 		{
 			GameManager.gameSave.Currency = 60000000;
-			Open(CurrentScene.Level);
-			gm.levelManager.goal = -21.6f;	// table 5 in the middle
-			Until(() => Mathf.Abs(gm.levelManager.level_Anchor.position.x + 21.6f) < 0.01f);
+			Press(MenuButton("btn_Play"));
+			Until(() => Mathf.Abs(gm.levelManager.level_Anchor.position.x - gm.levelManager.goal) < 0.01f);	// table 4 in the middle
 			Transform table5 = gm.levelManager.level_Transforms[4].Find("btn_Level");
 
 			Tap(table5);
@@ -259,8 +289,8 @@ namespace Game.Tests
 		[Fact]
 		public void CoinsAreExchangedForTheNextLevelOnlyFromABillion()
 		{
-			GameManager.currentUpgradePage = Page.CoinUpgrade;
-			Open(CurrentScene.Titles);
+			Press(MenuButton("btn_Titles"));
+			Press(gm.titlesManager.title_Obj.transform.Find("btn_CoinUpgrade"));
 			Tap(gm.titlesManager.arrow_Transform);
 			Assert.Equal("You need at least 1,000,000,000 coins to exchange.", Shown);
 			Answer(PopUp.btn_No_Obj);
@@ -279,8 +309,8 @@ namespace Game.Tests
 		[Fact]
 		public void AnAvatarFrameIsBoughtForItsDiamondsThenWorn()
 		{
-			GameManager.currentPurchasePage = Page.AvatarFrame;
-			Open(CurrentScene.Purchase);
+			Press(MenuButton("btn_Purchase"));
+			Press(gm.purchaseManager.main_Anchor.Find("btn_AvatarFrame"));
 			Transform frame = gm.purchaseManager.avatarFrame_Anchor.Find("S2"), buy = frame.Find("btn_purchase_buyframe");
 			Tap(buy);
 			Assert.Equal("Buy this avatar frame for 100 diamonds?", Shown);
@@ -318,7 +348,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheLobbysMessageAndTheQuitPopupAreAnswered()
 		{
-			gm.SendMessage("OnMessageCallBack", new[] { "Welcome back!", "Go", "Later", "notice" });
+			// The device plug-in's lobby notice, through the SDK (ahead of the stand-in's empty one).
+			GameObject.Find("ZendeNexRunTime").SendMessage("onGetLobbyPopupMessage", "Welcome back!<sp>Go<sp>Later<sp>notice");
 			Answer(PopUp.btn_No_Obj);
 			Until(() => GameManager.sceneState == State.Listening);	// the menu goes on
 
