@@ -203,7 +203,9 @@ namespace TexasHoldEmPoker
 						currentBet = bigBlinds;
 						lastBetPlayerIndex = bigBlindsIndex;
 					}
-					currentPlayerIndex = getNextPlayer (bigBlindsIndex, false);
+					// With no seat left to act after the blinds, the hand runs out to the showdown
+					// from ROUND_START as when the players are all-in.
+					currentPlayerIndex = getBetableCount () > 0 ? getNextPlayer (bigBlindsIndex, false) : bigBlindsIndex;
 
 					if (gamePot == null) {
 						gamePot = new Pot (sensitiveData);
@@ -859,8 +861,8 @@ namespace TexasHoldEmPoker
 			if (stopInLastBet && current == lastBetPlayerIndex) {
 				return current;
 			}
-			// The search recurses past empty, out, broke, all-in and folded seats. If every seat
-			// is skipped and stopInLastBet is false, the recursion never stops.
+			// The search recurses past empty, out, broke, all-in and folded seats. With
+			// stopInLastBet false it is called only while some seat can still bet.
 			if (playersArray [current] == null
 			    || playersArray [current].state != Player.STATE_PLAY
 			    || playersArray [current].gameMoney <= 0

@@ -231,6 +231,18 @@ namespace Game.Tests
 			Assert.Same(t.players[1], winners[1].Single());
 		}
 
+		[Fact]
+		public void BlindsThatPutBothSeatsAllInRunTheHandOutToTheShowdown()
+		{
+			// Heads-up at blinds 50/100: the small blind (seat 0, 40 chips) and the big blind (seat 1,
+			// 70 chips) are both all-in, so no seat is left to act. Main pot 80, side pot 30.
+			Table t = new Table { top = Cards("As Ah Ks Kh 2c 7d 9h 3s 8c") }
+				.Sit(1, new long[] { 40, 70 }, Script(), Script()).Play(1);
+
+			Assert.Equal(5, t.core.getBoardCardCount());
+			Assert.Equal(new long[] { 80, 30 }, t.players.Select(p => p.gameMoney));
+		}
+
 		/// <summary>Seat 0 holds quad sevens (7c 4d on 7s 7h 7d 2c 3h), which no unseen card can
 		/// beat; the others check or call. At the river, with nothing bet, its PlayerAI answers 40
 		/// times.</summary>
