@@ -115,8 +115,8 @@ public class GTouch : MonoBehaviour
 	/// </summary>
 	protected Camera[] getCameras()
 	{
-		Camera[] cameras = System.Array.FindAll(Camera.allCameras, c => (c.cullingMask & (1 << gameObject.layer)) != 0);
-		System.Array.Sort(cameras, (a, b) => b.depth.CompareTo(a.depth));
+		Camera[] cameras = System.Array.FindAll(Camera.allCameras, delegate(Camera c) { return (c.cullingMask & (1 << gameObject.layer)) != 0; });
+		System.Array.Sort(cameras, delegate(Camera a, Camera b) { return b.depth.CompareTo(a.depth); });
 		return cameras;
 	}
 }

@@ -1,7 +1,6 @@
-using System.Collections.Generic;
+using System.Collections;
 using System.Globalization;
 using UnityEngine;
-using LitJson;
 using DecisionType = TexasHoldEmPoker.Player.DecisionType;
 
 /// <summary>
@@ -19,7 +18,7 @@ public class GameSystem
 	// A duration multiplier: 2.0 slow, 1.0 normal, 0.3 fast.
 	public float gameSpeed = 1.0f;
 
-	private Dictionary<string, Dictionary<string, string>> texts;
+	private Hashtable texts;
 
 	public static GameSystem Sys()
 	{
@@ -27,7 +26,7 @@ public class GameSystem
 		{
 			system = new GameSystem();
 			TextAsset data = (TextAsset)Resources.Load(TEXT_PATH);
-			system.texts = JsonMapper.ToObject<Dictionary<string, Dictionary<string, string>>>(data.text);
+			system.texts = (Hashtable)JSON.JsonDecode(data.text);
 		}
 		return system;
 	}
@@ -37,11 +36,10 @@ public class GameSystem
 	/// </summary>
 	public static string GetText(string key)
 	{
-		Dictionary<string, string> item;
-		string text;
-		if (Sys().texts.TryGetValue(key, out item) && item.TryGetValue(Sys().language, out text))
+		Hashtable item = (Hashtable)Sys().texts[key];
+		if (item != null && item[Sys().language] != null)
 		{
-			return text;
+			return (string)item[Sys().language];
 		}
 		return key;
 	}

@@ -477,47 +477,80 @@ public class TouchManager : MonoBehaviour {
 		GameSave save = GameManager.gameSave;
 		long exp = 0;
 		int level = 0;
-		Action<int> claimed = null;
+		// The card's quest (1-9) or achievement (101-121).
+		int quest = (daily ? 0 : 100) + int.Parse(card.name);
 
-		switch ((daily ? 0 : 100) + int.Parse(card.name)) {
-		case 1: exp = save.Daily_Played; level = save.Daily_Played_Level; claimed = v => save.Daily_Played_Level = v; break;
-		case 2: exp = save.Daily_Win; level = save.Daily_Win_Level; claimed = v => save.Daily_Win_Level = v; break;
-		case 3: exp = save.Daily_Lost; level = save.Daily_Lost_Level; claimed = v => save.Daily_Lost_Level = v; break;
-		case 4: exp = save.Daily_Add; level = save.Daily_Add_Level; claimed = v => save.Daily_Add_Level = v; break;
-		case 5: exp = save.Daily_Coin; level = save.Daily_Coin_Level; claimed = v => save.Daily_Coin_Level = v; break;
-		case 6: exp = save.Daily_Diamond; level = save.Daily_Diamond_Level; claimed = v => save.Daily_Diamond_Level = v; break;
-		case 7: exp = save.Daily_SuccessfulInvite; level = save.Daily_SuccessfulInvite_Level; claimed = v => save.Daily_SuccessfulInvite_Level = v; break;
-		case 8: exp = save.Daily_RequestInvite; level = save.Daily_RequestInvite_Level; claimed = v => save.Daily_RequestInvite_Level = v; break;
-		case 9: exp = save.Daily_Share; level = save.Daily_Share_Level; claimed = v => save.Daily_Share_Level = v; break;
-		case 101: exp = save.Achievement_Played; level = save.Achievement_Played_Level; claimed = v => save.Achievement_Played_Level = v; break;
-		case 102: exp = save.Achievement_Win; level = save.Achievement_Win_Level; claimed = v => save.Achievement_Win_Level = v; break;
-		case 103: exp = save.Achievement_Lost; level = save.Achievement_Lost_Level; claimed = v => save.Achievement_Lost_Level = v; break;
-		case 104: exp = save.Achievement_Add; level = save.Achievement_Add_Level; claimed = v => save.Achievement_Add_Level = v; break;
-		case 105: exp = save.Achievement_Coin; level = save.Achievement_Coin_Level; claimed = v => save.Achievement_Coin_Level = v; break;
-		case 106: exp = save.Achievement_Diamond; level = save.Achievement_Diamond_Level; claimed = v => save.Achievement_Diamond_Level = v; break;
-		case 107: exp = save.Achievement_SuccessfulInvite; level = save.Achievement_SuccessfulInvite_Level; claimed = v => save.Achievement_SuccessfulInvite_Level = v; break;
-		case 108: exp = save.Achievement_RequestInvite; level = save.Achievement_RequestInvite_Level; claimed = v => save.Achievement_RequestInvite_Level = v; break;
-		case 109: exp = save.Achievement_Share; level = save.Achievement_Share_Level; claimed = v => save.Achievement_Share_Level = v; break;
-		case 110: exp = save.Achievement_Pair; level = save.Achievement_Pair_Level; claimed = v => save.Achievement_Pair_Level = v; break;
-		case 111: exp = save.Achievement_TwoPair; level = save.Achievement_TwoPair_Level; claimed = v => save.Achievement_TwoPair_Level = v; break;
-		case 112: exp = save.Achievement_ThreeOfAKind; level = save.Achievement_ThreeOfAKind_Level; claimed = v => save.Achievement_ThreeOfAKind_Level = v; break;
-		case 113: exp = save.Achievement_Straight; level = save.Achievement_Straight_Level; claimed = v => save.Achievement_Straight_Level = v; break;
-		case 114: exp = save.Achievement_FullHouse; level = save.Achievement_FullHouse_Level; claimed = v => save.Achievement_FullHouse_Level = v; break;
-		case 115: exp = save.Achievement_Flush; level = save.Achievement_Flush_Level; claimed = v => save.Achievement_Flush_Level = v; break;
-		case 116: exp = save.Achievement_FourOfAKind; level = save.Achievement_FourOfAKind_Level; claimed = v => save.Achievement_FourOfAKind_Level = v; break;
-		case 117: exp = save.Achievement_StraightFlush; level = save.Achievement_StraightFlush_Level; claimed = v => save.Achievement_StraightFlush_Level = v; break;
-		case 118: exp = save.Achievement_RoyalStraightFlush; level = save.Achievement_RoyalStraightFlush_Level; claimed = v => save.Achievement_RoyalStraightFlush_Level = v; break;
-		case 119: exp = save.Achievement_KnockOuts; level = save.Achievement_KnockOuts_Level; claimed = v => save.Achievement_KnockOuts_Level = v; break;
-		case 120: exp = save.Achievement_AllIn; level = save.Achievement_AllIn_Level; claimed = v => save.Achievement_AllIn_Level = v; break;
-		case 121: exp = save.Achievement_Folded; level = save.Achievement_Folded_Level; claimed = v => save.Achievement_Folded_Level = v; break;
+		switch (quest) {
+		case 1: exp = save.Daily_Played; level = save.Daily_Played_Level; break;
+		case 2: exp = save.Daily_Win; level = save.Daily_Win_Level; break;
+		case 3: exp = save.Daily_Lost; level = save.Daily_Lost_Level; break;
+		case 4: exp = save.Daily_Add; level = save.Daily_Add_Level; break;
+		case 5: exp = save.Daily_Coin; level = save.Daily_Coin_Level; break;
+		case 6: exp = save.Daily_Diamond; level = save.Daily_Diamond_Level; break;
+		case 7: exp = save.Daily_SuccessfulInvite; level = save.Daily_SuccessfulInvite_Level; break;
+		case 8: exp = save.Daily_RequestInvite; level = save.Daily_RequestInvite_Level; break;
+		case 9: exp = save.Daily_Share; level = save.Daily_Share_Level; break;
+		case 101: exp = save.Achievement_Played; level = save.Achievement_Played_Level; break;
+		case 102: exp = save.Achievement_Win; level = save.Achievement_Win_Level; break;
+		case 103: exp = save.Achievement_Lost; level = save.Achievement_Lost_Level; break;
+		case 104: exp = save.Achievement_Add; level = save.Achievement_Add_Level; break;
+		case 105: exp = save.Achievement_Coin; level = save.Achievement_Coin_Level; break;
+		case 106: exp = save.Achievement_Diamond; level = save.Achievement_Diamond_Level; break;
+		case 107: exp = save.Achievement_SuccessfulInvite; level = save.Achievement_SuccessfulInvite_Level; break;
+		case 108: exp = save.Achievement_RequestInvite; level = save.Achievement_RequestInvite_Level; break;
+		case 109: exp = save.Achievement_Share; level = save.Achievement_Share_Level; break;
+		case 110: exp = save.Achievement_Pair; level = save.Achievement_Pair_Level; break;
+		case 111: exp = save.Achievement_TwoPair; level = save.Achievement_TwoPair_Level; break;
+		case 112: exp = save.Achievement_ThreeOfAKind; level = save.Achievement_ThreeOfAKind_Level; break;
+		case 113: exp = save.Achievement_Straight; level = save.Achievement_Straight_Level; break;
+		case 114: exp = save.Achievement_FullHouse; level = save.Achievement_FullHouse_Level; break;
+		case 115: exp = save.Achievement_Flush; level = save.Achievement_Flush_Level; break;
+		case 116: exp = save.Achievement_FourOfAKind; level = save.Achievement_FourOfAKind_Level; break;
+		case 117: exp = save.Achievement_StraightFlush; level = save.Achievement_StraightFlush_Level; break;
+		case 118: exp = save.Achievement_RoyalStraightFlush; level = save.Achievement_RoyalStraightFlush_Level; break;
+		case 119: exp = save.Achievement_KnockOuts; level = save.Achievement_KnockOuts_Level; break;
+		case 120: exp = save.Achievement_AllIn; level = save.Achievement_AllIn_Level; break;
+		case 121: exp = save.Achievement_Folded; level = save.Achievement_Folded_Level; break;
+		default: return;
 		}
 
 		// Quests have 4 levels (500, 1000, 2000 coins, then 2 diamonds), achievements 10 (diamonds).
 		string table = daily ? GameManager.QUEST : GameManager.ACHIEVEMENT;
-		if (claimed == null || level >= (daily ? 4 : 10) || exp < long.Parse(GameManager.TextString(table, table + "_" + card.name, "Level_" + (level + 1)))) {
+		if (level >= (daily ? 4 : 10) || exp < long.Parse(GameManager.TextString(table, table + "_" + card.name, "Level_" + (level + 1)))) {
 			return;
 		}
-		claimed(level + 1);
+		switch (quest) {
+		case 1: save.Daily_Played_Level = level + 1; break;
+		case 2: save.Daily_Win_Level = level + 1; break;
+		case 3: save.Daily_Lost_Level = level + 1; break;
+		case 4: save.Daily_Add_Level = level + 1; break;
+		case 5: save.Daily_Coin_Level = level + 1; break;
+		case 6: save.Daily_Diamond_Level = level + 1; break;
+		case 7: save.Daily_SuccessfulInvite_Level = level + 1; break;
+		case 8: save.Daily_RequestInvite_Level = level + 1; break;
+		case 9: save.Daily_Share_Level = level + 1; break;
+		case 101: save.Achievement_Played_Level = level + 1; break;
+		case 102: save.Achievement_Win_Level = level + 1; break;
+		case 103: save.Achievement_Lost_Level = level + 1; break;
+		case 104: save.Achievement_Add_Level = level + 1; break;
+		case 105: save.Achievement_Coin_Level = level + 1; break;
+		case 106: save.Achievement_Diamond_Level = level + 1; break;
+		case 107: save.Achievement_SuccessfulInvite_Level = level + 1; break;
+		case 108: save.Achievement_RequestInvite_Level = level + 1; break;
+		case 109: save.Achievement_Share_Level = level + 1; break;
+		case 110: save.Achievement_Pair_Level = level + 1; break;
+		case 111: save.Achievement_TwoPair_Level = level + 1; break;
+		case 112: save.Achievement_ThreeOfAKind_Level = level + 1; break;
+		case 113: save.Achievement_Straight_Level = level + 1; break;
+		case 114: save.Achievement_FullHouse_Level = level + 1; break;
+		case 115: save.Achievement_Flush_Level = level + 1; break;
+		case 116: save.Achievement_FourOfAKind_Level = level + 1; break;
+		case 117: save.Achievement_StraightFlush_Level = level + 1; break;
+		case 118: save.Achievement_RoyalStraightFlush_Level = level + 1; break;
+		case 119: save.Achievement_KnockOuts_Level = level + 1; break;
+		case 120: save.Achievement_AllIn_Level = level + 1; break;
+		case 121: save.Achievement_Folded_Level = level + 1; break;
+		}
 		long reward = daily ? new long[]{500, 1000, 2000, 2}[level] : new long[]{1, 2, 3, 4, 5, 15, 25, 50, 75, 100}[level];
 		GameManager.popUp_Manager.rewards = reward;
 		if (daily && level < 3) {

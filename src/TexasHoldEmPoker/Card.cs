@@ -443,7 +443,7 @@ namespace TexasHoldEmPoker
                 // When that ace and a 2 are both present it is placed in front to make A,2,3,4,5,
                 // and count starts at 2. With a 6 present the 2 starts 2 to 6 instead, which beats
                 // the wheel.
-                if (cards[cards.Length - 1].number == NUM_A && cards[i].number == NUM_2 && !cards.Any(c => c.number == NUM_6))
+                if (cards[cards.Length - 1].number == NUM_A && cards[i].number == NUM_2 && !cards.Any(delegate(Card c) { return c.number == NUM_6; }))
                 {
                     cardList[0] = cards[cards.Length - 1];
                     cardList[1] = cards[i];
@@ -590,7 +590,7 @@ namespace TexasHoldEmPoker
                 Card[] cardList = new Card[5];
                 int aceNumberIndexOfSameFlower = -1;
 
-                if (cards[i].number == NUM_2 && !cards.Any(c => c.number == NUM_6 && c.flower == cards[i].flower))
+                if (cards[i].number == NUM_2 && !cards.Any(delegate(Card c) { return c.number == NUM_6 && c.flower == cards[i].flower; }))
                 {
                     // This searches for an ace of the same suit as this 2, needed for the A to 5
                     // wheel. Only positions at least four past i are searched, since the 3, 4 and

@@ -538,8 +538,10 @@ namespace TexasHoldEmPoker
 								long average = counting / potPlayers.Length;
 								long potAverage = counting / potWinners.Count;
 								long odd = counting % potWinners.Count;
-								Func<Player, int> seat = p => (Array.IndexOf (playersArray, p) + playersArray.Length - gameDealer - 1) % playersArray.Length;
-								potWinners.Sort ((a, b) => seat (a) - seat (b));
+								potWinners.Sort (delegate (Player a, Player b) {
+									return (Array.IndexOf (playersArray, a) + playersArray.Length - gameDealer - 1) % playersArray.Length
+									       - (Array.IndexOf (playersArray, b) + playersArray.Length - gameDealer - 1) % playersArray.Length;
+								});
 								counting = 0;
 								for (int m = 0; m < potWinners.Count; m++) {
 									long money = potAverage + (m < odd ? 1 : 0);
@@ -560,7 +562,11 @@ namespace TexasHoldEmPoker
 									cachePotWinners.Add (new Player[0]);
 								}
 								List<Player> merged = new List<Player> (cachePotWinners [potIndex]);
-								merged.AddRange (potWinners.FindAll (p => !merged.Contains (p)));
+								for (int m = 0; m < potWinners.Count; m++) {
+									if (!merged.Contains (potWinners [m])) {
+										merged.Add (potWinners [m]);
+									}
+								}
 								cachePotWinners [potIndex] = merged.ToArray ();
 							}
 						}
