@@ -112,11 +112,11 @@ public class RenameManager : MonoBehaviour
 	}
 	
 	void RenameFailed(int errorCode){
-		// Code -1000 means the same name; the confirm collider is not re-enabled on that path.
+		rename_Obj.transform.FindChild("btn_RenameConfirm").GetComponent<BoxCollider>().enabled = true;
+		// Code -1000 means the same name.
 		if(errorCode == -1000){
 			GameManager.popUp_Manager.Initialization(GameManager.TextString("Message", "TEXT_ERROR_SAMENAME", GameManager.language_Type), new string[] {"Submit"}, 3);
 		}else{
-			rename_Obj.transform.FindChild("btn_RenameConfirm").GetComponent<BoxCollider>().enabled = true;
 			GameManager.popUp_Manager.Initialization(GameManager.TextString("Message", "TEXT_ERROR_NAMECHANGEFAILED", GameManager.language_Type), new string[] {"Submit"}, 3);
 		}
 	}

@@ -215,6 +215,34 @@ namespace Game.Tests
 			Assert.Empty(errors);
 		}
 
+		[Fact]
+		public void ANameTakenOnTheServerLeavesTheRenameConfirmOn()
+		{
+			Boot();
+			Call((string)Call("", "action", "user_register")["token"], "action", "user_set_name", "name", "Bob");
+			Open(CurrentScene.Rename);
+			// The input's and the confirm's taps (TouchManager.Rename), which today's scene does not
+			// let through to them: the keyboard opened, the name typed, the free change asked.
+			gm.renameManager.keyboard = TouchScreenKeyboard.Open(string.Empty);
+			TouchScreenKeyboard.Type("Bob");
+			EngineLoop.Tick(1f / 30f);
+			GameManager.popUp_Manager.Initialization(GameManager.TextString(GameManager.MESSAGE, GameManager.TEXT_NOTICE_FREENAMECHANGE, "EN_US"), new[] { "No", "Yes" }, 1);
+			EngineLoop.Tick(1f / 30f);
+			Camera cam = gm.mainCamera.GetComponent<Camera>();
+			Vector3 yes = cam.WorldToScreenPoint(gm.popUpMessageManager.btn_Yes_Obj.transform.position);
+			Input.SetMouse(yes, true);
+			EngineLoop.Tick(1f / 30f);
+			Input.SetMouse(yes, false);
+			EngineLoop.Tick(1f / 30f);
+			Transform confirm = gm.renameManager.rename_Obj.transform.Find("btn_RenameConfirm");
+			Assert.False(confirm.GetComponent<BoxCollider>().enabled);	// while the server is asked
+
+			Until(() => gm.popUpMessageManager.popUpMessage_Obj.activeSelf && gm.popUpMessageManager.popUpMessage_Type == 3);
+			Assert.True(confirm.GetComponent<BoxCollider>().enabled);
+			Assert.NotEqual("Bob", save.PlayerName);
+			Assert.Empty(errors);
+		}
+
 		Hashtable Call(string token, params string[] fields)
 		{
 			var f = new System.Collections.Generic.Dictionary<string, string> { { "token", token } };
