@@ -628,8 +628,10 @@ public class TouchManager : MonoBehaviour {
 			Tell(!coins && !diamonds ? GameManager.TEXT_ERROR_COIN_DIAMOND : (!coins ? GameManager.TEXT_ERROR_COIN : GameManager.TEXT_ERROR_DIAMOND));
 			return;
 		}
-		GameManager.CoinUpdate(-coin, false);
-		GameManager.DiamondUpdate(-diamond, false);
+		// Spent as RenameManager spends: the quests' coin and diamond counters count only gains.
+		GameManager.gameSave.Currency -= coin;
+		GameManager.gameSave.Diamond -= diamond;
+		GameManager.menu_Manager.UpdateCurrency(true, true);
 		GameManager.gameSave.CurrentTitle++;
 		GameManager.titles_Manager.Reset();
 		GameManager.menu_Manager.UpdateText();
@@ -677,7 +679,8 @@ public class TouchManager : MonoBehaviour {
 			Tell(GameManager.TEXT_ERROR_DIAMOND);
 			return;
 		}
-		GameManager.DiamondUpdate(-diamond, false);
+		GameManager.gameSave.Diamond -= diamond;
+		GameManager.menu_Manager.UpdateCurrency(false, true);
 		switch (level) {
 		case 5: GameManager.gameSave.Level_5_Unlocked = true; break;
 		case 6: GameManager.gameSave.Level_6_Unlocked = true; break;
@@ -872,7 +875,8 @@ public class TouchManager : MonoBehaviour {
 				Tell(GameManager.TEXT_ERROR_DIAMOND);
 				break;
 			}
-			GameManager.DiamondUpdate(-(int)price, false);
+			save.Diamond -= (int)price;
+			GameManager.menu_Manager.UpdateCurrency(false, true);
 			GameManager.CoinUpdate(amount, true);
 			GameManager.popUp_Manager.rewards = amount;
 			Tell(GameManager.TEXT_NOTICE_REWARD_COIN);
@@ -882,7 +886,8 @@ public class TouchManager : MonoBehaviour {
 				Tell(GameManager.TEXT_ERROR_DIAMOND);
 				break;
 			}
-			GameManager.DiamondUpdate(-(int)price, false);
+			save.Diamond -= (int)price;
+			GameManager.menu_Manager.UpdateCurrency(false, true);
 			// The days run on from the end of the time still left.
 			long end = Math.Max(GameManager.GetTimestamp(DateTime.Now), pending.StartsWith("ExpDouble_") ? save.expDoubleTime : save.removeCommision) + long.Parse(pending.Substring(pending.IndexOf('_') + 1)) * 86400;
 			if (pending.StartsWith("ExpDouble_")) {
@@ -906,7 +911,8 @@ public class TouchManager : MonoBehaviour {
 					Tell(GameManager.TEXT_ERROR_DIAMOND);
 					break;
 				}
-				GameManager.DiamondUpdate(-(int)frame.price, false);
+				save.Diamond -= (int)frame.price;
+				GameManager.menu_Manager.UpdateCurrency(false, true);
 			}
 			else {
 				if (save.CurrentTitleLevel < frame.level) {
@@ -916,7 +922,8 @@ public class TouchManager : MonoBehaviour {
 					Tell(GameManager.TEXT_ERROR_COIN);
 					break;
 				}
-				GameManager.CoinUpdate(-frame.price, false);
+				save.Currency -= frame.price;
+				GameManager.menu_Manager.UpdateCurrency(true, false);
 			}
 			frame.unlocked = true;
 			if (!save.avatarList.Contains(frame.id)) {

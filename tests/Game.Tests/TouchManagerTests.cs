@@ -172,6 +172,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SpendingCoinsAndDiamondsCountsTowardNoQuest()
+		{
+			GameSave save = GameManager.gameSave;
+			long[] counters = { save.Daily_Coin, save.Achievement_Coin, save.Daily_Diamond, save.Achievement_Diamond };
+			GameManager.currentUpgradePage = Page.Titles;
+			Open(CurrentScene.Titles);
+			Tap(gm.titlesManager.title_Transforms[1].Find("btn_TitleUpgrade").Find("btn_Purchase"));
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.Equal(2, (int)save.CurrentTitle);
+			Assert.Equal("20,000", gm.menuManager.currencyText.text);
+
+			save.Diamond = 150;
+			Open(CurrentScene.Level);
+			gm.levelManager.goal = -21.6f;	// table 5 in the middle
+			Until(() => Mathf.Abs(gm.levelManager.level_Anchor.position.x + 21.6f) < 0.01f);
+			Tap(gm.levelManager.level_Transforms[4].Find("btn_Level"));
+			Answer(PopUp.btn_Yes_Obj);
+			Assert.True(save.Level_5_Unlocked);
+			Assert.Equal("50", gm.menuManager.diamondText.text);
+			// The "Coin Winner" and diamond quests and achievements count what is won, not spent.
+			Assert.Equal(counters, new long[] { save.Daily_Coin, save.Achievement_Coin, save.Daily_Diamond, save.Achievement_Diamond });
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void AQuestClaimGrantsItsRewardOnce()
 		{
 			GameManager.gameSave.Daily_Played = 10;	// quest 1's first level
