@@ -289,7 +289,8 @@ public class TouchManager : MonoBehaviour {
 			switch (name) {
 			case "btn_Daily": GameManager.currentPage = Page.Daily; Go(CurrentScene.Quest); break;
 			case "btn_Achievement": GameManager.currentPage = Page.Achievement; Go(CurrentScene.Quest); break;
-			case "btn_SignIn": Go(CurrentScene.SignIn); break;
+			// Opened from this page, not through the menu's check, which would go on to the quests.
+			case "btn_SignIn": GameManager.signIn_Manager.isFromMenu = false; Go(CurrentScene.SignIn); break;
 			case "btn_GetReward": Claim(tapped.parent); break;
 			}
 			break;

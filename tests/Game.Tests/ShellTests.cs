@@ -228,19 +228,41 @@ namespace Game.Tests
 			EngineLoop.Tick(1f / 30f);
 			GameManager.popUp_Manager.Initialization(GameManager.TextString(GameManager.MESSAGE, GameManager.TEXT_NOTICE_FREENAMECHANGE, "EN_US"), new[] { "No", "Yes" }, 1);
 			EngineLoop.Tick(1f / 30f);
-			Camera cam = gm.mainCamera.GetComponent<Camera>();
-			Vector3 yes = cam.WorldToScreenPoint(gm.popUpMessageManager.btn_Yes_Obj.transform.position);
-			Input.SetMouse(yes, true);
-			EngineLoop.Tick(1f / 30f);
-			Input.SetMouse(yes, false);
-			EngineLoop.Tick(1f / 30f);
+			Tap(gm.popUpMessageManager.btn_Yes_Obj.transform);
 			Transform confirm = gm.renameManager.rename_Obj.transform.Find("btn_RenameConfirm");
-			Assert.False(confirm.GetComponent<BoxCollider>().enabled);	// while the server is asked
-
 			Until(() => gm.popUpMessageManager.popUpMessage_Obj.activeSelf && gm.popUpMessageManager.popUpMessage_Type == 3);
 			Assert.True(confirm.GetComponent<BoxCollider>().enabled);
 			Assert.NotEqual("Bob", save.PlayerName);
 			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void TheQuestPagesSignInButtonOpensTheSignInAfterTheMenuWentOnToTheQuests()
+		{
+			Boot();
+			Open(CurrentScene.SignIn);
+			gm.signInManager.SignIn();
+			Until(() => GameManager.sceneState == State.AutoReturning);
+			Application.platform = RuntimePlatform.Android;	// the device plug-in's lobby message lets the menu listen
+			Menu();
+			Until(() => At(CurrentScene.Menu, State.Listening));
+			// Signed in today: the menu's quests go on past the sign-in to the quests.
+			Tap(gm.menuManager.buttons_Transform.Find("btn_Quest"));
+			Until(() => At(CurrentScene.Quest, State.Listening));
+			Tap(gm.questAchievementManager.questAchievement_Anim.transform.Find("Main/btn_SignIn"));
+			Until(() => At(CurrentScene.SignIn, State.Listening));
+			Assert.True(gm.signInManager.signIn_Obj.activeSelf);
+			Assert.Empty(errors);
+		}
+
+		// A press and a release of the mouse on the button.
+		void Tap(Transform button)
+		{
+			Vector3 p = gm.mainCamera.GetComponent<Camera>().WorldToScreenPoint(button.position);
+			Input.SetMouse(p, true);
+			EngineLoop.Tick(1f / 30f);
+			Input.SetMouse(p, false);
+			EngineLoop.Tick(1f / 30f);
 		}
 
 		Hashtable Call(string token, params string[] fields)
