@@ -203,7 +203,9 @@ namespace TexasHoldEmPoker
 						currentBet = bigBlinds;
 						lastBetPlayerIndex = bigBlindsIndex;
 					}
-					currentPlayerIndex = getNextPlayer (bigBlindsIndex, false);
+					// With no seat left to act after the blinds, the hand runs out to the showdown
+					// from ROUND_START as when the players are all-in.
+					currentPlayerIndex = getBetableCount () > 0 ? getNextPlayer (bigBlindsIndex, false) : bigBlindsIndex;
 
 					if (gamePot == null) {
 						gamePot = new Pot (sensitiveData);
@@ -536,8 +538,10 @@ namespace TexasHoldEmPoker
 								long average = counting / potPlayers.Length;
 								long potAverage = counting / potWinners.Count;
 								long odd = counting % potWinners.Count;
-								Func<Player, int> seat = p => (Array.IndexOf (playersArray, p) + playersArray.Length - gameDealer - 1) % playersArray.Length;
-								potWinners.Sort ((a, b) => seat (a) - seat (b));
+								potWinners.Sort (delegate (Player a, Player b) {
+									return (Array.IndexOf (playersArray, a) + playersArray.Length - gameDealer - 1) % playersArray.Length
+									       - (Array.IndexOf (playersArray, b) + playersArray.Length - gameDealer - 1) % playersArray.Length;
+								});
 								counting = 0;
 								for (int m = 0; m < potWinners.Count; m++) {
 									long money = potAverage + (m < odd ? 1 : 0);
@@ -558,7 +562,11 @@ namespace TexasHoldEmPoker
 									cachePotWinners.Add (new Player[0]);
 								}
 								List<Player> merged = new List<Player> (cachePotWinners [potIndex]);
-								merged.AddRange (potWinners.FindAll (p => !merged.Contains (p)));
+								for (int m = 0; m < potWinners.Count; m++) {
+									if (!merged.Contains (potWinners [m])) {
+										merged.Add (potWinners [m]);
+									}
+								}
 								cachePotWinners [potIndex] = merged.ToArray ();
 							}
 						}
@@ -859,8 +867,8 @@ namespace TexasHoldEmPoker
 			if (stopInLastBet && current == lastBetPlayerIndex) {
 				return current;
 			}
-			// The search recurses past empty, out, broke, all-in and folded seats. If every seat
-			// is skipped and stopInLastBet is false, the recursion never stops.
+			// The search recurses past empty, out, broke, all-in and folded seats. With
+			// stopInLastBet false it is called only while some seat can still bet.
 			if (playersArray [current] == null
 			    || playersArray [current].state != Player.STATE_PLAY
 			    || playersArray [current].gameMoney <= 0

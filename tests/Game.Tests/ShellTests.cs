@@ -232,6 +232,56 @@ namespace Game.Tests
 			Assert.Empty(errors);
 		}
 
+		[Fact]
+		public void ANameTakenOnTheServerLeavesTheRenameConfirmOn()
+		{
+			Boot();
+			Call((string)Call("", "action", "user_register")["token"], "action", "user_set_name", "name", "Bob");
+			Open(CurrentScene.Rename);
+			// The input's and the confirm's taps (TouchManager.Rename), which today's scene does not
+			// let through to them: the keyboard opened, the name typed, the free change asked.
+			gm.renameManager.keyboard = TouchScreenKeyboard.Open(string.Empty);
+			TouchScreenKeyboard.Type("Bob");
+			EngineLoop.Tick(1f / 30f);
+			GameManager.popUp_Manager.Initialization(GameManager.TextString(GameManager.MESSAGE, GameManager.TEXT_NOTICE_FREENAMECHANGE, "EN_US"), new[] { "No", "Yes" }, 1);
+			EngineLoop.Tick(1f / 30f);
+			Tap(gm.popUpMessageManager.btn_Yes_Obj.transform);
+			Transform confirm = gm.renameManager.rename_Obj.transform.Find("btn_RenameConfirm");
+			Until(() => gm.popUpMessageManager.popUpMessage_Obj.activeSelf && gm.popUpMessageManager.popUpMessage_Type == 3);
+			Assert.True(confirm.GetComponent<BoxCollider>().enabled);
+			Assert.NotEqual("Bob", save.PlayerName);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void TheQuestPagesSignInButtonOpensTheSignInAfterTheMenuWentOnToTheQuests()
+		{
+			Boot();
+			Open(CurrentScene.SignIn);
+			gm.signInManager.SignIn();
+			Until(() => GameManager.sceneState == State.AutoReturning);
+			Application.platform = RuntimePlatform.Android;	// the device plug-in's lobby message lets the menu listen
+			Menu();
+			Until(() => At(CurrentScene.Menu, State.Listening));
+			// Signed in today: the menu's quests go on past the sign-in to the quests.
+			Tap(gm.menuManager.buttons_Transform.Find("btn_Quest"));
+			Until(() => At(CurrentScene.Quest, State.Listening));
+			Tap(gm.questAchievementManager.questAchievement_Anim.transform.Find("Main/btn_SignIn"));
+			Until(() => At(CurrentScene.SignIn, State.Listening));
+			Assert.True(gm.signInManager.signIn_Obj.activeSelf);
+			Assert.Empty(errors);
+		}
+
+		// A press and a release of the mouse on the button.
+		void Tap(Transform button)
+		{
+			Vector3 p = gm.mainCamera.GetComponent<Camera>().WorldToScreenPoint(button.position);
+			Input.SetMouse(p, true);
+			EngineLoop.Tick(1f / 30f);
+			Input.SetMouse(p, false);
+			EngineLoop.Tick(1f / 30f);
+		}
+
 		Hashtable Call(string token, params string[] fields)
 		{
 			var f = new System.Collections.Generic.Dictionary<string, string> { { "token", token } };
