@@ -277,6 +277,7 @@ namespace Game.Tests
 			PopUpMessage popUp = GameManager.popUp_Manager;
 			Tap(settings.Find("btn_Home"), menu);
 			Assert.Equal("Play another game at this table?", popUp.popUpMessage_Text.text.Replace("\n", " "));
+			Until(() => !popUp.IsPlaying());
 			Tap(popUp.btn_Yes_Obj.transform, menu);
 			Assert.False(GameManager.isSettingActive);
 			EngineLoop.Run(0.5f, Dt);
@@ -311,9 +312,8 @@ namespace Game.Tests
 			// Enough coins for a higher table: the session ends on a popup; its Yes returns to the lobby.
 			GameManager.SetCurrency(6000000);
 			onShare = () => { };
-			Until(() => GameManager.popUp_Manager.popUpMessage_Obj.activeSelf);
-			GameManager.ClosePopUpMessage();
-			GameManager.gambleBehavior.PopUpButtonPressed(1);
+			Until(() => popUp.popUpMessage_Obj.activeSelf && !popUp.IsPlaying());
+			Tap(popUp.btn_Yes_Obj.transform, menu);
 			EngineLoop.Run(2f, Dt);
 			Assert.True(g == null);
 			Assert.Equal(CurrentScene.Menu, GameManager.currentScene);

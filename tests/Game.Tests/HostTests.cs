@@ -49,6 +49,11 @@ namespace Game.Tests
 		public void TypedLinesTakeTheMenuIntoTheTitlesThroughAPopupAndBack()
 		{
 			server.Start();
+			// The statics a process start sets.
+			GameManager.currentScene = CurrentScene.Init;
+			GameManager.sceneState = State.Initialization;
+			GameManager.hasPlayed = GameManager.isSettingActive = GameManager.isQuering = false;
+			GameManager.signInDay = -1;
 			Application.platform = RuntimePlatform.Android;
 			Scenes.ServerUrl = server.Url + "app/v1/";
 			EngineLoop.SceneLoader = Scenes.Load;
@@ -58,15 +63,17 @@ namespace Game.Tests
 
 			typed.lines.Add("tap btn_Titles");
 			Until(() => At(CurrentScene.Titles));
-			typed.lines.Add("tap btn_CoinUpgrade");
-			Until(() => At(CurrentScene.Titles) && GameManager.titles_Manager.upgradePage == Page.CoinUpgrade);
-			typed.lines.Add("tap arrow_Transform");
-			Until(() => shown.ToString().Contains("host: popup"));
+			typed.lines.Add("tap btn_Titles");
+			Until(() => At(CurrentScene.Titles) && GameManager.titles_Manager.upgradePage == Page.Titles);
+			typed.lines.Add("tap btn_Purchase");
+			PopUpMessage popUp = GameManager.game_Manager.popUpMessageManager;
+			Until(() => shown.ToString().Contains("host: popup") && !popUp.IsPlaying());
 			typed.lines.Add("tap btn_pop_No");
 			typed.lines.Add("tap btn_Setting");
 			Until(() => At(CurrentScene.Menu));
-			Assert.Contains("host: popup \"You need at least 1,000,000,000 coins to exchange.\" [btn_pop_No: OK]", shown.ToString());
-			Assert.False(GameManager.game_Manager.popUpMessageManager.popUpMessage_Obj.activeSelf);
+			Assert.Contains("host: popup \"Buy this title for 10,000 coins?\" [btn_pop_No: No] [btn_pop_Yes: Yes]", shown.ToString());
+			Assert.Equal(1, (int)GameManager.gameSave.CurrentTitle);
+			Assert.False(popUp.popUpMessage_Obj.activeSelf);
 			Assert.Empty(errors);
 		}
 	}

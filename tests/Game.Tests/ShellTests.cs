@@ -238,15 +238,13 @@ namespace Game.Tests
 			Boot();
 			Call((string)Call("", "action", "user_register")["token"], "action", "user_set_name", "name", "Bob");
 			Open(CurrentScene.Rename);
-			// The input's and the confirm's taps (TouchManager.Rename), which today's scene does not
-			// let through to them: the keyboard opened, the name typed, the free change asked.
-			gm.renameManager.keyboard = TouchScreenKeyboard.Open(string.Empty);
+			Transform confirm = gm.renameManager.rename_Obj.transform.Find("btn_RenameConfirm");
+			Tap(gm.renameManager.rename_Obj.transform.Find("btn_RenameInput"));
 			TouchScreenKeyboard.Type("Bob");
 			EngineLoop.Tick(1f / 30f);
-			GameManager.popUp_Manager.Initialization(GameManager.TextString(GameManager.MESSAGE, GameManager.TEXT_NOTICE_FREENAMECHANGE, "EN_US"), new[] { "No", "Yes" }, 1);
-			EngineLoop.Tick(1f / 30f);
+			Tap(confirm);
+			Until(() => gm.popUpMessageManager.popUpMessage_Obj.activeSelf && !gm.popUpMessageManager.IsPlaying());
 			Tap(gm.popUpMessageManager.btn_Yes_Obj.transform);
-			Transform confirm = gm.renameManager.rename_Obj.transform.Find("btn_RenameConfirm");
 			Until(() => gm.popUpMessageManager.popUpMessage_Obj.activeSelf && gm.popUpMessageManager.popUpMessage_Type == 3);
 			Assert.True(confirm.GetComponent<BoxCollider>().enabled);
 			Assert.NotEqual("Bob", save.PlayerName);

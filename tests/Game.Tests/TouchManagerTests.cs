@@ -132,6 +132,8 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingATitleTakesItsPriceAndIsRefusedWithoutTheCoins()
 		{
+			GameSave save = GameManager.gameSave;
+			long[] counters = { save.Daily_Coin, save.Achievement_Coin };
 			Press(MenuButton("btn_Titles"));
 			Press(gm.titlesManager.title_Obj.transform.Find("btn_Titles"));
 			Tap(gm.titlesManager.title_Transforms[1].Find("btn_TitleUpgrade").Find("btn_Purchase"));
@@ -139,6 +141,9 @@ namespace Game.Tests
 			Answer(PopUp.btn_Yes_Obj);
 			Assert.Equal(20000L, (long)GameManager.gameSave.Currency);
 			Assert.Equal(2, (int)GameManager.gameSave.CurrentTitle);
+			Assert.Equal("20,000", gm.menuManager.currencyText.text);
+			// The "Coin Winner" quest and achievement count what is won, not spent.
+			Assert.Equal(counters, new long[] { save.Daily_Coin, save.Achievement_Coin });
 
 			GameManager.gameSave.Currency = 5000;
 			Until(() => Mathf.Abs(gm.titlesManager.title_Anchor.position.x - gm.titlesManager.goal) < 0.01f);	// scrolled to the next title
@@ -147,31 +152,6 @@ namespace Game.Tests
 			Assert.Equal("You don't have enough coins.", Shown);
 			Assert.Equal(5000L, (long)GameManager.gameSave.Currency);
 			Assert.Equal(2, (int)GameManager.gameSave.CurrentTitle);
-			Assert.Empty(errors);
-		}
-
-		[Fact]
-		public void SpendingCoinsAndDiamondsCountsTowardNoQuest()
-		{
-			GameSave save = GameManager.gameSave;
-			long[] counters = { save.Daily_Coin, save.Achievement_Coin, save.Daily_Diamond, save.Achievement_Diamond };
-			GameManager.currentUpgradePage = Page.Titles;
-			Open(CurrentScene.Titles);
-			Tap(gm.titlesManager.title_Transforms[1].Find("btn_TitleUpgrade").Find("btn_Purchase"));
-			Answer(PopUp.btn_Yes_Obj);
-			Assert.Equal(2, (int)save.CurrentTitle);
-			Assert.Equal("20,000", gm.menuManager.currencyText.text);
-
-			save.Diamond = 150;
-			Open(CurrentScene.Level);
-			gm.levelManager.goal = -21.6f;	// table 5 in the middle
-			Until(() => Mathf.Abs(gm.levelManager.level_Anchor.position.x + 21.6f) < 0.01f);
-			Tap(gm.levelManager.level_Transforms[4].Find("btn_Level"));
-			Answer(PopUp.btn_Yes_Obj);
-			Assert.True(save.Level_5_Unlocked);
-			Assert.Equal("50", gm.menuManager.diamondText.text);
-			// The "Coin Winner" and diamond quests and achievements count what is won, not spent.
-			Assert.Equal(counters, new long[] { save.Daily_Coin, save.Achievement_Coin, save.Daily_Diamond, save.Achievement_Diamond });
 			Assert.Empty(errors);
 		}
 
@@ -256,10 +236,13 @@ namespace Game.Tests
 			Answer(PopUp.btn_No_Obj);
 
 			GameManager.gameSave.Diamond = 150;
+			long[] counters = { GameManager.gameSave.Daily_Diamond, GameManager.gameSave.Achievement_Diamond };
 			Tap(table5);
 			Answer(PopUp.btn_Yes_Obj);
 			Assert.True(GameManager.gameSave.Level_5_Unlocked);
 			Assert.Equal(50, (int)GameManager.gameSave.Diamond);
+			Assert.Equal("50", gm.menuManager.diamondText.text);
+			Assert.Equal(counters, new long[] { GameManager.gameSave.Daily_Diamond, GameManager.gameSave.Achievement_Diamond });
 
 			Tap(table5);	// coin level 1: table 5 asks for 2
 			Assert.Equal("You don't have enough coins for this table.", Shown);
