@@ -4,7 +4,8 @@
 // type's default (a bare object for AndroidJavaObject). Where the game waits for a reply, the plug-in
 // answers the next frame through UnitySendMessage to the object the call named, in the form the game
 // reads: no account signs in, ads fail to load, friends and guests come back empty, lobby messages are
-// empty, the store lists no items, and billing (purchase, subscription) answers unpaid.
+// empty (unless a test sets one), the store lists no items, and billing (purchase, subscription)
+// answers unpaid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,8 @@ namespace UnityEngine
 		public static string VersionName = "1.0.0";
 		/// <summary>What GetPackageName answers: the app's id, which the store product ids (GameManager.IAB_*) begin with.</summary>
 		public static string PackageName = "com.zendenexgame.texaspokerbeta";
+		/// <summary>What GetLobbyPopupMessage answers: no notice (empty) unless a test sets one.</summary>
+		public static string LobbyMessage = "";
 		/// <summary>Seconds a paid subscription runs.</summary>
 		const int SubscriptionSeconds = 30 * 24 * 3600;
 		static int orders;
@@ -67,7 +70,7 @@ namespace UnityEngine
 			case "LoadInterstitialAd": Reply(a[1], a[3], "no fill"); break;
 			case "QueryGooglePlusFriends": Reply(a[0], a[1], ""); break;
 			case "QueryGooglePlusGuests": Reply(a[1], a[2], ""); break;
-			case "GetLobbyPopupMessage": if (a.Length == 3) Reply(a[0], a[1], ""); break;
+			case "GetLobbyPopupMessage": if (a.Length == 3) Reply(a[0], a[1], LobbyMessage); break;
 			case "QueryIAB": Reply(a[0], a[1], ""); break;
 			case "IABPurchase":
 				Reply(a[0], a[1], (BillingPaid ? "true<sp>GPA.standin." + ++orders : "false<sp>cancelled") + "<sp>" + a[2]);

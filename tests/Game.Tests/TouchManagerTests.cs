@@ -45,6 +45,7 @@ namespace Game.Tests
 		public override void Dispose()
 		{
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			DevicePlugin.LobbyMessage = "";
 			base.Dispose();
 		}
 
@@ -300,8 +301,12 @@ namespace Game.Tests
 		[Fact]
 		public void TheLobbysMessageAndTheQuitPopupAreAnswered()
 		{
-			// The device plug-in's lobby notice, through the SDK (ahead of the stand-in's empty one).
-			GameObject.Find("ZendeNexRunTime").SendMessage("onGetLobbyPopupMessage", "Welcome back!<sp>Go<sp>Later<sp>notice");
+			// The device plug-in's lobby notice, asked for as the menu opens again.
+			DevicePlugin.LobbyMessage = "Welcome back!<sp>Go<sp>Later<sp>notice";
+			Press(MenuButton("btn_Titles"));
+			Tap(gm.menuManager.button_Sprite.transform);
+			Until(() => PopUp.popUpMessage_Obj.activeSelf);
+			Assert.Equal("Welcome back!", Shown);
 			Answer(PopUp.btn_No_Obj);
 			Until(() => GameManager.sceneState == State.Listening);	// the menu goes on
 
