@@ -8,10 +8,10 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum SystemLanguage { Chinese = 6, English = 10 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
 	public static partial class Application
 	{
@@ -19,92 +19,62 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		/// <summary>The save folder; the host or a test sets it.</summary>
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-standin");
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static int loadedLevel { get; private set; }
-		public static string loadedLevelName { get; private set; } = "";
-		public static bool isLoadingLevel { get; private set; }
 		/// <summary>Set when the game asked to quit; the host stops then.</summary>
 		public static bool quitRequested { get; private set; }
 		/// <summary>The URLs the game asked to open, in order.</summary>
 		public static readonly List<string> openedUrls = new List<string>();
 
 		public static void LoadLevel(int index) { EngineLoop.RequestLevel(index, false); }
-		public static void LoadLevel(string name) { EngineLoop.RequestLevel(name, false); }
-		public static void LoadLevelAdditive(int index) { EngineLoop.RequestLevel(index, true); }
 		public static void LoadLevelAdditive(string name) { EngineLoop.RequestLevel(name, true); }
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("Application.OpenURL " + url); }
 
 		internal static void SetLoaded(object level)
 		{
-			if (level is int i) { loadedLevel = i; loadedLevelName = ""; }
-			else { loadedLevelName = (string)level; }
+			if (level is int i) { loadedLevel = i; }
 		}
 		internal static void Reset()
 		{
-			quitRequested = false; openedUrls.Clear(); loadedLevel = 0; loadedLevelName = "";
+			quitRequested = false; openedUrls.Clear(); loadedLevel = 0;
 			platform = RuntimePlatform.WindowsEditor;
 		}
 	}
-
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
 	public static class Screen
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
-		public static float dpi { get; set; } = 160f;
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	}
-
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class Time
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt; unscaledTime += dt; realtimeSinceStartup += dt;
+			unscaledDeltaTime = dt; realtimeSinceStartup += dt;
 			deltaTime = dt * timeScale; time += deltaTime; frameCount++;
 		}
-		internal static void Reset() { time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = 0f; timeScale = 1f; frameCount = 0; }
+		internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f; timeScale = 1f; frameCount = 0; }
 	}
 
 	public static class Debug
 	{
 		/// <summary>Every log line (type, text) as Unity's console gets it; the host prints them.</summary>
 		public static event Action<LogType, string> Logged;
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception e) { Write(LogType.Exception, e); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 		static void Write(LogType type, object message) { Logged?.Invoke(type, message == null ? "Null" : message.ToString()); }
 	}
 
@@ -117,7 +87,6 @@ namespace UnityEngine
 		static readonly string[] soundTypes = { ".wav", ".ogg", ".mp3" };
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
 			string file = FindFile(path, type);
@@ -151,12 +120,11 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
-	public class AsyncOperation : YieldInstruction { public bool isDone { get { return true; } } public float progress { get { return 1f; } } }
+	public class AsyncOperation : YieldInstruction { }
 
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this(new byte[0]) { }
 		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
 		internal TextAsset(byte[] data) { this.data = data; }
 		public string text
@@ -170,26 +138,21 @@ namespace UnityEngine
 		public byte[] bytes { get { return data; } }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public partial class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 	}
 
 	public partial class Texture2D : Texture
 	{
 		internal Color[] pixels;
-		public TextureFormat format { get; private set; }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
-			this.width = width; this.height = height; this.format = format;
+			this.width = width; this.height = height;
 			pixels = new Color[Math.Max(0, width * height)];
 		}
 		/// <summary>Reads the image's size from its PNG or JPEG header; the pixels stay blank.</summary>
@@ -218,20 +181,15 @@ namespace UnityEngine
 		static int BigEndian(byte[] d, int i) { return d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]; }
 		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-		public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
-		public void SetPixels32(Color32[] colors) { pixels = Array.ConvertAll(colors, c => (Color)c); }
 	}
 
 	public partial class Sprite : Object
 	{
 		public Texture2D texture { get; set; }
-		public Rect rect { get; set; }
 	}
 
 	public partial class Shader : Object
@@ -241,30 +199,18 @@ namespace UnityEngine
 
 	public partial class Material : Object
 	{
-		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; renderQueue = source.renderQueue; foreach (var p in source.properties) properties[p.Key] = p.Value; }
+		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; renderQueue = source.renderQueue; }
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
 		public Color color { get; set; } = Color.white;
 		public int renderQueue { get; set; } = 2000;
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
-		public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; else properties[prop] = c; }
-		public Color GetColor(string prop) { return prop == "_Color" ? color : properties.TryGetValue(prop, out object v) ? (Color)v : Color.clear; }
-		public void SetFloat(string prop, float f) { properties[prop] = f; }
-		public float GetFloat(string prop) { return properties.TryGetValue(prop, out object v) ? (float)v : 0f; }
-		public void SetTexture(string prop, Texture t) { if (prop == "_MainTex") mainTexture = t; else properties[prop] = t; }
-		public Texture GetTexture(string prop) { return prop == "_MainTex" ? mainTexture : properties.TryGetValue(prop, out object v) ? (Texture)v : null; }
-		public bool HasProperty(string prop) { return prop == "_Color" || prop == "_MainTex" || properties.ContainsKey(prop); }
 	}
 
 	/// <summary>A sound asset: its name, length and samples are kept; nothing is played aloud.</summary>
 	public partial class AudioClip : Object
 	{
 		public float length { get; internal set; }
-		public int frequency { get; internal set; } = 44100;
-		public int channels { get; internal set; } = 1;
 		internal static AudioClip FromFile(string name, byte[] data)
 		{
 			AudioClip clip = new AudioClip { name = name, length = 1f };
@@ -272,8 +218,6 @@ namespace UnityEngine
 			if (data.Length > 44 && data[0] == 'R' && data[8] == 'W')
 			{
 				int byteRate = BitConverter.ToInt32(data, 28);
-				clip.channels = BitConverter.ToInt16(data, 22);
-				clip.frequency = BitConverter.ToInt32(data, 24);
 				for (int i = 12; i + 8 <= data.Length;)
 				{
 					int size = BitConverter.ToInt32(data, i + 4);
@@ -396,14 +340,10 @@ namespace UnityEngine
 		static void Set(string key, string value) { Values()[key] = value; Save(); }
 		public static void SetString(string key, string value) { Set(key, "s" + value); }
 		public static void SetInt(string key, int value) { Set(key, "i" + value); }
-		public static void SetFloat(string key, float value) { Set(key, "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		static string Raw(string key, char kind) { return Values().TryGetValue(key, out string v) && v.Length > 0 && v[0] == kind ? v.Substring(1) : null; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Raw(key, 's') ?? defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Raw(key, 'i'); return v != null ? int.Parse(v) : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { string v = Raw(key, 'f'); return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
 		public static bool HasKey(string key) { return Values().ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
 		public static void DeleteAll() { Values().Clear(); Save(); }
@@ -411,13 +351,7 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{

@@ -4,15 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, Menu = 319, Mouse0 = 323 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -45,21 +43,13 @@ namespace UnityEngine
 			nextButton = buttonNow = buttonBefore = false; nextKeys.Clear(); keysNow.Clear(); keysBefore.Clear();
 		}
 
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return Application.isMobilePlatform; } }
 		public static int touchCount { get { return touchesNow.Length; } }
 		public static Touch[] touches { get { return (Touch[])touchesNow.Clone(); } }
 		public static Touch GetTouch(int index) { return touchesNow[index]; }
 		public static Vector3 mousePosition { get { return mouseNow; } }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
 		public static bool GetMouseButton(int button) { return button == 0 && buttonNow; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && buttonNow && !buttonBefore; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !buttonNow && buttonBefore; }
-		public static bool GetKey(KeyCode key) { return keysNow.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysNow.Contains(key) && !keysBefore.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !keysNow.Contains(key) && keysBefore.Contains(key); }
-		public static bool anyKey { get { return keysNow.Count > 0 || buttonNow; } }
-		public static bool anyKeyDown { get { return GetMouseButtonDown(0) || keysNow.Count > keysBefore.Count; } }
-		public static float GetAxis(string axis) { return 0f; }
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the engine members the game shell's screens use: Sprite.Create (a sprite over a
-// texture's rectangle), Texture2D.ReadPixels (nothing is rendered, so the screen reads black) and the on-screen keyboard (TouchScreenKeyboard): Open shows one; the host
+// Stand-in for the engine members the game shell's screens use: Sprite.Create (a sprite of a
+// texture), Texture2D.ReadPixels (nothing is rendered, so the screen reads black) and the on-screen keyboard (TouchScreenKeyboard): Open shows one; the host
 // or a test types into the open keyboard and finishes it (Type), as a player would on the device.
 namespace UnityEngine
 {
@@ -14,12 +14,9 @@ namespace UnityEngine
 
 	public partial class Sprite
 	{
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+			return new Sprite { texture = texture, name = texture != null ? texture.name : "" };
 		}
 	}
 
