@@ -16,9 +16,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
 		public static implicit operator int(ObscuredInt value) { return value.Value; }
 		public static ObscuredInt operator ++(ObscuredInt value) { return value.Value + 1; }
-		public static ObscuredInt operator --(ObscuredInt value) { return value.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
-		public string ToString(string format) { return Value.ToString(format); }
 		public override bool Equals(object obj) { return obj is ObscuredInt o && o.Value == Value; }
 		public override int GetHashCode() { return Value.GetHashCode(); }
 	}
@@ -31,8 +29,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
 		public static implicit operator long(ObscuredLong value) { return value.Value; }
-		public static ObscuredLong operator ++(ObscuredLong value) { return value.Value + 1; }
-		public static ObscuredLong operator --(ObscuredLong value) { return value.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
 		public string ToString(string format) { return Value.ToString(format); }
 		public override bool Equals(object obj) { return obj is ObscuredLong o && o.Value == Value; }

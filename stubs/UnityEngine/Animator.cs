@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal string name;
 		public float length { get; internal set; }
 		public float normalizedTime { get; internal set; }
-		public bool IsName(string stateName) { return name == stateName; }
 	}
 
 	[ClonedFields]
@@ -31,7 +30,6 @@ namespace UnityEngine
 				foreach (AnimationClip c in runtimeAnimatorController.animationClips) if (c.name == stateName) return c;
 			return null;
 		}
-		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			AnimationClip c = Find(stateName);

@@ -3,7 +3,7 @@
 // by the motion asked (nothing blocks it).
 namespace UnityEngine
 {
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0 }
 
 	[ClonedFields]
 	public partial class Rigidbody : Component

@@ -6,8 +6,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
+	public enum FontStyle { Normal = 0 }
 
 	/// <summary>A camera looking along its transform's forward axis; rect is its viewport on the screen.</summary>
 	[ClonedFields]

@@ -10,8 +10,6 @@ namespace UnityEngine
 		public float width;
 		/// <summary>The glyph's box, in font pixels.</summary>
 		public Rect vert;
-		public int size;
-		public FontStyle style;
 	}
 
 	public partial class Font : Object
