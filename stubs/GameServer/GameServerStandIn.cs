@@ -33,7 +33,6 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace GameServer
@@ -165,16 +164,7 @@ namespace GameServer
 			{
 				body = reader.ReadToEnd();
 			}
-			string contentType = request.ContentType ?? string.Empty;
-			Match boundary = Regex.Match(contentType, "boundary=\"?([^\";]+)\"?");
-			if(contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) && boundary.Success)
-			{
-				ParseMultipart(body, boundary.Groups[1].Value, fields);
-			}
-			else
-			{
-				ParseUrlEncoded(body, fields);
-			}
+			ParseUrlEncoded(body, fields);
 
 			string json = Handle(fields);
 			Log?.Invoke(request.HttpMethod + " " + request.Url.AbsolutePath + " " + (fields.TryGetValue("action", out string a) ? a : "?") + " -> " + json);
@@ -192,21 +182,6 @@ namespace GameServer
 				int eq = pair.IndexOf('=');
 				string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
 				fields[key] = eq < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(eq + 1));
-			}
-		}
-
-		private static void ParseMultipart(string body, string boundary, Dictionary<string, string> fields)
-		{
-			foreach(string part in body.Split("--" + boundary))
-			{
-				int split = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-				Match name = split < 0 ? Match.Empty : Regex.Match(part.Substring(0, split), "name=\"([^\"]*)\"");
-				if(!name.Success)
-				{
-					continue;
-				}
-				string value = part.Substring(split + 4);
-				fields[name.Groups[1].Value] = value.EndsWith("\r\n") ? value.Substring(0, value.Length - 2) : value;
 			}
 		}
 
