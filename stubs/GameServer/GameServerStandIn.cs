@@ -42,7 +42,7 @@ namespace GameServer
 		private class User
 		{
 			public int Uid;
-			public string Token, DeviceId, InviteCode, InvitedBy;
+			public string Token, InviteCode, InvitedBy;
 			public string GameId = "", Name = "";
 			public JsonObject Data;                                         // user_update "data"
 			public Dictionary<string, string> Fields = new Dictionary<string, string>(); // other user_update fields
@@ -217,7 +217,7 @@ namespace GameServer
 			case "system_check_version":
 				return Ok(("has_new_version", Bool(hasVersion && version < LatestVersion)));
 			case "user_register":
-				User created = NewUser(Guid.NewGuid().ToString("N"), Get(f, "device_id"));
+				User created = NewUser(Guid.NewGuid().ToString("N"));
 				return Ok(("token", created.Token), ("uid", created.Uid));
 			case "user_is_exists":
 				return value == string.Empty ? Fail("user_is_exists_1") : Ok(("has_account", Bool(BoundTo(value) != null)));
@@ -246,7 +246,7 @@ namespace GameServer
 			{
 				return Fail("common_1");
 			}
-			User me = FindUser(Get(f, "token"), Get(f, "device_id"));
+			User me = FindUser(Get(f, "token"));
 			if(me == null)
 			{
 				return Fail("common_4");
@@ -376,7 +376,7 @@ namespace GameServer
 
 		// --- Users
 
-		private User NewUser(string token, string deviceId)
+		private User NewUser(string token)
 		{
 			string code;
 			do
@@ -384,19 +384,19 @@ namespace GameServer
 				code = new string(Enumerable.Range(0, 6).Select(i => CodeLetters[random.Next(CodeLetters.Length)]).ToArray());
 			}
 			while(users.Any(u => u.InviteCode == code));
-			User user = new User { Uid = nextUid++, Token = token, DeviceId = deviceId, InviteCode = code };
+			User user = new User { Uid = nextUid++, Token = token, InviteCode = code };
 			users.Add(user);
 			return user;
 		}
 
-		private User FindUser(string token, string deviceId)
+		private User FindUser(string token)
 		{
 			if(token == string.Empty)
 			{
 				return null;
 			}
 			User user = users.Find(u => u.Token == token);
-			return user ?? NewUser(token, deviceId);
+			return user ?? NewUser(token);
 		}
 
 		private User BoundTo(string gameId)

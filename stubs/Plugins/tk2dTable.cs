@@ -1,6 +1,6 @@
 // Stand-in for 2D Toolkit (tk2d), the part the table and the shell use: sprites keep their sprite
-// name, colour, sorting order and clip rect; text meshes keep their text; animators their play
-// state. UI input: each tk2dUICamera casts the pointer's ray (touch 0, else the mouse) through
+// name, colour, sorting order and clip rect; text meshes keep their text.
+// UI input: each tk2dUICamera casts the pointer's ray (touch 0, else the mouse) through
 // its Camera; a tk2dUIItem whose collider the ray hits first both on press and on release raises
 // OnClickUIItem. Nothing is drawn.
 using System;
@@ -40,12 +40,9 @@ public partial class tk2dTextMesh : MonoBehaviour
 [ClonedFields]
 public partial class tk2dSpriteAnimator : MonoBehaviour
 {
-	public bool Playing { get; private set; }
-
-	/// <summary>Plays the default clip.</summary>
+	/// <summary>Plays the default clip (nothing is animated).</summary>
 	public void Play()
 	{
-		Playing = true;
 	}
 }
 

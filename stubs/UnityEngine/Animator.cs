@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator: its controller's states are named after their clips; the first is
 // the default state. Play(name) takes effect at the animator's next update, after Update, as in
-// Unity; the state's time runs with speed. Nothing moves.
+// Unity. Nothing moves.
 namespace UnityEngine
 {
 	/// <summary>The states an Animator can play: one per clip, named after it.</summary>
@@ -11,16 +11,13 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		internal string name;
 		public float length { get; internal set; }
-		public float normalizedTime { get; internal set; }
 	}
 
 	[ClonedFields]
 	public partial class Animator : Behaviour
 	{
 		AnimationClip current, pending;
-		float time, pendingTime;
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 
@@ -35,12 +32,11 @@ namespace UnityEngine
 			AnimationClip c = Find(stateName);
 			if (c == null) { Debug.LogWarning("Animator.GotoState: State could not be found"); return; }
 			pending = c;
-			pendingTime = normalizedTime * c.length;
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			if (current == null) return new AnimatorStateInfo();
-			return new AnimatorStateInfo { name = current.name, length = current.length, normalizedTime = current.length > 0f ? time / current.length : 1f };
+			return new AnimatorStateInfo { length = current.length };
 		}
 
 		internal override void OnEnabled()
@@ -50,8 +46,7 @@ namespace UnityEngine
 		}
 		internal override void EngineTick(float dt)
 		{
-			if (pending != null) { current = pending; time = pendingTime; pending = null; return; }
-			time += dt * speed;
+			if (pending != null) { current = pending; pending = null; }
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class EngineLoop
 	{
-		internal class Invocation { public string method; public float at; public float repeat; }
+		internal class Invocation { public string method; public float at; }
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Object> destroyQueue = new List<Object>();
@@ -103,7 +103,7 @@ namespace UnityEngine
 			foreach (Invocation inv in mb.invokes.ToArray())
 			{
 				if (inv.at > Time.time + 1e-5f || !mb.invokes.Contains(inv)) continue;
-				if (inv.repeat > 0) inv.at += inv.repeat; else mb.invokes.Remove(inv);
+				mb.invokes.Remove(inv);
 				Guard(() => mb.CallMessage(inv.method));
 			}
 		}

@@ -15,7 +15,6 @@ namespace UnityEngine
 		static int nextId;
 		readonly int instanceId = ++nextId;
 		internal bool destroyed;
-		internal bool pendingDestroy;
 		string objectName;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
@@ -38,7 +37,7 @@ namespace UnityEngine
 		{
 			if (IsNull(obj)) return;
 			if (t > 0f) EngineLoop.DestroyLater(obj, t);
-			else { obj.pendingDestroy = true; EngineLoop.QueueDestroy(obj); }
+			else EngineLoop.QueueDestroy(obj);
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
 		public static void DontDestroyOnLoad(Object obj)
@@ -67,10 +66,10 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static Object Instantiate(Object original) { return Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null, null); }
+		public static Object Instantiate(Object original) { return Clone(original); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
-		static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+		static Object Clone(Object original)
 		{
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null)
@@ -81,10 +80,8 @@ namespace UnityEngine
 				return copy;
 			}
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-			GameObject clone = source.CloneTree(map, parent);
+			GameObject clone = source.CloneTree(map, null);
 			clone.name = source.name + "(Clone)";
-			if (position.HasValue) clone.transform.position = position.Value;
-			if (rotation.HasValue) clone.transform.rotation = rotation.Value;
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
 			if (clone.activeInHierarchy) clone.Activated();
@@ -194,8 +191,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && GetComponent(r) == null) AddComponent(r);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.name = name;
 			AttachComponent(c);
@@ -377,8 +373,6 @@ namespace UnityEngine
 		internal object waitingOn;
 		internal float resumeAt;
 		internal bool done;
-		internal string methodName;
-		internal MonoBehaviour owner;
 	}
 
 	public partial class MonoBehaviour : Behaviour
@@ -395,7 +389,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = this };
+			Coroutine co = new Coroutine();
 			co.stack.Push(routine);
 			if (!gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); co.done = true; return co; }
 			coroutines.Add(co);
@@ -408,12 +402,11 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
 			Coroutine co = StartCoroutine(routine);
-			co.methodName = methodName;
 			return co;
 		}
 		public void StopAllCoroutines() { foreach (Coroutine co in coroutines) co.done = true; coroutines.Clear(); }
 
-		public void Invoke(string methodName, float time) { invokes.Add(new EngineLoop.Invocation { method = methodName, at = Time.time + time, repeat = -1 }); }
+		public void Invoke(string methodName, float time) { invokes.Add(new EngineLoop.Invocation { method = methodName, at = Time.time + time }); }
 	}
 
 	/// <summary>Finds and calls script methods by name, as Unity's messages do.</summary>
