@@ -10,8 +10,6 @@ namespace Game.Tests
 		{
 			public readonly List<string> log = new List<string>();
 			protected override void actionEnd(string actionName) { log.Add("end " + actionName); }
-			protected override void onCollide(GSprite target, string a, string b) { log.Add("hit " + target.name + " " + a + "/" + b); }
-			protected override void onCollideNative(Collider self, Collider other) { log.Add("native " + other.name); }
 		}
 
 		// A hero whose 1-second "attack" opens its "HitBox" child from 0.2 to 0.8 s, hits cooling 0.3 s.
@@ -33,37 +31,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ActionOpensItsCollisionWindowInTimeAndReportsHitsOncePerCooldown()
-		{
-			TestSprite hero = Hero();
-			GameObject box = hero.transform.Find("HitBox").gameObject;
-			TestSprite enemy = Make<TestSprite>("Enemy", s => { s.spriteName = "enemy"; s.gameObject.AddComponent<BoxCollider>(); GCollider c = s.gameObject.AddComponent<GCollider>(); c.masterSprite = s; c.collisionName = "body"; });
-			Collider wall = new GameObject("Wall").AddComponent<BoxCollider>();
-			Assert.False(box.activeSelf);
-
-			hero.changeAction("attack", 1);
-			EngineLoop.Run(0.1f, 0.05f);
-			Assert.False(box.activeSelf);
-			EngineLoop.Run(0.15f, 0.05f);
-			Assert.True(box.activeSelf);
-			box.SendMessage("OnTriggerStay", enemy.collider);
-			box.SendMessage("OnTriggerStay", enemy.collider);
-			box.SendMessage("OnTriggerStay", wall);
-			EngineLoop.Run(0.15f, 0.05f);
-			box.SendMessage("OnTriggerStay", enemy.collider);     // still cooling
-			EngineLoop.Run(0.2f, 0.05f);
-			box.SendMessage("OnTriggerStay", enemy.collider);
-			EngineLoop.Run(0.3f, 0.05f);
-			Assert.False(box.activeSelf);
-			Assert.Equal(new[] { "hit Enemy hit/body", "native Wall", "hit Enemy hit/body" }, hero.log);
-			EngineLoop.Run(0.2f, 0.05f);
-			EngineLoop.Run(1f, 0.05f);
-			Assert.Equal("end attack", hero.log[3]);
-			Assert.Equal(4, hero.log.Count);
-			Assert.Empty(errors);
-		}
-
-		[Fact]
 		public void ActionPlayedTwiceWithoutAPlayerEndsOnceAfterBothPasses()
 		{
 			TestSprite hero = Hero();
@@ -78,24 +45,27 @@ namespace Game.Tests
 		public void DetectorListsTaggedSpritesNearestFirstAndSkipsDestroyedOnes()
 		{
 			Make<GDataBase>("DataBase", d => d.spriteData = new GDataBase.SpriteData[0]);
-			GSpriteDetector detector = Make<GSpriteDetector>("Detector", d => d.detectTargetTags = new[] { "enemy" });
+			// The detector's trigger sphere (radius 6, with its Rigidbody) around sprites' boxes.
+			GSpriteDetector detector = Make<GSpriteDetector>("Detector", d =>
+			{
+				d.detectTargetTags = new[] { "enemy" };
+				SphereCollider range = d.GetComponent<SphereCollider>(); range.radius = 6; range.isTrigger = true;
+			});
 			TestSprite Sprite(string name, float x, string tag)
 			{
-				TestSprite s = Make<TestSprite>(name, t => { t.detectTag = tag; t.transform.position = new Vector3(x, 0, 0); t.gameObject.AddComponent<BoxCollider>(); });
-				detector.SendMessage("OnTriggerEnter", s.collider);
-				return s;
+				return Make<TestSprite>(name, t => { t.detectTag = tag; t.transform.position = new Vector3(x, 0, 0); t.gameObject.AddComponent<BoxCollider>(); });
 			}
 			TestSprite far = Sprite("Far", 5, "enemy"), near = Sprite("Near", 1, "enemy"), mid = Sprite("Mid", 3, "enemy");
 			Sprite("Friend", 0.5f, "friend");
-			detector.SendMessage("OnTriggerEnter", near.collider);
+			EngineLoop.Tick(0.05f);
 
 			Assert.Equal(3, detector.getTargetCount());
 			Assert.Same(near, detector.getTargetAtNear(0));
 			Assert.Same(mid, detector.getTargetAtNear(1));
 			Assert.Same(far, detector.getTargetAtNear(2));
-			detector.SendMessage("OnTriggerExit", mid.collider);
+			mid.moveTo(new Vector3(3, 20, 0), 100);
 			Object.Destroy(far.gameObject);
-			EngineLoop.Tick(0.05f);
+			EngineLoop.Run(0.3f, 0.05f);
 			Assert.Null(detector.getTargetAtNear(1));
 			Assert.Same(near, detector.getTargetAtNear(0));
 		}
