@@ -33,7 +33,6 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace GameServer
@@ -43,7 +42,7 @@ namespace GameServer
 		private class User
 		{
 			public int Uid;
-			public string Token, DeviceId, InviteCode, InvitedBy;
+			public string Token, InviteCode, InvitedBy;
 			public string GameId = "", Name = "";
 			public JsonObject Data;                                         // user_update "data"
 			public Dictionary<string, string> Fields = new Dictionary<string, string>(); // other user_update fields
@@ -165,16 +164,7 @@ namespace GameServer
 			{
 				body = reader.ReadToEnd();
 			}
-			string contentType = request.ContentType ?? string.Empty;
-			Match boundary = Regex.Match(contentType, "boundary=\"?([^\";]+)\"?");
-			if(contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) && boundary.Success)
-			{
-				ParseMultipart(body, boundary.Groups[1].Value, fields);
-			}
-			else
-			{
-				ParseUrlEncoded(body, fields);
-			}
+			ParseUrlEncoded(body, fields);
 
 			string json = Handle(fields);
 			Log?.Invoke(request.HttpMethod + " " + request.Url.AbsolutePath + " " + (fields.TryGetValue("action", out string a) ? a : "?") + " -> " + json);
@@ -192,21 +182,6 @@ namespace GameServer
 				int eq = pair.IndexOf('=');
 				string key = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
 				fields[key] = eq < 0 ? string.Empty : WebUtility.UrlDecode(pair.Substring(eq + 1));
-			}
-		}
-
-		private static void ParseMultipart(string body, string boundary, Dictionary<string, string> fields)
-		{
-			foreach(string part in body.Split("--" + boundary))
-			{
-				int split = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-				Match name = split < 0 ? Match.Empty : Regex.Match(part.Substring(0, split), "name=\"([^\"]*)\"");
-				if(!name.Success)
-				{
-					continue;
-				}
-				string value = part.Substring(split + 4);
-				fields[name.Groups[1].Value] = value.EndsWith("\r\n") ? value.Substring(0, value.Length - 2) : value;
 			}
 		}
 
@@ -242,7 +217,7 @@ namespace GameServer
 			case "system_check_version":
 				return Ok(("has_new_version", Bool(hasVersion && version < LatestVersion)));
 			case "user_register":
-				User created = NewUser(Guid.NewGuid().ToString("N"), Get(f, "device_id"));
+				User created = NewUser(Guid.NewGuid().ToString("N"));
 				return Ok(("token", created.Token), ("uid", created.Uid));
 			case "user_is_exists":
 				return value == string.Empty ? Fail("user_is_exists_1") : Ok(("has_account", Bool(BoundTo(value) != null)));
@@ -271,7 +246,7 @@ namespace GameServer
 			{
 				return Fail("common_1");
 			}
-			User me = FindUser(Get(f, "token"), Get(f, "device_id"));
+			User me = FindUser(Get(f, "token"));
 			if(me == null)
 			{
 				return Fail("common_4");
@@ -401,7 +376,7 @@ namespace GameServer
 
 		// --- Users
 
-		private User NewUser(string token, string deviceId)
+		private User NewUser(string token)
 		{
 			string code;
 			do
@@ -409,19 +384,19 @@ namespace GameServer
 				code = new string(Enumerable.Range(0, 6).Select(i => CodeLetters[random.Next(CodeLetters.Length)]).ToArray());
 			}
 			while(users.Any(u => u.InviteCode == code));
-			User user = new User { Uid = nextUid++, Token = token, DeviceId = deviceId, InviteCode = code };
+			User user = new User { Uid = nextUid++, Token = token, InviteCode = code };
 			users.Add(user);
 			return user;
 		}
 
-		private User FindUser(string token, string deviceId)
+		private User FindUser(string token)
 		{
 			if(token == string.Empty)
 			{
 				return null;
 			}
 			User user = users.Find(u => u.Token == token);
-			return user ?? NewUser(token, deviceId);
+			return user ?? NewUser(token);
 		}
 
 		private User BoundTo(string gameId)
