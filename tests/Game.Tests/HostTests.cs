@@ -35,7 +35,7 @@ namespace Game.Tests
 		// Frames (and a little real time for the server's replies) until the screen shows.
 		void Until(Func<bool> done)
 		{
-			for (int i = 0; i < 600 && !done(); i++)
+			for (System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 20 && !done();)
 			{
 				player.Frame(1f / 30f);
 				Thread.Sleep(1);
