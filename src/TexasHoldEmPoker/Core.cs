@@ -230,13 +230,17 @@ namespace TexasHoldEmPoker
 					gameRoundCount++;
 					gameRaiseCount = 0;
 					int betableCount = getBetableCount ();
-					if (betableCount <= 1) {
+					// Pre-flop the seat to act is the only one that can bet when betableCount is 1;
+					// from the flop on nothing is bet yet, so that seat has matched the bet.
+					if (betableCount == 0
+					    || betableCount == 1 && (gameRoundCount > 1 || playersArray [currentPlayerIndex].roundBet >= currentBet)) {
 						//NO body could bet, go to round end.
 						if (coreListener != null) {
 							coreListener.OnRoundStart (this, gameRoundCount);
 						}
-						// When at most one player can still bet, the round is closed with no
-						// decisions. The board is still dealt by DECISION_END, which runs out the
+						// When no player can still bet, or only one that has matched the bet, the
+						// round is closed with no decisions. A seat that still owes the bet is asked
+						// as any seat is. The board is still dealt by DECISION_END, which runs out the
 						// remaining streets.
 						roundEndFlag = true;
 						gameState = STATE_DECISION_END;

@@ -243,6 +243,19 @@ namespace Game.Tests
 			Assert.Equal(new long[] { 80, 30 }, t.players.Select(p => p.gameMoney));
 		}
 
+		[Fact]
+		public void ASeatThatOwesTheBetAfterBlindsThatPutTheOthersAllInIsAsked()
+		{
+			// Dealer seat 2 (5000 chips); seats 0 (40) and 1 (70) are all-in on the blinds 50/100.
+			// Seat 2 is asked, calls 70 and wins both pots with aces.
+			Seat c = Script(D(DT.Call));
+			Table t = new Table { top = Cards("Qs Qh Ks Kh As Ah 2c 7d 9h 3s 8c") }
+				.Sit(2, new long[] { 40, 70, 5000 }, Script(), Script(), c).Play(1);
+
+			Assert.Empty(c.script);
+			Assert.Equal(new long[] { 0, 0, 5110 }, t.players.Select(p => p.gameMoney));
+		}
+
 		/// <summary>Seat 0 holds quad sevens (7c 4d on 7s 7h 7d 2c 3h), which no unseen card can
 		/// beat; the others check or call. At the river, with nothing bet, its PlayerAI answers 40
 		/// times.</summary>
