@@ -152,9 +152,16 @@ public static class Scenes
 			seat.transform.localPosition = new Vector3(Mathf.Cos(i * 0.9f) * 4f, Mathf.Sin(i * 0.9f) * 2f, 0f);
 			seat.handCards = Cards(seat.transform, "Hand", 2);
 			seat.handBGCardObjs = Objs(seat.transform, "HandBG", 2, typeof(tk2dSprite));
-			seat.resultCards = Cards(seat.transform, "Result", 2);
-			seat.resultBGCardObjs = Objs(seat.transform, "ResultBG", 2, typeof(tk2dSprite));
-			seat.resultCardObjs = Objs(seat.transform, "ResultCard", 2, typeof(tk2dSprite));
+			// The result cards lie under resultObj, which shows them only at the seat's showdown.
+			seat.resultObj = Node(seat.transform, "resultObj");
+			seat.resultCardObjs = Objs(seat.resultObj.transform, "ResultCard", 2, typeof(tk2dSprite));
+			seat.resultCards = new PokerCard[2];
+			seat.resultBGCardObjs = new GameObject[2];
+			for (int n = 0; n < 2; n++)
+			{
+				seat.resultBGCardObjs[n] = Node(seat.resultCardObjs[n].transform, "ResultBG_" + (n + 1), typeof(tk2dSprite));
+				seat.resultCards[n] = Node(seat.resultCardObjs[n].transform, "Result_" + (n + 1), typeof(tk2dSprite), typeof(PokerCard)).GetComponent<PokerCard>();
+			}
 			seat.chipAnimation = Pile(Node(seat.transform, "Chips").AddComponent<ChipAnimation>());
 			Fill(seat);
 			g.computers[i] = seat;
@@ -416,6 +423,7 @@ public static class Scenes
 		Object.DestroyImmediate(m.leaderboards_Anim.gameObject);
 		m.leaderboards_Anim = AddAnim(ui, "Leaderboards_In", "Leaderboards_Out", "LeaderboardInfo_In", "LeaderboardInfo_Out");
 		Grows(m.leaderboards_Anim, "LeaderboardInfo_In", "Panel/opponentInfo");
+		Shows(m.leaderboards_Anim, "LeaderboardInfo_Out", "Panel/opponentInfo", false);
 		m.leaderboards_Transforms = Row(m.leaderboards_Obj.transform, 2.5f, "btn_Coin", "btn_Diamond", "btn_Played", "btn_Won", "btn_Title", "btn_Village");
 		foreach (Transform tab in m.leaderboards_Transforms)
 		{
@@ -586,7 +594,10 @@ public static class Scenes
 
 	static void Friend(FriendManager m)
 	{
-		AddAnim(m.friend_Anim.gameObject, "Friend_In", "Friend_Out", "FriendInfo_In", "FriendInfo_Out");
+		// The screen's animation is on the manager, above the friend's panel its Out clip closes.
+		Object.DestroyImmediate(m.friend_Anim.gameObject);
+		m.friend_Anim = AddAnim(m.gameObject, "Friend_In", "Friend_Out", "FriendInfo_In", "FriendInfo_Out");
+		Shows(m.friend_Anim, "FriendInfo_Out", "friend_Obj/opponentInfo", false);
 		Text(Node(m.friend_Obj.transform, "InviteFrame_2/Exp_Bar", typeof(tk2dClippedSprite)).transform, "Number");
 		foreach (string t in new[] { "inviteCode_Text", "myCode_Transform", "inviteFrame_1_Text_Transform", "inviteFrame_2_Text_Transform" }) Text(m.transform, t);
 		foreach (Transform b in new[] { m.btn_Retrieve_Sprite, m.btn_RetrieveExtra_Sprite })

@@ -176,6 +176,8 @@ namespace Game.Tests
 					}
 					decided[p] = d;
 					if (d != DecisionType.None) computerDecisions.Add(d);
+					// A seat's hole cards show only under its result, at its showdown.
+					Assert.True(c.resultObj.activeSelf || !c.resultCards[0].gameObject.activeInHierarchy, c.name + " shows its cards");
 				}
 			}
 			foreach (Seat p in stacks.Keys.Where(p => g.computers.All(c => c.targetPlayer != p)).ToList())

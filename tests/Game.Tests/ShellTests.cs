@@ -233,6 +233,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnOpponentsPanelClosesByItsButtonAndByTheBackKey()
+		{
+			Boot();
+			Open(CurrentScene.Leaderboard);
+			Transform panel = gm.leaderboardsManager.opponentInfo;
+			foreach (bool backKey in new[] { false, true })
+			{
+				Tap(gm.leaderboardsManager.rankList_Transforms[0].Find("btn_Leaderboard_Opponent"));
+				Until(() => panel.gameObject.activeSelf && !gm.leaderboardsManager.IsPlaying());
+				if (backKey) Input.PressKey(KeyCode.Escape);
+				else Tap(panel.Find("btn_Close"));
+				EngineLoop.Run(0.5f);
+				Assert.False(panel.gameObject.activeSelf);
+			}
+			Assert.Equal(CurrentScene.Leaderboard, GameManager.currentScene);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void ANameTakenOnTheServerLeavesTheRenameConfirmOn()
 		{
 			Boot();
