@@ -1,6 +1,7 @@
 // Stand-in for Unity's trigger messages (OnTriggerEnter, OnTriggerStay, OnTriggerExit) and
 // Collider.isTrigger. The frame loop sends them each frame after FixedUpdate, as Unity's physics step
-// does, from the colliders' world boxes (Physics.cs). No simulation: nothing is pushed apart.
+// does, from the colliders' world boxes (Physics.cs) and spheres' radii. No simulation: nothing is
+// pushed apart.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +12,7 @@ namespace UnityEngine
 	}
 
 	// Trigger messages, sent each frame after FixedUpdate as Unity's physics step sends them, between
-	// two enabled colliders of active objects whose world boxes overlap, where one is a trigger and one
+	// two enabled colliders of active objects that overlap (see Overlap), where one is a trigger and one
 	// of the two moves with a Rigidbody (its own or a parent's; colliders of one Rigidbody don't meet):
 	// OnTriggerEnter on the first frame of an overlap, OnTriggerStay while it lasts, OnTriggerExit when
 	// it ends or one of the two is disabled, deactivated or destroyed. Each side's scripts get the other
@@ -35,7 +36,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (!(a.isTrigger || b.isTrigger) || (bodies[i] == null && bodies[j] == null) || bodies[i] == bodies[j] || !Overlap(a.bounds, b.bounds)) continue;
+					if (!(a.isTrigger || b.isTrigger) || (bodies[i] == null && bodies[j] == null) || bodies[i] == bodies[j] || !Overlap(a, b)) continue;
 					KeyValuePair<Collider, Collider> turned = new KeyValuePair<Collider, Collider>(b, a);
 					now.Add(touching.Contains(turned) ? turned : new KeyValuePair<Collider, Collider>(a, b));
 				}
@@ -43,6 +44,23 @@ namespace UnityEngine
 			touching = now;
 			foreach (KeyValuePair<Collider, Collider> pair in now) Send(pair, before.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
 			foreach (KeyValuePair<Collider, Collider> pair in before) if (!now.Contains(pair)) Send(pair, "OnTriggerExit");
+		}
+
+		// A sphere meets within its radius in world scale (the largest axis): another sphere by the
+		// centres, any other collider by the nearest point of its world box. Others meet by their boxes.
+		static bool Overlap(Collider a, Collider b)
+		{
+			if (b is SphereCollider && !(a is SphereCollider)) return Overlap(b, a);
+			if (!(a is SphereCollider sphere)) return Overlap(a.bounds, b.bounds);
+			Vector3 centre = sphere.transform.position;
+			if (b is SphereCollider other) return Vector3.Distance(other.transform.position, centre) <= Radius(sphere) + Radius(other);
+			return Vector3.Distance(Vector3.Max(b.bounds.min, Vector3.Min(b.bounds.max, centre)), centre) <= Radius(sphere);
+		}
+
+		static float Radius(SphereCollider s)
+		{
+			Vector3 scale = s.transform.lossyScale;
+			return s.radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
 		}
 
 		static bool Overlap(Bounds a, Bounds b)

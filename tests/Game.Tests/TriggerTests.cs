@@ -31,7 +31,7 @@ namespace Game.Tests
 			// The hero (with a Rigidbody) attacks for 1 s: its trigger "HitBox" (x 0.5 to 1.5) opens from
 			// 0.2 to 0.8 s, its hits cooling 0.3 s. The enemy's "idle" keeps its "Body" (x 1.2 to 2.2)
 			// open; its own box (x 1.7 to 2.7) is out of reach, a wall's box is not. The detector's
-			// range (x 4 to 8) lists "enemy" sprites.
+			// range (radius 2 around x 6) lists "enemy" sprites.
 			GDataBase.Collision hit = new GDataBase.Collision { collisionName = "hit", collideStartTime = 0.2f, collideEndTime = 0.8f, coolDown = 0.3f, colliderPath = "HitBox" };
 			GDataBase.Collision body = new GDataBase.Collision { collisionName = "body", colliderPath = "Body" };
 			Make<GDataBase>("DataBase", d => d.spriteData = new[] {
@@ -66,6 +66,10 @@ namespace Game.Tests
 			Assert.Same(enemy, detector.getTargetAtNear(0));
 			Assert.Equal(1, detector.getTargetCount());
 			enemy.moveTo(new Vector3(10, 0, 0), 20);
+			EngineLoop.Run(0.3f, 0.05f);
+			Assert.Equal(0, detector.getTargetCount());
+			// At the range box's corner, its boxes (nearest points 2.1 and 2.5 away) are beyond the radius.
+			enemy.moveTo(new Vector3(8.3f, 2.2f, 0), 20);
 			EngineLoop.Run(0.3f, 0.05f);
 			Assert.Equal(0, detector.getTargetCount());
 			Assert.Empty(errors);
