@@ -437,7 +437,7 @@ public static class Scenes
 		m.opponentInfo.SetParent(Node(m.leaderboards_Obj.transform, "Info/Panel").transform, false);
 		m.opponentInfo.localPosition = new Vector3(0f, 0f, -0.5f);
 		Button(m.opponentInfo, "btn_Close").transform.localPosition = new Vector3(4.5f, 2f, 0f);
-		Profile(m.opponentSprite);
+		Record(m.opponentInfo, Profile(m.opponentSprite), m.levelText, m.nameText, m.titleText, m.winText, m.lostText, m.drawText, m.winRateText, m.coinText);
 		Text(m.transform, "Coin_Text");
 		Text(m.transform, "Record_Text");
 		m.resolution_Transforms = new[] { m.leaderboards_Obj.transform };
@@ -618,7 +618,7 @@ public static class Scenes
 			parts[i].transform.localPosition = places[i];
 		}
 		Button(m.opponentInfo, "btn_Close").transform.localPosition = new Vector3(6.5f, 3.5f, 0f);
-		Profile(m.friendSprite);
+		Record(m.opponentInfo, Profile(m.friendSprite), m.levelText, m.nameText, m.titleText, m.winText, m.lostText, m.drawText, m.winRateText, m.coinText);
 		m.resolution_Transforms = new[] { m.friend_Obj.transform };
 	}
 
@@ -688,6 +688,18 @@ public static class Scenes
 		foreach (string frame in new[] { "back_Frame", "front_Frame" })
 			Node(sr.transform, frame, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sharedMaterial = Mat(frame);
 		return sr;
+	}
+
+	/// <summary>An opponent's record in its panel: the picture on the left, the texts in a column beside it.</summary>
+	static void Record(Transform panel, SpriteRenderer picture, params TextMesh[] texts)
+	{
+		picture.transform.SetParent(panel, false);
+		picture.transform.localPosition = new Vector3(-3f, 1f, 0f);
+		for (int i = 0; i < texts.Length; i++)
+		{
+			texts[i].transform.SetParent(panel, false);
+			texts[i].transform.localPosition = new Vector3(0f, 2f - 0.6f * i, 0f);
+		}
 	}
 
 	static SpriteRenderer Profile(Transform parent, string path) { return Profile(Node(parent, path, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>()); }

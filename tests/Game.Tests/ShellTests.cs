@@ -238,10 +238,12 @@ namespace Game.Tests
 			Boot();
 			Open(CurrentScene.Leaderboard);
 			Transform panel = gm.leaderboardsManager.opponentInfo;
+			string coins = gm.leaderboardsManager.rankList_Transforms[0].Find("Texts/Value").GetComponent<TextMesh>().text;
 			foreach (bool backKey in new[] { false, true })
 			{
 				Tap(gm.leaderboardsManager.rankList_Transforms[0].Find("btn_Leaderboard_Opponent"));
 				Until(() => panel.gameObject.activeSelf && !gm.leaderboardsManager.IsPlaying());
+				Assert.Contains(panel.GetComponentsInChildren<TextMesh>(), t => t.text == coins);
 				if (backKey) Input.PressKey(KeyCode.Escape);
 				else Tap(panel.Find("btn_Close"));
 				EngineLoop.Run(0.5f);
