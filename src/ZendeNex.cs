@@ -2312,6 +2312,10 @@ public class ZendeNex : MonoBehaviour
 
 	private int getServerVersion()
 	{
+		if(Application.platform != RuntimePlatform.Android)
+		{
+			return 0;
+		}
 		AndroidJavaClass cls_Plugin = new AndroidJavaClass(ANDROID_PLUGIN);
 		return cls_Plugin.CallStatic<int>("GetVersionCode");
 	}
