@@ -550,22 +550,25 @@ public class ZendeNex : MonoBehaviour
 						Destroy(Instance().guestUsers[i].image);
 					}
 				}
+				Instance().guestUsers.Clear();
 			}
 			else
 			{
 				for(int i=0; i<ids.Length; i++)
 				{
-					for(int j=0; j<Instance().guestUsers.Count; j++)
+					for(int j=Instance().guestUsers.Count-1; j>=0; j--)
 					{
-						if(Instance().guestUsers[j].image != null && Instance().guestUsers[j].id == ids[i])
+						if(Instance().guestUsers[j].id == ids[i])
 						{
-							Destroy(Instance().guestUsers[j].image);
+							if(Instance().guestUsers[j].image != null)
+							{
+								Destroy(Instance().guestUsers[j].image);
+							}
+							Instance().guestUsers.RemoveAt(j);
 						}
 					}
 				}
 			}
-			
-			Instance().guestUsers.Clear();
 		}
 	}
 

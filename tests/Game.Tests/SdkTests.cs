@@ -472,6 +472,21 @@ namespace Game.Tests
 			Assert.Equal("ok", client.results[1]);
 			client.results.Clear();
 
+			// Clearing some guests by id removes those alone and destroys their pictures (all were
+			// removed, the others' pictures never destroyed). No plug-in answers on iOS: the guests
+			// come as the native side sends them.
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			ZendeNex.QueryPlatformGuests(new[] { "a", "b" }, false, client.gameObject, "OnOk");
+			GameObject.Find("ZendeNexRunTime").SendMessage("onQueryGuestsSuccess", "a,Ann,,b,Ben,");
+			Assert.Equal("ok", Reply());
+			List<ZendeNex.User> guests = ZendeNex.GetPlatformGuests();
+			Texture2D ann = guests[0].image = new Texture2D(1, 1), ben = guests[1].image = new Texture2D(1, 1);
+			ZendeNex.ClearPlatformGuests(new[] { "b" });
+			EngineLoop.Tick(0.02f);
+			Assert.Equal(new[] { "Ann" }, ZendeNex.GetPlatformGuests().Select(g => g.name));
+			Assert.True(ann != null);
+			Assert.True(ben == null);
+
 			// An offer-wall reward reaches its listener after a lobby message was asked for (the two
 			// shared one listener, so the reward went to the lobby message callback).
 			Application.platform = RuntimePlatform.Android;
