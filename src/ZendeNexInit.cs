@@ -66,6 +66,8 @@ public class ZendeNexInit : MonoBehaviour {
 				// Any Chinese system language maps to ZH_TW, everything else to EN_US, and the
 				// choice is stored so the next launch takes the saved branch.
 				case SystemLanguage.Chinese:
+				case SystemLanguage.ChineseSimplified:
+				case SystemLanguage.ChineseTraditional:
 					GameManager.language_Type = "ZH_TW";
 					ZendeNex.LanguageSetting = ZendeNex.Language.ZH_TW;
 					break;

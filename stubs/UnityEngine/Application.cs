@@ -9,7 +9,7 @@ using System.Text;
 namespace UnityEngine
 {
 	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-	public enum SystemLanguage { Chinese = 6, English = 10 }
+	public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 

@@ -87,6 +87,8 @@ namespace Game.Tests
 			server.Stop();
 			ZendeNex.DEV_HAS_NETWORK = true;
 			DevicePlugin.BillingPaid = false;
+			Application.systemLanguage = SystemLanguage.English;
+			GameManager.language_Type = null;
 			base.Dispose();
 		}
 
@@ -433,6 +435,16 @@ namespace Game.Tests
 			server.PurchasesVerified = true;
 			ZendeNexGamble.VerifyPurchase("{\"orderId\":\"GPA.1\"}", "signature", client, client.gameObject, "OnResult");
 			Assert.Equal(true, Reply());
+			Assert.Empty(errors);
+		}
+
+		[Fact]
+		public void AFirstLaunchOnASimplifiedChineseSystemChoosesAndSavesTraditionalChinese()
+		{
+			Application.systemLanguage = SystemLanguage.ChineseSimplified;	// English was chosen and saved
+			Make<ZendeNexInit>("ZendeNexInit", i => { i.useFullUrl = true; i.serverUrl = server.Url + "texas/v1/"; i.projectHashKey = HashKey; i.devHasNetwork = true; });
+			Assert.Equal(ZendeNex.Language.ZH_TW, ZendeNex.LanguageSetting);
+			Assert.Equal("ZH_TW", ObscuredPrefs.GetString("Language", "EN_US"));
 			Assert.Empty(errors);
 		}
 
