@@ -1238,7 +1238,7 @@ public class ZendeNex : MonoBehaviour
 		public void callFailed(int errorCode)
 		{
 			ZendeNex.Instance().deleteListenPack(this);
-			if(listener != null)
+			if(listener != null && callbackOnFailed != null)
 			{
 				listener.SendMessage(callbackOnFailed, errorCode, SendMessageOptions.RequireReceiver);
 			}
@@ -3306,6 +3306,11 @@ public class ZendeNex : MonoBehaviour
 		assetBundleLoadIndex = 0;
 		assetBundleLoadCount = 0;
 		assetBundleTotal = Instance().assetBundleListStamp.Count;
+		if(assetBundleTotal == 0)
+		{
+			assetBundlePack.callSuccess();
+			return;
+		}
 		StartCoroutine(loadAssetBundlesFromNet());
 	}
 	
