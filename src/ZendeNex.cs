@@ -550,22 +550,25 @@ public class ZendeNex : MonoBehaviour
 						Destroy(Instance().guestUsers[i].image);
 					}
 				}
+				Instance().guestUsers.Clear();
 			}
 			else
 			{
 				for(int i=0; i<ids.Length; i++)
 				{
-					for(int j=0; j<Instance().guestUsers.Count; j++)
+					for(int j=Instance().guestUsers.Count-1; j>=0; j--)
 					{
-						if(Instance().guestUsers[j].image != null && Instance().guestUsers[j].id == ids[i])
+						if(Instance().guestUsers[j].id == ids[i])
 						{
-							Destroy(Instance().guestUsers[j].image);
+							if(Instance().guestUsers[j].image != null)
+							{
+								Destroy(Instance().guestUsers[j].image);
+							}
+							Instance().guestUsers.RemoveAt(j);
 						}
 					}
 				}
 			}
-			
-			Instance().guestUsers.Clear();
 		}
 	}
 
@@ -1235,7 +1238,7 @@ public class ZendeNex : MonoBehaviour
 		public void callFailed(int errorCode)
 		{
 			ZendeNex.Instance().deleteListenPack(this);
-			if(listener != null)
+			if(listener != null && callbackOnFailed != null)
 			{
 				listener.SendMessage(callbackOnFailed, errorCode, SendMessageOptions.RequireReceiver);
 			}
@@ -2312,6 +2315,10 @@ public class ZendeNex : MonoBehaviour
 
 	private int getServerVersion()
 	{
+		if(Application.platform != RuntimePlatform.Android)
+		{
+			return 0;
+		}
 		AndroidJavaClass cls_Plugin = new AndroidJavaClass(ANDROID_PLUGIN);
 		return cls_Plugin.CallStatic<int>("GetVersionCode");
 	}
@@ -3299,6 +3306,11 @@ public class ZendeNex : MonoBehaviour
 		assetBundleLoadIndex = 0;
 		assetBundleLoadCount = 0;
 		assetBundleTotal = Instance().assetBundleListStamp.Count;
+		if(assetBundleTotal == 0)
+		{
+			assetBundlePack.callSuccess();
+			return;
+		}
 		StartCoroutine(loadAssetBundlesFromNet());
 	}
 	

@@ -87,6 +87,8 @@ namespace Game.Tests
 			server.Stop();
 			ZendeNex.DEV_HAS_NETWORK = true;
 			DevicePlugin.BillingPaid = false;
+			Application.systemLanguage = SystemLanguage.English;
+			GameManager.language_Type = null;
 			base.Dispose();
 		}
 
@@ -437,6 +439,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFirstLaunchOnASimplifiedChineseSystemChoosesAndSavesTraditionalChinese()
+		{
+			Application.systemLanguage = SystemLanguage.ChineseSimplified;	// English was chosen and saved
+			Make<ZendeNexInit>("ZendeNexInit", i => { i.useFullUrl = true; i.serverUrl = server.Url + "texas/v1/"; i.projectHashKey = HashKey; i.devHasNetwork = true; });
+			Assert.Equal(ZendeNex.Language.ZH_TW, ZendeNex.LanguageSetting);
+			Assert.Equal("ZH_TW", ObscuredPrefs.GetString("Language", "EN_US"));
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void FixedFaultsOfTheOnlineFlows()
 		{
 			Login();
@@ -471,6 +483,21 @@ namespace Game.Tests
 			Assert.Empty((ZendeNex.User[])client.results[0]);
 			Assert.Equal("ok", client.results[1]);
 			client.results.Clear();
+
+			// Clearing some guests by id removes those alone and destroys their pictures (all were
+			// removed, the others' pictures never destroyed). No plug-in answers on iOS: the guests
+			// come as the native side sends them.
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			ZendeNex.QueryPlatformGuests(new[] { "a", "b" }, false, client.gameObject, "OnOk");
+			GameObject.Find("ZendeNexRunTime").SendMessage("onQueryGuestsSuccess", "a,Ann,,b,Ben,");
+			Assert.Equal("ok", Reply());
+			List<ZendeNex.User> guests = ZendeNex.GetPlatformGuests();
+			Texture2D ann = guests[0].image = new Texture2D(1, 1), ben = guests[1].image = new Texture2D(1, 1);
+			ZendeNex.ClearPlatformGuests(new[] { "b" });
+			EngineLoop.Tick(0.02f);
+			Assert.Equal(new[] { "Ann" }, ZendeNex.GetPlatformGuests().Select(g => g.name));
+			Assert.True(ann != null);
+			Assert.True(ben == null);
 
 			// An offer-wall reward reaches its listener after a lobby message was asked for (the two
 			// shared one listener, so the reward went to the lobby message callback).
