@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			case 10: canPlay = gameSave.Level_10_Unlocked; gradeIndex = 9; break;
 			}
 
-			float commision = float.Parse(TextString(LEVEL, "Level_"+(i+1),"Commision"));
+			float commision = float.Parse(TextString(LEVEL, "Level_"+(i+1),"Commision"), System.Globalization.CultureInfo.InvariantCulture);
 
 			if(gameSave.removeCommision != 0){
 				commision = 0;
@@ -184,7 +184,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 	/// </summary>
 	/// <returns>The current title bonus.</returns>
 	public static float GetCurrentTitleBonus(){
-		return float.Parse(TextString(TITLE, "Title_"+gameSave.CurrentTitle, "Effect"));
+		return float.Parse(TextString(TITLE, "Title_"+gameSave.CurrentTitle, "Effect"), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>

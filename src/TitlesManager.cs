@@ -568,8 +568,8 @@ public class TitlesManager : MonoBehaviour {
 					string		first = GameManager.TextString("Title", "Win_Bonus", "Name_" + GameManager.language_Type);
 					string		middle = " ";
 					// Effect is stored as a fraction and shown as a percent, so 0.05 is shown as
-					// 5%. Parsing follows the current culture and throws on malformed data.
-					float		tempFloat = float.Parse(GameManager.TextString("Title", "Title_" + index.ToString(), "Effect")) * 100;
+					// 5%. It is read with the data file's decimal point on any device and throws on malformed data.
+					float		tempFloat = float.Parse(GameManager.TextString("Title", "Title_" + index.ToString(), "Effect"), System.Globalization.CultureInfo.InvariantCulture) * 100;
 					string		last = tempFloat.ToString() + "%";
 
 					string		contents = first + middle + last;

@@ -323,6 +323,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TitleBonusesAndCommissionsReadTheirDecimalPointUnderACommaCulture()
+		{
+			Boot();
+			save.CurrentTitle = 2;
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Open(CurrentScene.Titles, Page.Titles);
+				Assert.Equal("Win Bonus 1%", gm.titlesManager.title_Transforms[1].Find("Texts/Contents").GetComponent<TextMesh>().text);
+				Assert.Equal(0.01f, GameManager.GetCurrentTitleBonus());
+				Assert.Equal(0.02f, GameManager.GetLevelInfo()[0].commision);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void QuestAtItsThirdLevelWithNothingToClaimShowsAnEmptyCrown()
 		{
 			Boot();
