@@ -3416,16 +3416,18 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			gameHistory[i] = new GameHistory(0, false, 0);
 		}
 		
-		int temporaryCount = historyData.Count;
+		int temporaryCount = gameSave.historyCounts;
 		
 		if (temporaryCount > 10) {
 			temporaryCount = 10;
 		}
 
+		// The save's ring holds the latest game at historyIndex - 1 and the earlier ones below it.
 		for (int i = 0; i < temporaryCount; i++) {
-			if(historyData[i]["DidWin"] != null && historyData[i]["Result"] != null){
-				gameHistory[i].DidWin = bool.Parse(historyData[i]["DidWin"].ToString());
-				gameHistory[i].Result = long.Parse(historyData[i]["Result"].ToString());
+			Hashtable history = (Hashtable)JSON.JsonDecode(gameSave.gameHistory[((int)gameSave.historyIndex - 1 - i + gameSave.gameHistory.Length) % gameSave.gameHistory.Length]);
+			if(history != null && history["DidWin"] != null && history["Result"] != null){
+				gameHistory[i].DidWin = bool.Parse(history["DidWin"].ToString());
+				gameHistory[i].Result = long.Parse(history["Result"].ToString());
 			}
 		}
 

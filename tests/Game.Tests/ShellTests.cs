@@ -428,11 +428,13 @@ namespace Game.Tests
 			Assert.Equal(2, (int)save.historyIndex);
 			GameHistory[] ten = GameManager.GetHistoryInfo();
 			Assert.Equal(10, ten.Length);
-			// Slots 0 and 1 hold games 51 (lost) and 52 (won); slot 2 still game 3.
-			Assert.Equal(-51L, ten[0].Result);
-			Assert.False(ten[0].DidWin);
-			Assert.Equal(52L, ten[1].Result);
-			Assert.Equal(-3L, ten[2].Result);
+			// The latest ten, newest first: games 52 (won), 51 (lost) … 43, not the ring's slots
+			// 0 to 9 (games 51, 52, 3 … 10).
+			Assert.Equal(52L, ten[0].Result);
+			Assert.True(ten[0].DidWin);
+			Assert.Equal(-51L, ten[1].Result);
+			Assert.Equal(50L, ten[2].Result);
+			Assert.Equal(-43L, ten[9].Result);
 		}
 
 		[Fact]
