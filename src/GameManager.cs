@@ -3009,13 +3009,13 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 		if (changePosition) {
 			Vector3 target = Camera.main.WorldToScreenPoint(tempTransform.position);
 			if (tempTransform.position.x != 0f && tempTransform.position.y != 0f) {
-				target = new Vector3 (target.x / 1136f, target.y / 640f, 0f);
+				target = new Vector3 (target.x / Screen.width, target.y / Screen.height, 0f);
 			}
 			else if (tempTransform.position.x == 0f && tempTransform.position.y != 0f) {
-				target = new Vector3 (0.5f, target.y / 640f, 0f);
+				target = new Vector3 (0.5f, target.y / Screen.height, 0f);
 			}
 			else if (tempTransform.position.x != 0f && tempTransform.position.y == 0f) {
-				target = new Vector3 (target.x / 1136f, 0.5f, 0f);
+				target = new Vector3 (target.x / Screen.width, 0.5f, 0f);
 			}
 			else {
 				target = new Vector3 (0.5f, 0.5f, 0f);

@@ -58,17 +58,17 @@ public class Loading : MonoBehaviour {
 		// determine if the background object is touching the center or edge of the viewport border 
 		if (tempTransform.position.x != 0.0f && tempTransform.position.y != 0.0f)
 		{
-			point = new Vector3(point.x / 1136.0f, point.y / 640.0f, 0.0f);
+			point = new Vector3(point.x / Screen.width, point.y / Screen.height, 0.0f);
 		}
 		// if only touches the x border and detached from y border
 		else if (tempTransform.position.x == 0.0f && tempTransform.position.y != 0.0f)
 		{
-			point = new Vector3(0.5f, point.y / 640.0f, 0.0f);
+			point = new Vector3(0.5f, point.y / Screen.height, 0.0f);
 		}
 		// if only touches the y border and detached from x border
 		else if (tempTransform.position.x != 0.0f && tempTransform.position.y == 0.0f)
 		{
-			point = new Vector3(point.x / 1136.0f, 0.5f, 0.0f);
+			point = new Vector3(point.x / Screen.width, 0.5f, 0.0f);
 		}
 		// if the background object in the middle of the world camera
 		else

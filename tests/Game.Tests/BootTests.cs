@@ -27,6 +27,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LoadingScalesItsBackgroundToTheScreenAndKeepsItWhereItStands()
+		{
+			Make<Camera>("Main Camera", c => { c.orthographic = true; c.gameObject.tag = "MainCamera"; c.transform.position = new Vector3(0f, 0f, -10f); });
+			Transform background = new GameObject("Loading_Anchor").transform, screen = new GameObject("Screen").transform;
+			background.position = screen.position = new Vector3(2f, 1f, 0f);
+			// On a 1280 by 720 screen (not 1136 by 640) the anchors stay in place; the background
+			// takes the ratio of the screen's ratio to 1136:640.
+			Make<Loading>("Loading", null, background);
+			GameManager.SceneResolution(screen, true);
+			foreach (Transform t in new[] { background, screen })
+			{
+				Assert.Equal(2f, t.position.x, 3);
+				Assert.Equal(1f, t.position.y, 3);
+			}
+			Assert.Equal(1280f / 720f / (1136f / 640f), background.localScale.x, 4);
+		}
+
+		[Fact]
 		public void StartUpLoadingMovesToTheMainScene()
 		{
 			object loaded = null;
