@@ -532,7 +532,7 @@ public class LevelManager : MonoBehaviour {
                             break;
 
                         case "Outline":
-                            textMesh.color = Color.black;
+                            textMesh.color = new Color(outlineColor.r, outlineColor.g, outlineColor.b, textMesh.color.a);
                             break;
                     }
                 }

@@ -324,6 +324,7 @@ public class PurchaseManager : MonoBehaviour {
 			case Page.AvatarFrame:
 				{
 					currentPage = 0;
+					ChangePage();
 					purchase_Obj.SetActive(true);
 					PageReset(Page.AvatarFrame, true, false, false, false);
 					discount_Obj.SetActive(false);
@@ -338,6 +339,7 @@ public class PurchaseManager : MonoBehaviour {
 						}
 					}
 					
+					avatarFrame_Transforms.Clear();
 					int posX = -6;
 					int basicPosX = -6;
 					long basicPrice = 100;
@@ -901,11 +903,13 @@ public class PurchaseManager : MonoBehaviour {
 			if(avatarFrame_Transforms[i] != null) {
 				Transform profile = avatarFrame_Transforms[i].FindChild("Profile");
 				foreach(Transform child in profile) {
-					// Destroying the runtime sprites and textures frees the Texture2D objects
+					// Destroying the runtime sprites and their textures frees the Texture2D objects
 					// created per card. UnloadUnusedAssets below does not release textures that
 					// are still referenced.
+					if(child.GetComponent<SpriteRenderer>().sprite != null) {
+						Destroy(child.GetComponent<SpriteRenderer>().sprite.texture);
+					}
 					Destroy(child.GetComponent<SpriteRenderer>().sprite);
-					Destroy(child.GetComponent<SpriteRenderer>().material.mainTexture);
 				}
 			}
 		}
@@ -1022,6 +1026,7 @@ public class PurchaseManager : MonoBehaviour {
 	
 	//轉換畫面
 	public void SwitchPage(Page inPage) {
+		goal = 0;
 		RewardUpdate();
 		
 		switch(inPage) {
