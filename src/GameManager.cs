@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			case 10: canPlay = gameSave.Level_10_Unlocked; gradeIndex = 9; break;
 			}
 
-			float commision = float.Parse(TextString(LEVEL, "Level_"+(i+1),"Commision"));
+			float commision = float.Parse(TextString(LEVEL, "Level_"+(i+1),"Commision"), System.Globalization.CultureInfo.InvariantCulture);
 
 			if(gameSave.removeCommision != 0){
 				commision = 0;
@@ -184,7 +184,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 	/// </summary>
 	/// <returns>The current title bonus.</returns>
 	public static float GetCurrentTitleBonus(){
-		return float.Parse(TextString(TITLE, "Title_"+gameSave.CurrentTitle, "Effect"));
+		return float.Parse(TextString(TITLE, "Title_"+gameSave.CurrentTitle, "Effect"), System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
@@ -3009,13 +3009,13 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 		if (changePosition) {
 			Vector3 target = Camera.main.WorldToScreenPoint(tempTransform.position);
 			if (tempTransform.position.x != 0f && tempTransform.position.y != 0f) {
-				target = new Vector3 (target.x / 1136f, target.y / 640f, 0f);
+				target = new Vector3 (target.x / Screen.width, target.y / Screen.height, 0f);
 			}
 			else if (tempTransform.position.x == 0f && tempTransform.position.y != 0f) {
-				target = new Vector3 (0.5f, target.y / 640f, 0f);
+				target = new Vector3 (0.5f, target.y / Screen.height, 0f);
 			}
 			else if (tempTransform.position.x != 0f && tempTransform.position.y == 0f) {
-				target = new Vector3 (target.x / 1136f, 0.5f, 0f);
+				target = new Vector3 (target.x / Screen.width, 0.5f, 0f);
 			}
 			else {
 				target = new Vector3 (0.5f, 0.5f, 0f);
@@ -3416,16 +3416,18 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			gameHistory[i] = new GameHistory(0, false, 0);
 		}
 		
-		int temporaryCount = historyData.Count;
+		int temporaryCount = gameSave.historyCounts;
 		
 		if (temporaryCount > 10) {
 			temporaryCount = 10;
 		}
 
+		// The save's ring holds the latest game at historyIndex - 1 and the earlier ones below it.
 		for (int i = 0; i < temporaryCount; i++) {
-			if(historyData[i]["DidWin"] != null && historyData[i]["Result"] != null){
-				gameHistory[i].DidWin = bool.Parse(historyData[i]["DidWin"].ToString());
-				gameHistory[i].Result = long.Parse(historyData[i]["Result"].ToString());
+			Hashtable history = (Hashtable)JSON.JsonDecode(gameSave.gameHistory[((int)gameSave.historyIndex - 1 - i + gameSave.gameHistory.Length) % gameSave.gameHistory.Length]);
+			if(history != null && history["DidWin"] != null && history["Result"] != null){
+				gameHistory[i].DidWin = bool.Parse(history["DidWin"].ToString());
+				gameHistory[i].Result = long.Parse(history["Result"].ToString());
 			}
 		}
 
