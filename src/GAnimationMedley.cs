@@ -55,7 +55,7 @@ public class GAnimationMedley : MonoBehaviour {
 	
 	public void setSpeedRate(float speedRate) {
 		this.speedRate = speedRate;
-		if(medleyPlayer != null) {
+		if(medleyPlayer != null && currentAnimation != null) {
 			medleyPlayer.setSpeedRate(currentAnimation, speedRate);
 		}
 	}

@@ -76,7 +76,7 @@ public class GDataBase : MonoBehaviour {
 			return;
 		}
 		
-		if(dataBase != null)
+		if(dataBase != null && dataBase.gameObject != customDatabase.gameObject)
 		{
 			Destroy(dataBase.gameObject);
 		}

@@ -185,13 +185,12 @@ public class GExcel {
 	
 	public static float getFloatData(string sheetKey, int rowIndex, int colIndex) {
 		string returnData = getStrData(sheetKey, rowIndex, colIndex);
-		// float.Parse uses the current culture, so the decimal separator expected depends on the
-		// device.
-		return (returnData == null) ? 0.0f : float.Parse(returnData);
+		// Parsed with the invariant culture, so the sheet's decimal point reads alike on every device.
+		return (returnData == null) ? 0.0f : float.Parse(returnData, System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public static float getFloatData(string sheetKey, string rowKey, int colIndex) {
 		string returnData = getStrData(sheetKey, rowKey, colIndex);
-		return (returnData == null) ? 0.0f : float.Parse(returnData);
+		return (returnData == null) ? 0.0f : float.Parse(returnData, System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

@@ -55,8 +55,39 @@ namespace Game.Tests
 				Assert.Equal(1.5f, GExcel.getFloatData("items", 0, 2));
 				Assert.Equal(new[] { "shield", "4", "0.25" }, GExcel.getStrData("items", 1));
 				Assert.Null(GExcel.getStrData("items", "axe"));
+				System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a decimal comma
+				try
+				{
+					Assert.Equal(1.5f, GExcel.getFloatData("items", 0, 2));
+					Assert.Equal(0.25f, GExcel.getFloatData("items", "shield", 2));
+				}
+				finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 			}
 			finally { GExcel.removeSheet("items"); }
+		}
+
+		static GDataBase.SpriteData[] Data(string sprite, string action)
+		{
+			return new[] { new GDataBase.SpriteData { spriteName = sprite, actionList = new[] { new GDataBase.Action { actionName = action, collisions = new GDataBase.Collision[0] } } } };
+		}
+
+		[Fact]
+		public void DataBaseSetAgainOrSwitchedOnItsOwnObjectKeepsServingLookups()
+		{
+			GDataBase first = Make<GDataBase>("DataBase", d => d.spriteData = Data("hero", "attack"));
+			GDataBase.SetDataBase(first);
+			EngineLoop.Tick(0.02f);
+			Assert.True(GDataBase.IsDatabaseExist());
+			Assert.True(GDataBase.containsAction("hero", "attack"));
+
+			GDataBase second = first.gameObject.AddComponent<GDataBase>();
+			second.spriteData = Data("enemy", "idle");
+			GDataBase.SetDataBase(second);
+			EngineLoop.Tick(0.02f);
+			Assert.True(GDataBase.IsDatabaseExist());
+			Assert.True(GDataBase.containsAction("enemy", "idle"));
+			Assert.False(GDataBase.containsAction("hero", "attack"));
 		}
 
 		[Fact]
@@ -139,8 +170,9 @@ namespace Game.Tests
 			});
 			GAnimationMedley medley = Make<GAnimationMedley>("Medley", m => { m.medleyPlayer = player; m.listener = listener.gameObject; m.callbackOnEnd = "OnEnd"; });
 
+			medley.setSpeedRate(2f);           // before any play: kept for it
 			medley.play("Jump", 3);
-			EngineLoop.Run(1.4f);
+			EngineLoop.Run(0.7f);
 			Assert.Empty(listener.calls);
 			Assert.Equal("Jump", medley.getCurrent());
 			EngineLoop.Run(0.2f);
