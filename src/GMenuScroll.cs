@@ -93,8 +93,8 @@ public partial class GMenuScroll
             float itemY = 0;
             int index = 0;
             // Builds views for the range height plus two items and spacings, leaving one spare
-            // view beyond each edge.
-            while (itemY < menuRange.height + (itemPrototype.getItemRange().height + itemSpace) * 2)
+            // view beyond each edge; views already in the pool past that are laid out too.
+            while (itemY < menuRange.height + (itemPrototype.getItemRange().height + itemSpace) * 2 || index < itemList.Count)
             {
                 IVisualItem one = null;
                 if (index < itemList.Count)

@@ -76,7 +76,7 @@ namespace Game.Tests
 
 		class Row : IDataItem { public int n; }
 
-		class View : GMenuList.IVisualItem
+		class View : GMenuList.IVisualItem, GMenuScroll.IVisualItem
 		{
 			public float y;
 			public Row row;
@@ -88,6 +88,7 @@ namespace Game.Tests
 			public void setItemData(IDataItem data) { row = (Row)data; shown.Add(row.n); }
 			public void setItemActive(bool active) { this.active = active; }
 			public GMenuList.IVisualItem cloneItem() { return new View(shown); }
+			GMenuScroll.IVisualItem GMenuScroll.IVisualItem.cloneItem() { return new View(shown); }
 		}
 
 		[Fact]
@@ -116,6 +117,34 @@ namespace Game.Tests
 				Assert.Equal(recycled[i - 1].row.n + 1, recycled[i].row.n);
 			}
 			Assert.Equal(19, recycled[recycled.Count - 1].row.n);
+			Assert.Equal(20, shown.Count);
+		}
+
+		[Fact]
+		public void MenuScrollWithMoreViewsThanItNeedsScrollsDownThroughEveryRowInOrder()
+		{
+			IDataItem[] rows = new IDataItem[20];
+			for (int i = 0; i < rows.Length; i++) rows[i] = new Row { n = i };
+			HashSet<int> shown = new HashSet<int>();
+			List<View> views = new List<View>();
+			for (int i = 0; i < 11; i++) views.Add(new View(shown));
+			GMenuScroll menu = new GMenuScroll().setMenuRange(new Rect(0, 0, 4, 4)).setStartPosition(new Vector2(0, 1.5f), 0)
+				.setVisualItem(views[10], views.GetRange(0, 10).ToArray()).setDataItem(rows);
+			menu.updateMenu();
+
+			for (int step = 0; step < 30; step++)
+			{
+				foreach (View view in views) view.y += 1f;
+				menu.updateMenu();
+			}
+
+			views.Sort((p, q) => q.y.CompareTo(p.y));
+			for (int i = 1; i < views.Count; i++)
+			{
+				Assert.Equal(views[i - 1].y - 1f, views[i].y, 3);
+				Assert.Equal(views[i - 1].row.n + 1, views[i].row.n);
+			}
+			Assert.Equal(19, views[views.Count - 1].row.n);
 			Assert.Equal(20, shown.Count);
 		}
 	}
