@@ -315,6 +315,7 @@ public class GCameraClipping : MonoBehaviour {
 		{
 			clippingRange.width -= parentX - childX;
 			clippingRange.x = parentX - clippingOrigin.x - localPosition.x;
+			childX = parentX;
 			
 			changed = true;
 		}
@@ -345,6 +346,7 @@ public class GCameraClipping : MonoBehaviour {
 		{
 			clippingRange.height -= parentY - childY;
 			clippingRange.y = parentY - clippingOrigin.y - localPosition.y;
+			childY = parentY;
 			changed = true;
 		}
 		

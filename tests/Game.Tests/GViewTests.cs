@@ -44,6 +44,21 @@ namespace Game.Tests
 			Assert.Equal(0.2f, cam.rect.height, 4);
 		}
 
+		[Fact]
+		public void NestedClippingWiderThanItsParentOnBothSidesIsCutToTheParentsRange()
+		{
+			Camera target = Make<Camera>("Main", c => { c.orthographic = true; c.orthographicSize = 5; c.transform.position = new Vector3(0, 0, -10); });
+			GCameraClipping outer = Make<GCameraClipping>("Clip", c => { c.clippingTarget = target; c.clippingSize = new Vector2(4, 2); });
+			GCameraClipping inner = Make<GCameraClipping>("Inner", c => { c.clippingTarget = target; c.clippingSize = new Vector2(10, 6); }, outer.transform);
+			EngineLoop.Tick(0.02f);
+
+			Rect a = outer.clippingCamera.rect, b = inner.clippingCamera.rect;
+			Assert.Equal(a.x, b.x, 4);
+			Assert.Equal(a.y, b.y, 4);
+			Assert.Equal(a.width, b.width, 4);
+			Assert.Equal(a.height, b.height, 4);
+		}
+
 		static Texture2D Tex(string name, int w = 4, int h = 4) { return new Texture2D(w, h) { name = name }; }
 
 		[Fact]
