@@ -63,8 +63,10 @@ namespace Game.Tests
 			Assert.Same(near, detector.getTargetAtNear(0));
 			Assert.Same(mid, detector.getTargetAtNear(1));
 			Assert.Same(far, detector.getTargetAtNear(2));
-			mid.moveTo(new Vector3(3, 20, 0), 100);
 			Object.Destroy(far.gameObject);
+			EngineLoop.Tick(0.05f);
+			Assert.Null(detector.getTargetAtNear(2));      // before the detector's Update drops it
+			mid.moveTo(new Vector3(3, 20, 0), 100);
 			EngineLoop.Run(0.3f, 0.05f);
 			Assert.Null(detector.getTargetAtNear(1));
 			Assert.Same(near, detector.getTargetAtNear(0));
