@@ -124,8 +124,8 @@ public partial class GMenuList
         int index = 0;
         // Builds enough views to fill the range plus the extra band and two more items, so a full
         // item is always ready past either edge. Example: height 10, extra 0, item 2, space 0.5
-        // builds views until y reaches 15.
-        while (itemY < menuRange.height + additionVisual + (itemPrototype.getItemRange().height + itemSpace) * 2)
+        // builds views until y reaches 15. Views already in the pool past that are laid out too.
+        while (itemY < menuRange.height + additionVisual + (itemPrototype.getItemRange().height + itemSpace) * 2 || index < itemList.Count)
         {
             IVisualItem one = null;
             if (index < itemList.Count)

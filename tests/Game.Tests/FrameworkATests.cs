@@ -97,25 +97,32 @@ namespace Game.Tests
 			IDataItem[] rows = new IDataItem[20];
 			for (int i = 0; i < rows.Length; i++) rows[i] = new Row { n = i };
 			HashSet<int> shown = new HashSet<int>();
-			GMenuList menu = new GMenuList().setMenuRange(new Rect(0, 0, 4, 4)).setStartPosition(new Vector2(0, 1.5f))
+			GMenuList menu = new GMenuList().setMenuRange(new Rect(0, 0, 4, 8)).setStartPosition(new Vector2(0, 1.5f))
 				.setVisualItem(new View(shown), new GMenuList.IVisualItem[] { new View(shown), new View(shown) }).setDataItem(rows);
 			menu.updateMenu();
+			List<View> recycled = new List<View>();
+			void Chained()
+			{
+				recycled.Clear();
+				foreach (GMenuList.IVisualItem item in menu.getVisualItems()) recycled.Add((View)item);
+				recycled.RemoveRange(0, 2);
+				for (int i = 1; i < recycled.Count; i++)
+				{
+					Assert.Equal(recycled[i - 1].y - 1f, recycled[i].y, 3);
+					Assert.Equal(recycled[i - 1].row.n + 1, recycled[i].row.n);
+				}
+			}
 
 			// Drag the list up a row at a time, as a scroll view moves its items.
 			for (int step = 0; step < 30; step++)
 			{
+				if (step == 3) menu.setMenuRange(new Rect(0, 0, 4, 4));      // shrunk: a rebuild with views to spare
 				foreach (GMenuList.IVisualItem item in menu.getVisualItems()) ((View)item).y += 1f;
 				menu.updateMenu();
+				if (step == 3) Chained();
 			}
 
-			List<View> recycled = new List<View>();
-			foreach (GMenuList.IVisualItem item in menu.getVisualItems()) recycled.Add((View)item);
-			recycled.RemoveRange(0, 2);
-			for (int i = 1; i < recycled.Count; i++)
-			{
-				Assert.Equal(recycled[i - 1].y - 1f, recycled[i].y, 3);
-				Assert.Equal(recycled[i - 1].row.n + 1, recycled[i].row.n);
-			}
+			Chained();
 			Assert.Equal(19, recycled[recycled.Count - 1].row.n);
 			Assert.Equal(20, shown.Count);
 		}
