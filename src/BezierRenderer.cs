@@ -52,7 +52,7 @@ public class BezierRenderer : MonoBehaviour {
 		Vector3 currentDirection = Vector3.right;
 		
 		Vector3 tmp = Vector3.zero;
-		Vector3 currentPosition = tmp + caculateNextPosition(0, currentRotation, currentDirection);
+		Vector3 currentPosition = tmp + (lines.Length == 0 ? Vector3.zero : caculateNextPosition(0, currentRotation, currentDirection));
 		
 		float layer = 0;
 		int currentLine = 0;
@@ -111,7 +111,7 @@ public class BezierRenderer : MonoBehaviour {
 		
 		// Two triangles per quad between consecutive edge pairs; each 12-index block covers two
 		// quads (vertices 4p to 4p+5).
-		int[] triangles = new int[(vertexTotal - 2) * 3];
+		int[] triangles = new int[vertexTotal < 2 ? 0 : (vertexTotal - 2) * 3];
 		for (int i = 0; i < triangles.Length; i++) {
 			int p = i / 12;
 			switch (i % 12) {

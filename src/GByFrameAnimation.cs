@@ -346,6 +346,10 @@ public class GByFrameAnimation : MonoBehaviour {
 		{
 			Destroy(getFilter().sharedMesh);
 		}
+		else if(getFilter().sharedMesh != null)
+		{
+			DestroyImmediate(getFilter().sharedMesh);
+		}
 		
 		// save mesh to filter
 		getFilter().sharedMesh = mesh;

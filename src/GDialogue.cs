@@ -605,7 +605,7 @@ public class GDialogue : MonoBehaviour {
 				if ((vocabularyWidth+vocabularyClipWidth) > dialogueSize.x) {
 					// Stores the index of the last char that stays on the old line; the new line
 					// starts at indexBefore.
-					lineText2Add.Add(indexBefore-1);		// Add new line (e.g. "I LOVE*U" adding "*" to a new line)
+					if (indexBefore > 0) lineText2Add.Add(indexBefore-1);		// Add new line (e.g. "I LOVE*U" adding "*" to a new line)
 					
 					vocabulary.Remove(0, vocabulary.Length);
 					vocabularyWidth = vocabularyClipWidth+vocabularyLetterWidth;
@@ -624,7 +624,7 @@ public class GDialogue : MonoBehaviour {
 							vocabularyWidth = vocabularyLetterWidth;
 							vocabulary.Append(letterVocabulary);
 						} else {
-							lineText2Add.Add(indexBefore-1);		// Add new line (e.g. "ILO*VE." adding "*" to a new line)
+							if (indexBefore > 0) lineText2Add.Add(indexBefore-1);		// Add new line (e.g. "ILO*VE." adding "*" to a new line)
 							
 							vocabulary.Remove(0, vocabulary.Length);
 							vocabularyWidth = vocabularyClipWidth+vocabularyLetterWidth;

@@ -53,6 +53,12 @@ public class GImage : MonoBehaviour
 			transform.forward=billboardCamera.transform.forward;
 	}
 	
+	private void OnDestroy()
+	{
+		if(meshFilter!=null) Destroy(meshFilter.mesh);
+		if(meshRenderer!=null) Destroy(meshRenderer.material);
+	}
+	
 	public void setImage(Texture2D image)
 	{
 		this.image=image;

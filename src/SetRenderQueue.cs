@@ -10,7 +10,7 @@ public class SetRenderQueue : MonoBehaviour {
     /// Applied on every render as well as in Awake, so materials swapped at runtime still get the
     /// queue. Accessing .material creates per-renderer material instances.
     /// </summary>
-    void OnPreRender()
+    void OnWillRenderObject()
     {
         GetComponent<MeshRenderer>().sortingOrder = 50;
         renderer.material.renderQueue = m_queues;
