@@ -198,7 +198,7 @@ public class GCameraClipping : MonoBehaviour {
 				restWidth = 0;
 			}
 		}
-		else if(viewportPosition.x + restWidth > labelRight)
+		if(viewportPosition.x + restWidth > labelRight)
 		{
 			// rebalance viewport
 			float bias = Mathf.Abs(viewportPosition.x + restWidth - labelRight);
@@ -245,7 +245,7 @@ public class GCameraClipping : MonoBehaviour {
 				restHeight = 0;
 			}
 		}
-		else if(viewportPosition.y + restHeight > labelTop)
+		if(viewportPosition.y + restHeight > labelTop)
 		{
 			float bias = Mathf.Abs(viewportPosition.y + restHeight - labelTop);
 			

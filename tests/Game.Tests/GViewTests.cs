@@ -45,18 +45,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void NestedClippingWiderThanItsParentOnBothSidesIsCutToTheParentsRange()
+		public void ClippingWiderThanItsParentOrTheScreenOnBothSidesIsCutToIt()
 		{
 			Camera target = Make<Camera>("Main", c => { c.orthographic = true; c.orthographicSize = 5; c.transform.position = new Vector3(0, 0, -10); });
 			GCameraClipping outer = Make<GCameraClipping>("Clip", c => { c.clippingTarget = target; c.clippingSize = new Vector2(4, 2); });
 			GCameraClipping inner = Make<GCameraClipping>("Inner", c => { c.clippingTarget = target; c.clippingSize = new Vector2(10, 6); }, outer.transform);
+			GCameraClipping wide = Make<GCameraClipping>("Wide", c => { c.clippingTarget = target; c.clippingSize = new Vector2(30, 20); });
 			EngineLoop.Tick(0.02f);
 
-			Rect a = outer.clippingCamera.rect, b = inner.clippingCamera.rect;
+			Rect a = outer.clippingCamera.rect, b = inner.clippingCamera.rect, w = wide.clippingCamera.rect;
 			Assert.Equal(a.x, b.x, 4);
 			Assert.Equal(a.y, b.y, 4);
 			Assert.Equal(a.width, b.width, 4);
 			Assert.Equal(a.height, b.height, 4);
+			Assert.Equal(new[] { 0f, 0f, 1f, 1f }, new[] { w.x, w.y, w.width, w.height });
+			Assert.Equal(5f, wide.clippingCamera.orthographicSize, 4);
+			Assert.Equal(0f, wide.clippingCamera.transform.position.x, 4);
 		}
 
 		static Texture2D Tex(string name, int w = 4, int h = 4) { return new Texture2D(w, h) { name = name }; }
