@@ -126,9 +126,8 @@ public class HistoryManager : MonoBehaviour {
         historyList_Transforms = new List<Transform> ();
         long loader = 0;
 
-        // Normalises every Date to a long so the sort below can parse it; unparseable values
-        // become 0 and are skipped when rows are built. A null Date is left as is and would make
-        // the sort throw.
+        // Normalises every Date to a long so the sort below can parse it; missing or unparseable
+        // values become 0 and are skipped when rows are built.
         for (int i = 0; i < GameManager.historyData.Count; i++) {
             if (GameManager.historyData [i] ["Date"] != null) {
                 if (!long.TryParse (GameManager.historyData [i] ["Date"].ToString (), out loader)) {
@@ -136,6 +135,8 @@ public class HistoryManager : MonoBehaviour {
                 } else {
                     GameManager.historyData [i] ["Date"] = loader;
                 }
+            } else {
+                GameManager.historyData [i] ["Date"] = 0;
             }
         }
         int countLoader = 1;

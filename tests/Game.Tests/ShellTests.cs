@@ -415,6 +415,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHistoryListsThePlayedGamesAndPassesOverASavedEntryWithoutADate()
+		{
+			Main();
+			GameManager.ReportHistory(true, 5000);
+			// A save whose second entry has no date; the boot reads it into the history.
+			gm.LoadSave(JSON.JsonDecode("{\"gameHistory\":[null,\"{\\\"DidWin\\\":\\\"False\\\",\\\"Result\\\":-700}\"]}"));
+			Menu();
+			Open(CurrentScene.History);
+			Assert.Equal(1, gm.historyManager.historyList_Anchor.childCount);
+			Assert.Equal("+5,000", gm.historyManager.historyList_Anchor.Find("1/Texts/Score").GetComponent<TextMesh>().text);
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void LevelInfoUnlocksByFlagAndDropsCommissionWhileCommissionFree()
 		{
 			Main();
