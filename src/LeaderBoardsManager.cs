@@ -494,7 +494,7 @@ public class LeaderboardsManager : MonoBehaviour {
 			// off-screen rows cost nothing until scrolled into view.
 			if(temp.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible){
 				// z doubles as a per-row flag. A freshly spawned row has z = 0. Once handled it is
-				// moved to -1, so it is looked up only once per spawn.
+				// moved to -1, so it is looked up once per spawn unless its download has to wait.
 				if(temp.localPosition.z == 0){
 					temp.localPosition = new Vector3(temp.localPosition.x, temp.localPosition.y, -1f);
 					switch(tab){
@@ -534,11 +534,13 @@ public class LeaderboardsManager : MonoBehaviour {
 									// and is cached under the uid without a download.
 									if(!string.IsNullOrEmpty(rankings.rankingDatas[index].imageURL) && rankings.rankingDatas[index].imageURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg"){
 										// Starts a download only while loadingQueue is at most 3,
-										// so at most four run at once. A row skipped here keeps z
-										// = -1 and is not retried.
+										// so at most four run at once. A row skipped here goes back
+										// to z = 0 and is tried again on a later frame.
 										if(loadingQueue <= 3){
 											StartCoroutine(LoadProfile(rankings.rankingDatas[index].imageURL, temp.FindChild("Profile").GetComponent<SpriteRenderer>(), rankings.rankingDatas[index].uid));
 											loadingQueue++;
+										}else{
+											temp.localPosition = new Vector3(temp.localPosition.x, temp.localPosition.y, 0f);
 										}
 									}else{
 										temp.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = DefaultSprite;
@@ -552,6 +554,8 @@ public class LeaderboardsManager : MonoBehaviour {
 							if(loadingQueue <= 3){
 								StartCoroutine(LoadProfile(rankings.rankingDatas[index].imageURL, temp.FindChild("Profile").GetComponent<SpriteRenderer>(), rankings.rankingDatas[index].uid));
 								loadingQueue++;
+							}else{
+								temp.localPosition = new Vector3(temp.localPosition.x, temp.localPosition.y, 0f);
 							}
 						}else{
 							temp.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = DefaultSprite;

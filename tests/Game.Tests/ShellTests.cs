@@ -254,6 +254,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EveryLeaderboardRowInViewGetsItsPictureThoughOnlyFourDownloadAtATime()
+		{
+			// Six players with pictures (the stand-in's answer is no image: each ends as the default).
+			for (int i = 0; i < 6; i++)
+				Call((string)Call("", "action", "user_register")["token"], "action", "user_update", "coin", (100000 * (i + 1)).ToString(), "avatar", server.Url + "pic" + i + ".png");
+			Boot();
+			Open(CurrentScene.Leaderboard);
+			LeaderboardsManager board = gm.leaderboardsManager;
+			var shown = board.rankList_Transforms.FindAll(r => r.Find("Profile").GetComponent<SpriteRenderer>().isVisible);
+			Assert.True(shown.Count > 4);
+			Until(() => shown.TrueForAll(r => board.profilePics.Exists(p => p.id == ZendeNexGamble.RankingCoin.rankingDatas[int.Parse(r.name) - 1].uid)));
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void ANameTakenOnTheServerLeavesTheRenameConfirmOn()
 		{
 			Boot();
