@@ -592,8 +592,8 @@ public class FriendManager:MonoBehaviour
 	}
 
 	/// <summary>
-	/// Downloads a friend's picture, scales it to 129x129, and caches it by id. If either dimension
-	/// is 8, the default texture is used and cached instead. The target renderer may be null, in
+	/// Downloads a friend's picture, scales it to 129x129, and caches it by id. If it is 8x8 (no
+	/// picture), the default texture is used and cached instead. The target renderer may be null, in
 	/// which case only the cache is filled.
 	/// </summary>
 	public IEnumerator LoadProfile(string url,SpriteRenderer sprite,string id) {
@@ -601,9 +601,9 @@ public class FriendManager:MonoBehaviour
 		yield return FbProfile;
 		if(FbProfile.isDone)
 		{
-			if(FbProfile.texture.width!=8 && FbProfile.texture.height!=8)
+			Texture2D selfTexture = FbProfile.texture;
+			if(selfTexture.width!=8 || selfTexture.height!=8)
 			{
-				Texture2D selfTexture = FbProfile.texture;
 				TextureScale.Bilinear (selfTexture, 129, 129);
 				// The row may have been despawned while the download ran.
 				if(sprite!=null)
@@ -618,6 +618,7 @@ public class FriendManager:MonoBehaviour
 			}
 			else
 			{
+				Destroy(selfTexture);
 				if(sprite!=null)
 				{
 					Sprite TempSprite = Sprite.Create(GameManager.originalTexture, new Rect(0, 0, GameManager.originalTexture.width, GameManager.originalTexture.height), new Vector2(0.5f, 0.5f), 100.0f);

@@ -578,8 +578,8 @@ public class LeaderboardsManager : MonoBehaviour {
 		if(www.isDone){
 			// A failed WWW image load yields an 8×8 texture. That case is cached as the default
 			// picture instead.
-			if(www.texture.width != 8 && www.texture.height != 8){
-				Texture2D selfTexture = www.texture;
+			Texture2D selfTexture = www.texture;
+			if(selfTexture.width != 8 || selfTexture.height != 8){
 				// Downloaded pictures are resized to 129×129 before use and caching.
 				TextureScale.Bilinear(selfTexture, 129, 129);
 				// The row may have been despawned or destroyed while the download ran.
@@ -589,6 +589,7 @@ public class LeaderboardsManager : MonoBehaviour {
 				}
 				profilePics.Add(new ProfilePics(id, selfTexture));
 			}else{
+				Destroy(selfTexture);
 				if(sprite != null){
 					sprite.sprite = DefaultSprite;
 				}

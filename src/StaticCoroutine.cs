@@ -37,9 +37,9 @@ public class StaticCoroutine : MonoBehaviour
 			if (www.isDone)
 			{
 				// check if image is 8x8 , an empty facebook gravatar image
-				if (www.texture.width != 8 && www.texture.height != 8)
+				Texture2D unscaledTexture =  www.texture;
+				if (unscaledTexture.width != 8 || unscaledTexture.height != 8)
 				{
-					Texture2D unscaledTexture =  www.texture;
 					// Resizes in place to 129x129 before the sprite is built from it.
 					TextureScale.Bilinear(unscaledTexture, 129, 129);
 					if (sprite != null)
@@ -50,6 +50,7 @@ public class StaticCoroutine : MonoBehaviour
 				}
 				else
 				{
+					Destroy(unscaledTexture);
 					if (sprite != null)
 					{
 						// show Zendenex logo
