@@ -63,6 +63,9 @@ public class LeaderboardsManager : MonoBehaviour {
 		leaderboards_Anim.Play("Leaderboards_Out");
 	}
 	public void Close(){
+		// Downloads still running stop here, as their slots are freed below; the rows load again
+		// on the next opening.
+		StopAllCoroutines();
 		loadingQueue = 0;
 		goal = 0;
 		for(int i = 0; i < profilePics.Count; i++){
@@ -453,8 +456,8 @@ public class LeaderboardsManager : MonoBehaviour {
 	void ChangeTextAndMat(Transform root, string text, Material mat_1, Material mat_2){
 		// Both materials take the font texture of this text's own renderer. They are shared
 		// assets, so every text using them sees the change.
-		mat_1.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
-		mat_2.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
+		mat_1.mainTexture = root.GetComponent<MeshRenderer>().sharedMaterial.mainTexture;
+		mat_2.mainTexture = root.GetComponent<MeshRenderer>().sharedMaterial.mainTexture;
 		// levelMaterial gets a font texture only the first time, from whichever text is styled
 		// first.
 		if(levelMaterial.mainTexture == null){
