@@ -63,6 +63,9 @@ public class LeaderboardsManager : MonoBehaviour {
 		leaderboards_Anim.Play("Leaderboards_Out");
 	}
 	public void Close(){
+		// Downloads still running stop here, as their slots are freed below; the rows load again
+		// on the next opening.
+		StopAllCoroutines();
 		loadingQueue = 0;
 		goal = 0;
 		for(int i = 0; i < profilePics.Count; i++){
@@ -453,8 +456,8 @@ public class LeaderboardsManager : MonoBehaviour {
 	void ChangeTextAndMat(Transform root, string text, Material mat_1, Material mat_2){
 		// Both materials take the font texture of this text's own renderer. They are shared
 		// assets, so every text using them sees the change.
-		mat_1.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
-		mat_2.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
+		mat_1.mainTexture = root.GetComponent<MeshRenderer>().sharedMaterial.mainTexture;
+		mat_2.mainTexture = root.GetComponent<MeshRenderer>().sharedMaterial.mainTexture;
 		// levelMaterial gets a font texture only the first time, from whichever text is styled
 		// first.
 		if(levelMaterial.mainTexture == null){
@@ -494,7 +497,7 @@ public class LeaderboardsManager : MonoBehaviour {
 			// off-screen rows cost nothing until scrolled into view.
 			if(temp.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible){
 				// z doubles as a per-row flag. A freshly spawned row has z = 0. Once handled it is
-				// moved to -1, so it is looked up only once per spawn.
+				// moved to -1, so it is looked up once per spawn unless its download has to wait.
 				if(temp.localPosition.z == 0){
 					temp.localPosition = new Vector3(temp.localPosition.x, temp.localPosition.y, -1f);
 					switch(tab){
@@ -534,11 +537,13 @@ public class LeaderboardsManager : MonoBehaviour {
 									// and is cached under the uid without a download.
 									if(!string.IsNullOrEmpty(rankings.rankingDatas[index].imageURL) && rankings.rankingDatas[index].imageURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg"){
 										// Starts a download only while loadingQueue is at most 3,
-										// so at most four run at once. A row skipped here keeps z
-										// = -1 and is not retried.
+										// so at most four run at once. A row skipped here goes back
+										// to z = 0 and is tried again on a later frame.
 										if(loadingQueue <= 3){
 											StartCoroutine(LoadProfile(rankings.rankingDatas[index].imageURL, temp.FindChild("Profile").GetComponent<SpriteRenderer>(), rankings.rankingDatas[index].uid));
 											loadingQueue++;
+										}else{
+											temp.localPosition = new Vector3(temp.localPosition.x, temp.localPosition.y, 0f);
 										}
 									}else{
 										temp.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = DefaultSprite;
@@ -552,6 +557,8 @@ public class LeaderboardsManager : MonoBehaviour {
 							if(loadingQueue <= 3){
 								StartCoroutine(LoadProfile(rankings.rankingDatas[index].imageURL, temp.FindChild("Profile").GetComponent<SpriteRenderer>(), rankings.rankingDatas[index].uid));
 								loadingQueue++;
+							}else{
+								temp.localPosition = new Vector3(temp.localPosition.x, temp.localPosition.y, 0f);
 							}
 						}else{
 							temp.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = DefaultSprite;
@@ -574,8 +581,8 @@ public class LeaderboardsManager : MonoBehaviour {
 		if(www.isDone){
 			// A failed WWW image load yields an 8×8 texture. That case is cached as the default
 			// picture instead.
-			if(www.texture.width != 8 && www.texture.height != 8){
-				Texture2D selfTexture = www.texture;
+			Texture2D selfTexture = www.texture;
+			if(selfTexture.width != 8 || selfTexture.height != 8){
 				// Downloaded pictures are resized to 129×129 before use and caching.
 				TextureScale.Bilinear(selfTexture, 129, 129);
 				// The row may have been despawned or destroyed while the download ran.
@@ -585,6 +592,7 @@ public class LeaderboardsManager : MonoBehaviour {
 				}
 				profilePics.Add(new ProfilePics(id, selfTexture));
 			}else{
+				Destroy(selfTexture);
 				if(sprite != null){
 					sprite.sprite = DefaultSprite;
 				}

@@ -254,6 +254,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EveryLeaderboardRowInViewGetsItsPictureThoughOnlyFourDownloadAtATime()
+		{
+			// Six players with pictures (the stand-in's answer is no image: each ends as the default).
+			for (int i = 0; i < 6; i++)
+				Call((string)Call("", "action", "user_register")["token"], "action", "user_update", "coin", (100000 * (i + 1)).ToString(), "avatar", server.Url + "pic" + i + ".png");
+			Boot();
+			Open(CurrentScene.Leaderboard);
+			LeaderboardsManager board = gm.leaderboardsManager;
+			var shown = board.rankList_Transforms.FindAll(r => r.Find("Profile").GetComponent<SpriteRenderer>().isVisible);
+			Assert.True(shown.Count > 4);
+			Until(() => shown.TrueForAll(r => board.profilePics.Exists(p => p.id == ZendeNexGamble.RankingCoin.rankingDatas[int.Parse(r.name) - 1].uid)));
+			Assert.Empty(errors);
+		}
+
+		[Fact]
 		public void ANameTakenOnTheServerLeavesTheRenameConfirmOn()
 		{
 			Boot();
@@ -435,6 +450,20 @@ namespace Game.Tests
 			Assert.Equal(-51L, ten[1].Result);
 			Assert.Equal(50L, ten[2].Result);
 			Assert.Equal(-43L, ten[9].Result);
+		}
+
+		[Fact]
+		public void TheHistoryListsThePlayedGamesAndPassesOverASavedEntryWithoutADate()
+		{
+			Main();
+			GameManager.ReportHistory(true, 5000);
+			// A save whose second entry has no date; the boot reads it into the history.
+			gm.LoadSave(JSON.JsonDecode("{\"gameHistory\":[null,\"{\\\"DidWin\\\":\\\"False\\\",\\\"Result\\\":-700}\"]}"));
+			Menu();
+			Open(CurrentScene.History);
+			Assert.Equal(1, gm.historyManager.historyList_Anchor.childCount);
+			Assert.Equal("+5,000", gm.historyManager.historyList_Anchor.Find("1/Texts/Score").GetComponent<TextMesh>().text);
+			Assert.Empty(errors);
 		}
 
 		[Fact]
