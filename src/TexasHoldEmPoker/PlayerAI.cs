@@ -311,9 +311,9 @@ namespace TexasHoldEmPoker
 				// that floor.
 				if (money < defMoney + oneBetMin)
 					money = defMoney + oneBetMin;
-				if (money >= maxMoneyBet)
+				if (money - defMoney >= maxMoneyBet)
 				{
-					money = maxMoneyBet;
+					money = player.gameMoney;
 					break;
 				}
 				
@@ -332,9 +332,9 @@ namespace TexasHoldEmPoker
 				else
 					return new Player.Decision(Player.DecisionType.Call, 0);
 			}
-			else if (money >= maxMoneyBet)
+			else if (money - defMoney >= maxMoneyBet)
 			{
-				return new Player.Decision(Player.DecisionType.AllIn, maxMoneyBet);
+				return new Player.Decision(Player.DecisionType.AllIn, player.gameMoney);
 			}
 			
 			if (core.currentBet <= 0)

@@ -294,5 +294,24 @@ namespace Game.Tests
 			Assert.All(answers, a => Assert.Contains(a, offered));
 			Assert.Contains(DT.Check, answers);
 		}
+
+		[Fact]
+		public void TheAIsRaiseFacingABetIsSizedOnTheChipsLeftAfterTheCall()
+		{
+			// Seat 0 (dealer, the quad sevens above, 1000 chips left) faces a 400 bet at the river:
+			// 600 are left after the call, so a bold AI's raises reach 200 and more before all-in.
+			PlayerAI ai = new PlayerAI { personality = 1f };
+			List<Player.Decision> answers = new List<Player.Decision>();
+			Seat me = new Seat { hook = (possible, core) => {
+				if (core.getRoundCount() < 4) return null;
+				for (int n = 0; n < 40; n++) answers.Add(ai.MakeDecision(possible, core, core.getPlayerInPlay(0)));
+				return D(DT.Fold);
+			} };
+			Seat bettor = new Seat { hook = (possible, core) => core.getRoundCount() == 4 && possible.Contains(DT.Bet) ? D(DT.Bet, 400) : null };
+			Seat[] seats = new[] { me, bettor }.Concat(Enumerable.Range(0, 4).Select(n => new Seat())).ToArray();
+			new Table { top = Cards("7c 4d Ks Kh Qs Qh Js Jh 9s 9h 8s 8h 7s 7h 7d 2c 3h") }.Sit(0, Enumerable.Repeat(1100L, 6).ToArray(), seats).Play(1);
+
+			Assert.Contains(answers, a => a.type == DT.Raise && a.money >= 200);
+		}
 	}
 }
