@@ -438,8 +438,9 @@ namespace TexasHoldEmPoker
 		/// <returns></returns>
 		internal static bool containsDecision(int decision, int possibles)
 		{
-			// True when every bit of decision is set in possibles, so None (0) always matches.
-			return (possibles & decision) == decision;
+			// True when every bit of decision is set in possibles; None (0) decides nothing and
+			// never matches.
+			return decision != 0 && (possibles & decision) == decision;
 		}
 		
 		/// <summary>
