@@ -1025,6 +1025,10 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			int index = UnityEngine.Random.Range(0, joinList.Count);
 			ComputerPlayer computer = joinList [index];
 			joinList.RemoveAt(index);
+			// Another join may have seated this computer while this one waited for profiles.
+			if (computer.isJoinGame) {
+				continue;
+			}
 
 			computer.resetSprites();
 			// Range(2, 10) gives 2..9 calls of playerRetireAndJoin before this computer may leave
@@ -1371,6 +1375,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		body = body.Replace("[app]", GameSystem.GetText("TEXT_LINK_APP_BETA"));
 
 		ZendeNex.Share(subject, subject, body, capture);
+		Destroy(capture);
 
 		sharePageObj.transform.localScale = Vector3.zero;
 		CocosAction.RunAction(sharePageObj, CCSequence.Create(new CCFiniteTimeAction[] {
