@@ -207,8 +207,8 @@ public class DebugTestCheater : MonoBehaviour {
 					}
 				}
 				else {
-					cardHit.Add(debugPlayers[i].cardData01);
-					cardHit.Add(debugPlayers[i].cardData02);
+					cardRemain.Add(debugPlayers[i].cardData01);
+					cardRemain.Add(debugPlayers[i].cardData02);
 				}
 			}
 			
