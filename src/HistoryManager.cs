@@ -124,22 +124,22 @@ public class HistoryManager : MonoBehaviour {
         // -0.35 is the rest position for a short list; Motion clamps back to it.
         goal = -0.35f;
         historyList_Transforms = new List<Transform> ();
-        long loader = 0;
+        long date = 0;
 
         // Normalises every Date to a long so the sort below can parse it; missing or unparseable
         // values become 0 and are skipped when rows are built.
         for (int i = 0; i < GameManager.historyData.Count; i++) {
             if (GameManager.historyData [i] ["Date"] != null) {
-                if (!long.TryParse (GameManager.historyData [i] ["Date"].ToString (), out loader)) {
+                if (!long.TryParse (GameManager.historyData [i] ["Date"].ToString (), out date)) {
                     GameManager.historyData [i] ["Date"] = 0;
                 } else {
-                    GameManager.historyData [i] ["Date"] = loader;
+                    GameManager.historyData [i] ["Date"] = date;
                 }
             } else {
                 GameManager.historyData [i] ["Date"] = 0;
             }
         }
-        int countLoader = 1;
+        int rowNumber = 1;
         // Newest first: b is compared against a, so larger timestamps sort earlier.
         GameManager.historyData.Sort (delegate (Hashtable a, Hashtable b){
             return long.Parse (b ["Date"].ToString ()).CompareTo (long.Parse (a ["Date"].ToString ()));
@@ -147,45 +147,45 @@ public class HistoryManager : MonoBehaviour {
 
         for (int i = 0; i < GameManager.historyData.Count; i++) {
             // Rows need a non-zero Date and a DidWin entry; others take no row and no slot, so
-            // countLoader stays gapless.
+            // rowNumber stays gapless.
             if (long.Parse (GameManager.historyData [i] ["Date"].ToString ()) != 0 && GameManager.historyData [i] ["DidWin"] != null) {
-                string plusLoader = string.Empty;
-                Transform loaded = PoolManager.Pools ["CardSpawner"].Spawn ("History", historyList_Anchor);
-                loaded.localScale = new Vector3 (1f, 1f, 1f);
+                string sign = string.Empty;
+                Transform row = PoolManager.Pools ["CardSpawner"].Spawn ("History", historyList_Anchor);
+                row.localScale = new Vector3 (1f, 1f, 1f);
                 if (bool.Parse(GameManager.historyData[i]["DidWin"].ToString())) {
-                    loaded.FindChild ("Win").gameObject.SetActive (true);
-                    loaded.FindChild ("Lost").gameObject.SetActive (false);
-                    plusLoader = "+";
+                    row.FindChild ("Win").gameObject.SetActive (true);
+                    row.FindChild ("Lost").gameObject.SetActive (false);
+                    sign = "+";
                     // Every child under Frame must carry a tk2dClippedSprite, or GetComponent
                     // returns null and SetSprite throws.
-                    foreach (Transform child in loaded.FindChild("Frame")) {
+                    foreach (Transform child in row.FindChild("Frame")) {
                         child.GetComponent<tk2dClippedSprite> ().SetSprite ("History_Win_Background");
                     }
 
                 } else {
-                    loaded.FindChild ("Win").gameObject.SetActive (false);
-                    loaded.FindChild ("Lost").gameObject.SetActive (true);
-                    plusLoader = string.Empty;
-                    foreach (Transform child in loaded.FindChild("Frame")) {
+                    row.FindChild ("Win").gameObject.SetActive (false);
+                    row.FindChild ("Lost").gameObject.SetActive (true);
+                    sign = string.Empty;
+                    foreach (Transform child in row.FindChild("Frame")) {
                         child.GetComponent<tk2dClippedSprite> ().SetSprite ("History_Lost_Background");
                     }
                 }
-                System.DateTime loader_Date = GameManager.ReturnTimestamp (long.Parse (GameManager.historyData [i] ["Date"].ToString ()));
+                System.DateTime dateTime = GameManager.ReturnTimestamp (long.Parse (GameManager.historyData [i] ["Date"].ToString ()));
 
                 // A missing or unreadable Result falls back to 0.
-                long result_Loader = GameManager.LoadLong (GameManager.historyData [i] ["Result"], 0L);
-                string currency_Loader = GameManager.CurrencyType (result_Loader);
+                long result = GameManager.LoadLong (GameManager.historyData [i] ["Result"], 0L);
+                string resultText = GameManager.CurrencyType (result);
 
-                ChangeText (loaded.FindChild ("Texts").FindChild ("Date"), loader_Date.ToShortDateString (), dateMaterial, dateChildMaterial);
-                ChangeText (loaded.FindChild ("Texts").FindChild ("Time"), loader_Date.ToLongTimeString (), timeMaterial, timeChildMaterial);
-                ChangeText (loaded.FindChild ("Texts").FindChild ("Score"), plusLoader + currency_Loader, resultMaterial, resultChildMaterial);
+                ChangeText (row.FindChild ("Texts").FindChild ("Date"), dateTime.ToShortDateString (), dateMaterial, dateChildMaterial);
+                ChangeText (row.FindChild ("Texts").FindChild ("Time"), dateTime.ToLongTimeString (), timeMaterial, timeChildMaterial);
+                ChangeText (row.FindChild ("Texts").FindChild ("Score"), sign + resultText, resultMaterial, resultChildMaterial);
 
                 // First row sits at y 2.2 and each further row 1 unit lower, matching the 1-unit
                 // step used in maxBoundary.
-                loaded.localPosition = new Vector3 (0.07f, 2.2f - (countLoader - 1) * 1f, 0f);
-                loaded.name = countLoader.ToString ();
-                historyList_Transforms.Add (loaded);
-                countLoader++;
+                row.localPosition = new Vector3 (0.07f, 2.2f - (rowNumber - 1) * 1f, 0f);
+                row.name = rowNumber.ToString ();
+                historyList_Transforms.Add (row);
+                rowNumber++;
             }
         }
     }
