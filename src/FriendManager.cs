@@ -172,13 +172,13 @@ public class FriendManager:MonoBehaviour
 		if(inviteCount>0)
 		{
 			btn_Retrieve_Sprite.GetComponent<BoxCollider>().enabled = true;
-			foreach (Transform Transform in btn_Retrieve_Sprite)
+			foreach (Transform child in btn_Retrieve_Sprite)
 			{
-				if(Transform.GetComponent<tk2dSprite>()!=null){
-					Transform.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);}else{
-					foreach (Transform Transform_ in Transform)
+				if(child.GetComponent<tk2dSprite>()!=null){
+					child.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);}else{
+					foreach (Transform grandChild in child)
 					{
-						Transform_.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);
+						grandChild.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);
 					}
 				}
 			}
@@ -196,13 +196,13 @@ public class FriendManager:MonoBehaviour
 		else
 		{
 			btn_Retrieve_Sprite.GetComponent<BoxCollider>().enabled = false;
-			foreach (Transform Transform in btn_Retrieve_Sprite)
+			foreach (Transform child in btn_Retrieve_Sprite)
 			{
-				if(Transform.GetComponent<tk2dSprite>()!=null){
-					Transform.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);}else{
-					foreach (Transform Transform_ in Transform)
+				if(child.GetComponent<tk2dSprite>()!=null){
+					child.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);}else{
+					foreach (Transform grandChild in child)
 					{
-						Transform_.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);
+						grandChild.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);
 					}
 				}
 			}
@@ -242,13 +242,13 @@ public class FriendManager:MonoBehaviour
 		if(inviteCounts>=10)
 		{
 			btn_RetrieveExtra_Sprite.GetComponent<BoxCollider>().enabled = true;
-			foreach (Transform Transform in btn_RetrieveExtra_Sprite)
+			foreach (Transform child in btn_RetrieveExtra_Sprite)
 			{
-				if(Transform.GetComponent<tk2dSprite>()!=null){
-					Transform.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);}else{
-					foreach (Transform Transform_ in Transform)
+				if(child.GetComponent<tk2dSprite>()!=null){
+					child.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);}else{
+					foreach (Transform grandChild in child)
 					{
-						Transform_.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);
+						grandChild.GetComponent<tk2dSprite>().color = new Color (1f,1f,1f,1f);
 					}
 				}
 			}
@@ -256,13 +256,13 @@ public class FriendManager:MonoBehaviour
 		else
 		{
 			btn_RetrieveExtra_Sprite.GetComponent<BoxCollider>().enabled = false;
-			foreach (Transform Transform in btn_RetrieveExtra_Sprite)
+			foreach (Transform child in btn_RetrieveExtra_Sprite)
 			{
-				if(Transform.GetComponent<tk2dSprite>()!=null){
-					Transform.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);}else{
-					foreach (Transform Transform_ in Transform)
+				if(child.GetComponent<tk2dSprite>()!=null){
+					child.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);}else{
+					foreach (Transform grandChild in child)
 					{
-						Transform_.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);
+						grandChild.GetComponent<tk2dSprite>().color = new Color (0.5f,0.5f,0.5f,1f);
 					}
 				}
 			}
@@ -362,16 +362,16 @@ public class FriendManager:MonoBehaviour
 		friend = ZendeNexGamble.GetInviteFriends;
 		for (int i = 0; i < friend.Length; i++)
 		{
-			Transform friendList = PathologicalGames.PoolManager.Pools["CardSpawner"].Spawn("Friend",friendList_Transform);
-			friendList.name = (i+1).ToString();
-			friendList.localPosition = new Vector3(0,-0.05f-(i+1-1)*1.2f,0);
-			friendList.localScale = new Vector3(1,1,1);
+			Transform row = PathologicalGames.PoolManager.Pools["CardSpawner"].Spawn("Friend",friendList_Transform);
+			row.name = (i+1).ToString();
+			row.localPosition = new Vector3(0,-0.05f-(i+1-1)*1.2f,0);
+			row.localScale = new Vector3(1,1,1);
 			// Rows come from the "CardSpawner" pool and must be despawned there, as Reset and
 			// Transition do, rather than destroyed.
-			ChangeTextMat(friendList.FindChild("Level"),friend[i].titleLevel.ToString(),mat_1);
-			ChangeTextMat(friendList.FindChild("Name"),friend[i].name,mat_2);
-			GameManager.ChangeAvatarFrame(friendList.FindChild("Profile").GetComponent<SpriteRenderer>(),friend[i].headFrame);
-			friendList_Transforms.Add(friendList);
+			ChangeTextMat(row.FindChild("Level"),friend[i].titleLevel.ToString(),mat_1);
+			ChangeTextMat(row.FindChild("Name"),friend[i].name,mat_2);
+			GameManager.ChangeAvatarFrame(row.FindChild("Profile").GetComponent<SpriteRenderer>(),friend[i].headFrame);
+			friendList_Transforms.Add(row);
 		}
 	}
 
@@ -429,16 +429,16 @@ public class FriendManager:MonoBehaviour
 		// only after every cached entry has been checked without a match.
 		if(profilePics.Count>0)
 		{
-			bool loadPic = false;
+			bool foundPic = false;
 			for(int i=0;i<profilePics.Count;i++)
 			{
 				if(friend[friendIndex].name == profilePics[i].id)
 				{
 					Sprite sprite = Sprite.Create(profilePics[i].image, new Rect(0, 0, profilePics[i].image.width, profilePics[i].image.height), new Vector2(0.5f, 0.5f), 100.0f);
 					friendSprite.sprite = sprite;
-					loadPic = true;
+					foundPic = true;
 				}
-				if(i==profilePics.Count-1 && !loadPic)
+				if(i==profilePics.Count-1 && !foundPic)
 				{
 					if(friend[friendIndex].imageURL!=null)
 					{
@@ -521,40 +521,40 @@ public class FriendManager:MonoBehaviour
 
 	void UpdateProfile()
 	{
-		foreach (Transform Transform in friendList_Transforms)
+		foreach (Transform row in friendList_Transforms)
 		{
-			if(Transform.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible)
+			if(row.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible)
 			{
 				// A row's local z doubles as a "picture already requested" flag. PopulateList
 				// spawns rows at z 0, and the next line moves them to -0.1, so each row starts a
 				// load or cache lookup only once per spawn.
-				if(Transform.localPosition.z==0)
+				if(row.localPosition.z==0)
 				{
-					Transform.localPosition = new Vector3(Transform.localPosition.x,Transform.localPosition.y,-0.1f);
+					row.localPosition = new Vector3(row.localPosition.x,row.localPosition.y,-0.1f);
 					// Row names are set to index+1 in PopulateList, so this turns "3" back into
 					// friend[2]. Renaming spawned rows breaks this lookup.
-					int index = int.Parse(Transform.name)-1;
+					int index = int.Parse(row.name)-1;
 					if(profilePics.Count>0)
 					{
-						bool loadPic = false;
+						bool foundPic = false;
 						for(int i=0;i<profilePics.Count;i++)
 						{
 							if(friend[index].name == profilePics[i].id)
 							{
 								Sprite sprite = Sprite.Create(profilePics[i].image, new Rect(0, 0, profilePics[i].image.width, profilePics[i].image.height), new Vector2(0.5f, 0.5f), 100.0f);
-								Transform.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
-								loadPic = true;
+								row.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
+								foundPic = true;
 							}
-							if(i==profilePics.Count-1 && !loadPic)
+							if(i==profilePics.Count-1 && !foundPic)
 							{
 								if(friend[index].imageURL != null)
 								{
-									StartCoroutine(LoadProfile(friend[index].imageURL, Transform.FindChild("Profile").GetComponent<SpriteRenderer>(), friend[index].name));
+									StartCoroutine(LoadProfile(friend[index].imageURL, row.FindChild("Profile").GetComponent<SpriteRenderer>(), friend[index].name));
 								}
 								else
 								{
 									Sprite sprite = Sprite.Create(GameManager.originalTexture, new Rect(0, 0, GameManager.originalTexture.width, GameManager.originalTexture.height), new Vector2(0.5f, 0.5f), 100.0f);
-									Transform.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
+									row.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
 									profilePics.Add(new FriendProfilePics(friend[index].name,GameManager.originalTexture));
 								}
 							}
@@ -564,12 +564,12 @@ public class FriendManager:MonoBehaviour
 					{
 						if(friend[index].imageURL != null)
 						{
-							StartCoroutine(LoadProfile(friend[index].imageURL, Transform.FindChild("Profile").GetComponent<SpriteRenderer>(), friend[index].name));
+							StartCoroutine(LoadProfile(friend[index].imageURL, row.FindChild("Profile").GetComponent<SpriteRenderer>(), friend[index].name));
 						}
 						else
 						{
 							Sprite sprite = Sprite.Create(GameManager.originalTexture, new Rect(0, 0, GameManager.originalTexture.width, GameManager.originalTexture.height), new Vector2(0.5f, 0.5f), 100.0f);
-							Transform.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
+							row.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
 							profilePics.Add(new FriendProfilePics(friend[index].name,GameManager.originalTexture));
 						}
 					}
@@ -580,13 +580,13 @@ public class FriendManager:MonoBehaviour
 			}
 			// Only rows whose profile renderer is visible on screen can be tapped. Off-screen rows
 			// get their button collider disabled.
-			if(Transform.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible)
+			if(row.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible)
 			{
-				Transform.FindChild("btn_Opponent").GetComponent<BoxCollider>().enabled = true;
+				row.FindChild("btn_Opponent").GetComponent<BoxCollider>().enabled = true;
 			}
-			else if(!Transform.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible)
+			else if(!row.FindChild("Profile").GetComponent<SpriteRenderer>().renderer.isVisible)
 			{
-				Transform.FindChild("btn_Opponent").GetComponent<BoxCollider>().enabled = false;
+				row.FindChild("btn_Opponent").GetComponent<BoxCollider>().enabled = false;
 			}
 		}
 	}
