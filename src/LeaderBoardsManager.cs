@@ -300,19 +300,17 @@ public class LeaderboardsManager : MonoBehaviour {
 								}
 							}else{
 								if(i + 1 < 4){
-									string title = string.Empty;
-									title = GameManager.CurrencyType(rank[i].value);
+									string valueText = GameManager.CurrencyType(rank[i].value);
 									if(selfRank.myRanking == i + 1){
-										ChangeTextAndMat(temp_3, title, lightMaterial, darkMaterial);
+										ChangeTextAndMat(temp_3, valueText, lightMaterial, darkMaterial);
 										UpdateRenderer(temp_3);
 									}else{
-										ChangeTextAndMat(temp_3, title, darkMaterial, lightMaterial);
+										ChangeTextAndMat(temp_3, valueText, darkMaterial, lightMaterial);
 										UpdateRenderer(temp_3);
 									}
 								}else{
-									string name = string.Empty;
-									name = GameManager.CurrencyType(rank[i].value);
-									ChangeTextAndMat(temp_3, name, lightMaterial, darkMaterial);
+									string valueText = GameManager.CurrencyType(rank[i].value);
+									ChangeTextAndMat(temp_3, valueText, lightMaterial, darkMaterial);
 									UpdateRenderer(temp_3);
 								}
 							}
@@ -380,15 +378,15 @@ public class LeaderboardsManager : MonoBehaviour {
 		winRateText.text = PercentWin.ToString("F0") + " % " + GameManager.TextString("Others", "WinRate", GameManager.language_Type);
 		coinText.text = GameManager.CurrencyType(opponentCoin);
 		if(profilePics.Count > 0){
-			bool hasSameName = false;
+			bool hasSameId = false;
 			for(int i = 0; i < profilePics.Count; i++){
 				if(rankings.rankingDatas[opponentIndex].uid == profilePics[i].id){
 					Sprite sprite = Sprite.Create(profilePics[i].image, new Rect(0, 0, profilePics[i].image.width, profilePics[i].image.height), new Vector2(0.5f, 0.5f), 100.0f);
 					opponentSprite.sprite = sprite;
-					hasSameName = true;
+					hasSameId = true;
 				}
 				if(i == profilePics.Count - 1){
-					if(!hasSameName){
+					if(!hasSameId){
 						// Unlike the row path, only a null URL falls back to the default picture
 						// here.
 						if(rankings.rankingDatas[opponentIndex].imageURL != null){
@@ -521,18 +519,18 @@ public class LeaderboardsManager : MonoBehaviour {
 					// rankingDatas.
 					int index = int.Parse(temp.name) - 1;
 					if(profilePics.Count > 0){
-						bool hasSameName = false;
+						bool hasSameId = false;
 						for(int i = 0; i < profilePics.Count; i++){
 							if(rankings.rankingDatas[index].uid == profilePics[i].id){
 								Sprite sprite = Sprite.Create(profilePics[i].image, new Rect(0, 0, profilePics[i].image.width, profilePics[i].image.height), new Vector2(0.5f, 0.5f), 100.0f);
 								temp.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
-								hasSameName = true;
+								hasSameId = true;
 							}
 							// The decision to load is taken only after the last cached entry has
 							// been checked. A uid match anywhere in profilePics therefore stops a
 							// download.
 							if(i == profilePics.Count - 1){
-								if(!hasSameName){
+								if(!hasSameId){
 									// An empty URL, or this one fixed URL, gets the default sprite
 									// and is cached under the uid without a download.
 									if(!string.IsNullOrEmpty(rankings.rankingDatas[index].imageURL) && rankings.rankingDatas[index].imageURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg"){

@@ -191,13 +191,13 @@ public class PersonalInfoManager : MonoBehaviour
 		}
     }
     
-    private void BuffUpdate (string type, Transform tempTransform, int index, Color nameColor, Color timerColor, Color spriteColor, bool permanent)
+    private void BuffUpdate (string type, Transform item, int index, Color nameColor, Color timerColor, Color spriteColor, bool permanent)
     {
     	// The frame colour also sets the digit colour below, so owned and unowned items stay
     	// visually consistent.
-    	tempTransform.GetComponent <tk2dSlicedSprite> ().color = spriteColor;
+    	item.GetComponent <tk2dSlicedSprite> ().color = spriteColor;
     		
-    	foreach (Transform a in tempTransform)
+    	foreach (Transform a in item)
 		{
 			switch (a.name)
 			{
