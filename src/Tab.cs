@@ -1,7 +1,5 @@
 /// <summary>
-/// Tab.
-///
-/// Tabs of the main menu. Being a tab if it is the main, coin, diamond, played or won.
+/// The leaderboards' tabs: coin, diamond, played, won, title and village.
 /// </summary>
 public enum Tab
 {
