@@ -81,8 +81,7 @@ public class CCSetActive : CCActionInstant
 
 	public static CCSetActive Create(GameObject target, bool active)
 	{
-		CCSetActive ret = new CCSetActive(target, active);
-		return ret;
+		return new CCSetActive(target, active);
 	}
 
 	public override void update(float time)

@@ -130,11 +130,11 @@ public class CCActionTween : CCActionInterval
         m_longValueStamp = (long)m_dFrom;
     }
 
-    public override void update(float dt)
+    public override void update(float time)
     {
-        // dt is progress from 0 to 1: 0 gives m_dFrom and 1 gives m_dTo. Example: from 0 to 100 at
-        // dt 0.25 gives 100 - 100*0.75 = 25.
-        double value = m_dTo - m_dDelta * (1 - dt);
+        // time is progress from 0 to 1: 0 gives m_dFrom and 1 gives m_dTo. Example: from 0 to 100 at
+        // time 0.25 gives 100 - 100*0.75 = 25.
+        double value = m_dTo - m_dDelta * (1 - time);
 		
 		if (m_bInteger)
 		{
