@@ -125,8 +125,8 @@ public class GAudio : MonoBehaviour {
 	public static void playSFX(string key, float cd) {
 		float now = Time.realtimeSinceStartup;
 		if(_audio().sfxCoolDownTable.Contains(key)) {
-			float coolDown = (float) _audio().sfxCoolDownTable[key];
-			if(now - coolDown >= cd) {
+			float lastPlayed = (float) _audio().sfxCoolDownTable[key];
+			if(now - lastPlayed >= cd) {
 				_audio().sfxCoolDownTable[key] = now;
 				playSFX(key, false);
 			}

@@ -685,9 +685,9 @@ public class GDialogue : MonoBehaviour {
 		int lastClipIndex = lineText.texts.Length-1;
 		// The last line takes the tail of the clip with the final break plus every clip after it.
 		if (lineText2Add.Count > 0) {
-			int lastClipIndex1 = lineText.findClip((int)lineText2Add[(lineText2Add.Count-1)]);
-			returnEditTexts[returnEditTexts.Length-1].append(lineText.findClipText((int)lineText2Add[(lineText2Add.Count-1)], false), lineText.textColors[lastClipIndex1]);
-			for (int i=(lastClipIndex1+1); i<=lastClipIndex; i++) {
+			int lastBreakClipIndex = lineText.findClip((int)lineText2Add[(lineText2Add.Count-1)]);
+			returnEditTexts[returnEditTexts.Length-1].append(lineText.findClipText((int)lineText2Add[(lineText2Add.Count-1)], false), lineText.textColors[lastBreakClipIndex]);
+			for (int i=(lastBreakClipIndex+1); i<=lastClipIndex; i++) {
 				returnEditTexts[returnEditTexts.Length-1].append(lineText.texts[i], lineText.textColors[i]);
 			}
 		} else {

@@ -78,7 +78,7 @@ public class GXML : MonoBehaviour
 		{
 			bool first	= true;
 			Node node	= this;
-			bool flag	= false;
+			bool emptyElement	= false;
 
 			while( reader.Read() )
 			{
@@ -96,7 +96,7 @@ public class GXML : MonoBehaviour
 					}
 					// Read before the attribute loop, since IsEmptyElement is false once the
 					// reader sits on an attribute.
-					flag = reader.IsEmptyElement;
+					emptyElement = reader.IsEmptyElement;
 
 					while( reader.MoveToNextAttribute() ) {
 						node.addAttribute( reader.Name, reader.Value );
@@ -104,7 +104,7 @@ public class GXML : MonoBehaviour
 
 					// A self-closing element produces no EndElement, so step back to the parent
 					// here.
-					if( flag ) {
+					if( emptyElement ) {
 						node = node.parent;
 					}
 					break;
