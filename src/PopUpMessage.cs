@@ -619,12 +619,12 @@ public class PopUpMessage : MonoBehaviour
 	{
 		switch (GameManager.gameSave.lastPurchase)
 		{
-		case 0 : return ( 200f * value).ToString("N0"); break;
-		case 1 : return ( 650f * value).ToString("N0"); break;
-		case 2 : return (3125f * value).ToString("N0"); break;
-		case 3 : return (8140f * value).ToString("N0"); break;
-		case 4 : return (20375f * value).ToString("N0"); break;
-		default: return ( 200f * value).ToString("N0"); break;
+		case 0 : return (GameManager.pile * value).ToString("N0"); break;
+		case 1 : return (GameManager.pouch * value).ToString("N0"); break;
+		case 2 : return (GameManager.bag * value).ToString("N0"); break;
+		case 3 : return (GameManager.box * value).ToString("N0"); break;
+		case 4 : return (GameManager.crate * value).ToString("N0"); break;
+		default: return (GameManager.pile * value).ToString("N0"); break;
 		}
 	}
 }
