@@ -230,8 +230,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			
 			if(gameSave.gameHistory[i] != null){
 				
-				object temporaryList = JSON.JsonDecode(gameSave.gameHistory[i]);
-				Hashtable table = (Hashtable)temporaryList;
+				Hashtable table = (Hashtable)JSON.JsonDecode(gameSave.gameHistory[i]);
 				
 				if(table != null){
 					historyData.Add(table);
@@ -1714,8 +1713,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					for(int i = 0; i < 10; i ++) {
 						gameSave.avatarFrames[i] = new AvatarFrame();
 						gameSave.avatarFrames[i].id = "S"+(i+1);
-						object temporaryList = temp_Table[i.ToString()];
-						Hashtable value = (Hashtable)temporaryList;
+						Hashtable value = (Hashtable)temp_Table[i.ToString()];
 						gameSave.avatarFrames[i].unlocked = bool.Parse (value["unlocked"].ToString());
 						if(gameSave.avatarFrames[i].unlocked){
 							gameSave.avatarList.Add(gameSave.avatarFrames[i].id);
@@ -1728,8 +1726,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 						for (int j = 0; j < 5; j++) {
 							gameSave.avatarFrames[counts] = new AvatarFrame();
 							gameSave.avatarFrames[counts].id = (i+1)+"_"+(j+1);
-							object temporaryList = temp_Table[counts.ToString()];
-							Hashtable value = (Hashtable)temporaryList;
+							Hashtable value = (Hashtable)temp_Table[counts.ToString()];
 							gameSave.avatarFrames[counts].unlocked = bool.Parse (value["unlocked"].ToString());
 							if(gameSave.avatarFrames[counts].unlocked){
 								gameSave.avatarList.Add(gameSave.avatarFrames[counts].id);
@@ -1746,8 +1743,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					for(int i = 0; i < 10; i ++) {
 						gameSave.avatarFrames[i] = new AvatarFrame();
 						gameSave.avatarFrames[i].id = "S"+(i+1);
-						object temporaryList = temp_Table[i];
-						Hashtable value = (Hashtable)temporaryList;
+						Hashtable value = (Hashtable)temp_Table[i];
 						gameSave.avatarFrames[i].unlocked = bool.Parse (value["unlocked"].ToString());
 						if(gameSave.avatarFrames[i].unlocked){
 							gameSave.avatarList.Add(gameSave.avatarFrames[i].id);
@@ -1760,8 +1756,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 						for (int j = 0; j < 5; j++) {
 							gameSave.avatarFrames[counts] = new AvatarFrame();
 							gameSave.avatarFrames[counts].id = (i+1)+"_"+(j+1);
-							object temporaryList = temp_Table[counts];
-							Hashtable value = (Hashtable)temporaryList;
+							Hashtable value = (Hashtable)temp_Table[counts];
 							gameSave.avatarFrames[counts].unlocked = bool.Parse (value["unlocked"].ToString());
 							if(gameSave.avatarFrames[counts].unlocked){
 								gameSave.avatarList.Add(gameSave.avatarFrames[counts].id);
@@ -2218,8 +2213,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 						
 						if(gameSave.gameHistory[i] != null){
 							
-							object temporaryList = JSON.JsonDecode(gameSave.gameHistory[i]);
-							Hashtable table = (Hashtable)temporaryList;
+							Hashtable table = (Hashtable)JSON.JsonDecode(gameSave.gameHistory[i]);
 							
 							historyData.Add(table);
 						}
