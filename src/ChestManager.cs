@@ -63,7 +63,7 @@ public class ChestManager : MonoBehaviour {
 		vipState = State.Initialization;
 		// The normal chest's collider stays off until ChestListen reaches CanOpen/Initialization.
 		close_Transform.GetComponent<BoxCollider> ().enabled = false;
-		rewardText.text = GameManager.CurrencyType ((long)ZendeNexGamble.TreasureReward);
+		rewardText.text = GameManager.CurrencyType (ZendeNexGamble.TreasureReward);
 		vip_RewardText.text = GameManager.CurrencyType (ZendeNexGamble.TreasureRewardVIP);
 		if (GameManager.isVIP) {
 			lock_Obj.gameObject.SetActive (false);
@@ -132,7 +132,7 @@ public class ChestManager : MonoBehaviour {
 		chest_Obj.SetActive (false);
 	}
 	void Treasure(bool isSuccess) {
-		rewardText.text = GameManager.CurrencyType ((long)ZendeNexGamble.TreasureReward);
+		rewardText.text = GameManager.CurrencyType (ZendeNexGamble.TreasureReward);
 		vip_RewardText.text = GameManager.CurrencyType (ZendeNexGamble.TreasureRewardVIP);
 		GameManager.SaveGame ();
 	}
