@@ -244,10 +244,10 @@ public class LevelManager : MonoBehaviour {
                     // The price text must parse as a whole number, or long.Parse throws and the
                     // rest of this row is never set up. The same key is parsed again in
                     // ConditionCheck, so both places depend on it.
-                    long currently = long.Parse(GameManager.TextString("Level", "Level_" + index, "Condition"));
-                    string type = GameManager.CurrencyType(currently);
+                    long price = long.Parse(GameManager.TextString("Level", "Level_" + index, "Condition"));
+                    string priceText = GameManager.CurrencyType(price);
 
-                    ChildText(temp, type);
+                    ChildText(temp, priceText);
 
                     string iconString = string.Empty;
                     // Levels 1 to 4 share the same coin icon. The higher levels use the same
