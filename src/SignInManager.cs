@@ -83,7 +83,7 @@ public class SignInManager : MonoBehaviour {
                                 sign_type = "sign_btn_on";
                                 // Days 1–6 show the 10000-coin reward in display format. The day-7
                                 // button gets no number here.
-                                child.FindChild("Number").GetComponent<TextMesh>().text = GameManager.CurrencyType(10000);
+                                child.FindChild("Number").GetComponent<TextMesh>().text = GameManager.CurrencyType(rewards);
                                 // Taken after the text is set so the future days further on in the
                                 // loop use today's colour.
                                 textColor = child.FindChild("Number").GetComponent<TextMesh>().color;
@@ -140,7 +140,7 @@ public class SignInManager : MonoBehaviour {
                                         if (i < 6)
                                         {
                                             grandChild.GetComponent<TextMesh>().color = textColor;
-                                            child.FindChild("Number").GetComponent<TextMesh>().text = GameManager.CurrencyType(10000);
+                                            child.FindChild("Number").GetComponent<TextMesh>().text = GameManager.CurrencyType(rewards);
                                         }
                                         else
                                         {
@@ -161,10 +161,7 @@ public class SignInManager : MonoBehaviour {
                             if (i < 6)
                                 child.FindChild("Icon").GetComponent<tk2dSprite>().SetSprite("s_coin_" + GameManager.gameSave.CurrencyLevel);
 
-                            string signType = string.Empty;
-                            signType = "sign_btn_off";
-
-                            child.GetComponent<tk2dSprite>().SetSprite(signType);
+                            child.GetComponent<tk2dSprite>().SetSprite("sign_btn_off");
                             break;
                         case "Number_Off":
                             child.gameObject.SetActive(true);
@@ -219,10 +216,7 @@ public class SignInManager : MonoBehaviour {
                                 }
                             }
 
-                            string signType = string.Empty;
-                            signType = "sign_btn_clear";
-
-                            child.GetComponent<tk2dSprite>().SetSprite(signType);
+                            child.GetComponent<tk2dSprite>().SetSprite("sign_btn_clear");
                             break;
                         case "Number_On":
                             child.gameObject.SetActive(true);
@@ -267,9 +261,8 @@ public class SignInManager : MonoBehaviour {
                                 switch (grandChild.name)
                                 {
                                     case "signed_word_":
-                                        string temp_Name = grandChild.name;
                                         grandChild.gameObject.SetActive(true);
-                                        grandChild.GetComponent<tk2dSprite>().SetSprite(temp_Name + GameManager.language_Type);
+                                        grandChild.GetComponent<tk2dSprite>().SetSprite(grandChild.name + GameManager.language_Type);
                                         break;
 
                                     default:
@@ -278,10 +271,7 @@ public class SignInManager : MonoBehaviour {
                                 }
                             }
 
-                            string signType = string.Empty;
-                            signType = "sign_btn_clear";
-
-                            child.GetComponent<tk2dSprite>().SetSprite(signType);
+                            child.GetComponent<tk2dSprite>().SetSprite("sign_btn_clear");
                             break;
                         case "Number_On":
                             child.gameObject.SetActive(true);
@@ -353,7 +343,7 @@ public class SignInManager : MonoBehaviour {
             // Days 1–6 grant 10000 coins and day 7 grants 5 diamonds.
             if (GameManager.signInDay <= 6)
             {
-                GameManager.CoinUpdate(10000, false);
+                GameManager.CoinUpdate(rewards, false);
             }
             else
             {
