@@ -228,7 +228,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 	/// <summary>
 	/// The minimum matches the maximum in fixed-limit, so a fixed-limit bet or raise is always
-	/// exactly one unit. This is why the button handler at 1042 skips the bet window for type 0.
+	/// exactly one unit. This is why onButtonClicked skips the bet window for type 0.
 	/// </summary>
 	public long GetOneBetMin() {
 		if (gameBetType == 1) {
@@ -271,7 +271,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	public static Card[] CreateCoordinateCards(Core core) {
 		if (hasGameManager()) {
 			// Per-level chance indexed from level 2. For example, level 4 uses datas[2] = 0.06, a
-			// 6% roll at 251. Level 1 takes no entry and always favours the player at 249.
+			// 6% roll below. Level 1 takes no entry and always favours the player.
 			float[] datas = {0.0f, 0.03f, 0.06f, 0.09f, 0.12f, 0.15f, 0.18f, 0.21f, 0.24f};
 
 			// Sum of every history Result. Its sign decides the direction: at or below -50% of
@@ -303,7 +303,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	/// </summary>
 	private static Card[] createWithCardSets(Core core, bool toFirstPlayer) {
 		// Weights for the made hand, matched to the hand names beside them. They sum to 101, so
-		// the roll at 275 falls in 0..100. For example, rolls 0..21 give a pair and 22..41 give
+		// the roll below falls in 0..100. For example, rolls 0..21 give a pair and 22..41 give
 		// two pair.
 		int[] percent = {
 			22,	//對子
@@ -321,7 +321,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		for (int i = 0; i < percent.Length; ++i) {
 			total += percent[i];
 		}
-		// The running total at 277 maps the roll to a hand level from 1 to 9. Resetting total to 0
+		// The running total below maps the roll to a hand level from 1 to 9. Resetting total to 0
 		// before that loop is required, because the first loop left it at 101.
 		int level = UnityEngine.Random.Range(0, total);
 		total = 0;
@@ -338,7 +338,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		//對子
 		case 1: {
 			// Different numbers and different flowers within a group keep every preset card
-			// unique, so the filter at 384 removes exactly the preset cards.
+			// unique, so the filter after the switch removes exactly the preset cards.
 			int[] numbers = randomNumbers(1);
 			int[] flowers = randomFlowers(2);
 			firstSets = new Card[] { Card.Create(flowers[0], numbers[0]), Card.Create(flowers[1], numbers[0]) };
@@ -414,7 +414,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 		//同花順
 		case 8: {
-			// Same number range and wrap as the plain straight at 314, but in a single flower.
+			// Same number range and wrap as the plain straight (case 4), but in a single flower.
 			int number = UnityEngine.Random.Range(3, 13);
 			int flower = UnityEngine.Random.Range(0, 4);
 			if (number == 3) {
@@ -494,7 +494,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			allFirstCards.RemoveAt(0);
 		}
 		Core.ShuffleCards(3, firstCards);
-		// The remaining filler is appended after the five board cards, so the loop at 426 draws
+		// The remaining filler is appended after the five board cards, so the loop below draws
 		// only from cards not yet placed.
 		firstCards.AddRange(allFirstCards);
 		for (int i = 0; i < 5; ++i) {
@@ -776,7 +776,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			btnWindowCloseItem.gameObject.SetActive(false);
 
 			// The bar range is buyIn..buyInMaxMoney, which is always non-empty here because of the
-			// check at 655. This keeps the division in setBetBarWithMoney nonzero.
+			// check above. This keeps the division in setBetBarWithMoney nonzero.
 			setBetBarWithMoney(buyIn, buyIn, buyInMaxMoney);
 			betWindowObj.SetActive(true);
 			betWindowObj.transform.localScale = Vector3.zero;
