@@ -242,7 +242,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	/// </summary>
 	public int GetOneRoundRaiseMax() {
 		if (gameBetType == 1) {
-			return -1;
+			return Rules.RULE_INFINITE;
 		}
 		return 4;
 	}
@@ -2016,31 +2016,31 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 						// Hand types 1..9 match the order of the weights in createWithCardSets.
 						// Only the human's showdown hand earns these achievements.
 						switch (player.getResultSet().type) {
-						case 1:
+						case Card.SET_PAIR:
 							GameManager.ReportProgress(Achievement.Pair, 1);
 							break;
-						case 2:
+						case Card.SET_TWO_PAIR:
 							GameManager.ReportProgress(Achievement.TwoPair, 1);
 							break;
-						case 3:
+						case Card.SET_THREE_KIND:
 							GameManager.ReportProgress(Achievement.ThreeOfAKind, 1);
 							break;
-						case 4:
+						case Card.SET_STRAIGHT:
 							GameManager.ReportProgress(Achievement.Straight, 1);
 							break;
-						case 5:
+						case Card.SET_FLUSH:
 							GameManager.ReportProgress(Achievement.Flush, 1);
 							break;
-						case 6:
+						case Card.SET_FULL_HOUSE:
 							GameManager.ReportProgress(Achievement.FullHouse, 1);
 							break;
-						case 7:
+						case Card.SET_FOUR_KIND:
 							GameManager.ReportProgress(Achievement.FourOfAKind, 1);
 							break;
-						case 8:
+						case Card.SET_STRAIGHT_FLUSH:
 							GameManager.ReportProgress(Achievement.StraightFlush, 1);
 							break;
-						case 9:
+						case Card.SET_ROYAL_STRAIGHT_FLUSH:
 							GameManager.ReportProgress(Achievement.RoyalStraightFlush, 1);
 							break;
 						}

@@ -123,8 +123,8 @@ namespace TexasHoldEmPoker
 				if (i == playerIndex)
 					continue;
 				int compare = resultSet[playerIndex].Compare(resultSet[i]);
-				// A result of 1 is treated as losing to that player; ties count as a win.
-				if (compare == 1)
+				// FIRST (the other hand wins) counts as losing to that player; ties count as a win.
+				if (compare == Card.CardSet.FIRST)
 				{
 					isWin = false;
 					break;
@@ -428,10 +428,10 @@ namespace TexasHoldEmPoker
 				else
 				{
 					int compare = resultSet[i].Compare(maxSet);
-					// A result of 0 makes the new hand the leader; a 2 does so only for this
-					// player, so ties go to this player.
+					// A result of 0 makes the new hand the leader; BOTH (a tie) does so only for
+					// this player, so ties go to this player.
 					if (compare == 0 ||
-						compare == 2 && playerList[i] == player)
+						compare == Card.CardSet.BOTH && playerList[i] == player)
 					{
 						maxSet = resultSet[i];
 						winIndex = i;
