@@ -270,9 +270,9 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	/// </summary>
 	public static Card[] CreateCoordinateCards(Core core) {
 		if (hasGameManager()) {
-			// Per-level chance indexed from level 2. For example, level 4 uses datas[2] = 0.06, a
-			// 6% roll below. Level 1 takes no entry and always favours the player.
-			float[] datas = {0.0f, 0.03f, 0.06f, 0.09f, 0.12f, 0.15f, 0.18f, 0.21f, 0.24f};
+			// Per-level chance indexed from level 2. For example, level 4 uses levelWeights[2] =
+			// 0.06, a 6% roll below. Level 1 takes no entry and always favours the player.
+			float[] levelWeights = {0.0f, 0.03f, 0.06f, 0.09f, 0.12f, 0.15f, 0.18f, 0.21f, 0.24f};
 
 			// Sum of every history Result. Its sign decides the direction: at or below -50% of
 			// current currency favours the player, at or above +50% favours a computer.
@@ -282,7 +282,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 				totalLost += histories[i].Result;
 			}
 
-			float weight = GameManager.GetCurrentLevel() >= 2 ? datas[GameManager.GetCurrentLevel() - 2] : 0.0f;
+			float weight = GameManager.GetCurrentLevel() >= 2 ? levelWeights[GameManager.GetCurrentLevel() - 2] : 0.0f;
 			// The level-1 check runs before the currency thresholds. On the first level, every
 			// deal with the manager present favours the player.
 			if (GameManager.GetCurrentLevel() == 1 || totalLost <= GameManager.GetCurrency() * -0.5f || (weight < 0.0f && UnityEngine.Random.Range(0, 100) < Mathf.Abs(weight) * 100)) {
@@ -1746,15 +1746,15 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 		// Counts players with money at the start of the hand. It scales the blind-icon timing and
 		// the delay before play resumes.
-		int round = 0;
+		int playerCount = 0;
 		for (int i = 0; i < core.getPlayerMaxCount(); ++i) {
 			TexasHoldEmPoker.Player player = core.getPlayerInPlay(i);
 			if (player != null && player.state == PLAYER_STATE_INGAME && player.gameMoney > 0) {
-				round++;
+				playerCount++;
 			}
 		}
 
-		int playerMaxCount = 4;
+		int firstDealIndex = 4;
 		int dealIndex = 0;
 		float space = .2f;
 
@@ -1791,7 +1791,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 					comp.handBGCardObjs[0].transform.localScale = Vector3.zero;
 					comp.handBGCardObjs[1].transform.localScale = Vector3.zero;
 					CocosAction.RunAction(comp.gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-						CCDelayTime.Create(((dealIndex < playerMaxCount ? dealIndex + core.getPlayerMaxCount() - playerMaxCount : dealIndex - playerMaxCount) * space)),
+						CCDelayTime.Create(((dealIndex < firstDealIndex ? dealIndex + core.getPlayerMaxCount() - firstDealIndex : dealIndex - firstDealIndex) * space)),
 						CCCallFunc.Create(gameObject, "playSFX", "THPSounds/card1"),
 						CCSpawn.Create(new CCFiniteTimeAction[] {
 							CCEaseOut.Create(CCMoveTo.Create(comp.handBGCardObjs[0], 0.40f, handBGPos1, CCCoordinate.World), 5f),
@@ -1808,13 +1808,13 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 						// is then shown moving to the pot after the delay.
 						comp.updateInfo(player, player.gameMoney + GetBigBlinds() / 2L, 0L);
 						CocosAction.RunAction(comp.gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-							CCDelayTime.Create(round * space  + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player), 
+							CCDelayTime.Create(playerCount * space  + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player), 
 							CCCallFunc.Create(comp.gameObject, "openBetDialogue", GameSystem.GetText("TEXT_TERM_SB"))
 						}));
 					} else if (player == core.getBigBlindsPlayer()) {
 						comp.updateInfo(player, player.gameMoney + GetBigBlinds(), 0L);
 						CocosAction.RunAction(comp.gameObject, CCSequence.Create(new CCFiniteTimeAction[] { 
-							CCDelayTime.Create(round  * space  + 1.0f * GameSystem.Sys().gameSpeed + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player),
+							CCDelayTime.Create(playerCount  * space  + 1.0f * GameSystem.Sys().gameSpeed + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player),
 							CCCallFunc.Create(comp.gameObject, "openBetDialogue", GameSystem.GetText("TEXT_TERM_BB"))
 						}));
 					} else {
@@ -1840,13 +1840,13 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 				if (gameState != STATE_FAST_FORWARD) {
 					if (player == core.getSmallBlindsPlayer()) {
 						CocosAction.RunAction(smallBlindsIconObj, CCSequence.Create(new CCFiniteTimeAction[] {
-							CCDelayTime.Create(round * space + 0.1f),
+							CCDelayTime.Create(playerCount * space + 0.1f),
 							CCEaseOut.Create(CCScaleTo.Create(smallBlindsIconObj, 0.15f, new Vector3(2f, 2f, 2f)), 2f),
 							CCEaseIn.Create(CCScaleTo.Create(smallBlindsIconObj, 0.15f, Vector3.one), 5f)
 						}));
 					} else if (player == core.getBigBlindsPlayer()) {
 						CocosAction.RunAction(bigBlindsIconObj, CCSequence.Create(new CCFiniteTimeAction[] {
-							CCDelayTime.Create(round * space + 1.0f * GameSystem.Sys().gameSpeed + 0.1f),
+							CCDelayTime.Create(playerCount * space + 1.0f * GameSystem.Sys().gameSpeed + 0.1f),
 							CCEaseOut.Create(CCScaleTo.Create(bigBlindsIconObj, 0.15f, new Vector3(2f, 2f, 2f)), 2f),
 							CCEaseIn.Create(CCScaleTo.Create(bigBlindsIconObj, 0.15f, Vector3.one), 5f)
 						}));
@@ -1874,7 +1874,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 					playerPokerBGObjs[0].transform.localScale = Vector3.zero;
 					playerPokerBGObjs[1].transform.localScale = Vector3.zero;
 					CocosAction.RunAction(gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-						CCDelayTime.Create((dealIndex < playerMaxCount ? dealIndex + core.getPlayerMaxCount() - playerMaxCount : dealIndex - playerMaxCount) * space), CCCallFunc.Create(gameObject, "playSFX", "THPSounds/card1"),
+						CCDelayTime.Create((dealIndex < firstDealIndex ? dealIndex + core.getPlayerMaxCount() - firstDealIndex : dealIndex - firstDealIndex) * space), CCCallFunc.Create(gameObject, "playSFX", "THPSounds/card1"),
 						CCSpawn.Create(new CCFiniteTimeAction[] {
 							CCEaseOut.Create(CCMoveTo.Create(playerPokerBGObjs[0], 0.40f, playerBGPos1, CCCoordinate.World), 5f),
 							CCEaseOut.Create(CCMoveTo.Create(playerPokerBGObjs[1], 0.40f, playerBGPos2, CCCoordinate.World), 5f),
@@ -1903,7 +1903,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			gameState = STATE_ANIMATING_PLAYER;
 			// Play resumes after the slowest deal or blind animation. For example, 4 players at
 			// normal speed wait 2.0 + 0.8 + 0.1 = 2.9s.
-			Invoke("resumeAnimating", 2.0f * GameSystem.Sys().gameSpeed + round  * space + 0.1f);
+			Invoke("resumeAnimating", 2.0f * GameSystem.Sys().gameSpeed + playerCount  * space + 0.1f);
 		}
 	}
 
@@ -1944,7 +1944,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 		// Counts players still contesting at showdown. With one left, nobody's cards are revealed
 		// and the wait before payout is shorter.
-		int winningRoundCount = 0;
+		int contestingCount = 0;
 		for (int i = 0; i < core.getPlayerMaxCount(); ++i) {
 			TexasHoldEmPoker.Player player = core.getPlayerInPlay(i);
 			if (player == null || player.state != PLAYER_STATE_INGAME) {
@@ -1956,9 +1956,9 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			if (player.getLastDecision() == DecisionType.Fold) {
 				continue;
 			}
-			++winningRoundCount;
+			++contestingCount;
 		}
-		if (winningRoundCount > 1) {
+		if (contestingCount > 1) {
 			for (int i = 0; i < core.getPlayerMaxCount(); ++i) {
 				TexasHoldEmPoker.Player player = core.getPlayerInPlay(i);
 				if (player == null || player.state != PLAYER_STATE_INGAME) {
@@ -2060,7 +2060,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		// 1.7s covers the 0.3s fades plus the 0.4s card flips, so the reveal finishes before the
 		// pot moves.
 		CocosAction.RunAction(gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-			CCDelayTime.Create(winningRoundCount > 1 ? 1.7f : 1f), CCCallFunc.Create(gameObject, "onChipResult", core)
+			CCDelayTime.Create(contestingCount > 1 ? 1.7f : 1f), CCCallFunc.Create(gameObject, "onChipResult", core)
 		}));
 	}
 
@@ -2302,8 +2302,8 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			if (player.behaviour is ComputerPlayer) {
 				ComputerPlayer comp = (ComputerPlayer)player.behaviour;
 				if (worldPos.Length > 0) {
-					bool bonusFlag = comp.tweenInfo(player, 1f * GameSystem.Sys().gameSpeed, worldPos);
-					if (bonusFlag) {
+					bool chipChanged = comp.tweenInfo(player, 1f * GameSystem.Sys().gameSpeed, worldPos);
+					if (chipChanged) {
 						timeCountFlag = true;
 					}
                 }

@@ -472,13 +472,13 @@ namespace TexasHoldEmPoker
 						for (int numRound = 0; numRound < gameRoundCount; numRound++) {
 							for (int n = 0; n < gamePot.getPotCount (numRound); n++) {
 								long money = gamePot.getPot (numRound, n);
-								Player[] pots = gamePot.getPotRelationPlayers (numRound, n);
+								Player[] potPlayers = gamePot.getPotRelationPlayers (numRound, n);
 								// With a single survivor, only the part of each pot above an equal
 								// share is charged commission. Example: a pot of 300 among 3
 								// players with commission 0.1 gives average 100 and keeps 100 +
 								// 200 x 0.9 = 280. extra collects the untaxed 200 for the win
 								// addition.
-								long average = pots.Length == 0 ? money : money / pots.Length;
+								long average = potPlayers.Length == 0 ? money : money / potPlayers.Length;
 								if (money > average) {
 									extra += money - average;
 									money = average + (long)((money - average) * winnerRate);
