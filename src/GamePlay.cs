@@ -854,7 +854,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			operatePlayer.setWinAddition(GameManager.GetCurrentTitleBonus());
 		}
 		// The buy-in becomes the baseline for the win or loss of the first hand.
-		operatePlayer.gameMoney = (long)selectMoney;
+		operatePlayer.gameMoney = selectMoney;
 		playerStartMoney = selectMoney;
 
 		gameCore.addPlayer(operatePlayer, 0);
@@ -1366,8 +1366,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		subject = subject.Replace("[app]", GameSystem.GetText("TEXT_LINK_APP_BETA"));
 
 		string body = obtainMoneyStamp >= 0 ? "TEXT_SHARE_BODY_WIN" : "TEXT_SHARE_BODY_LOSE";
-		long displayMoney = obtainMoneyStamp;
-		body = GameSystem.GetText(body).Replace("[coin]", (displayMoney < 0 ? -displayMoney : displayMoney).ToString());
+		body = GameSystem.GetText(body).Replace("[coin]", (obtainMoneyStamp < 0 ? -obtainMoneyStamp : obtainMoneyStamp).ToString());
 		if (hasGameManager()) {
 			body = body.Replace("[name]", GameManager.GetUserName());
 		}
@@ -1971,7 +1970,6 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 					continue;
 				}
 				if (player.behaviour is ComputerPlayer) {
-					TexasHoldEmPoker.Player selectPlayer = player;
 					ComputerPlayer comp = (ComputerPlayer)player.behaviour;
 					comp.cardSetTextObj.SetActive(false);
 					comp.cardSetTextBGObj.SetActive(false);
@@ -2435,8 +2433,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		}
 
 		public void SetLong(string tag, long value) {
-			ObscuredLong item = value;
-			table[tag] = item;
+			table[tag] = value;
 		}
 	}
 }

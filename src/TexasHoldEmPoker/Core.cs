@@ -813,8 +813,7 @@ namespace TexasHoldEmPoker
 			if (_random == null) {
 				_random = new System.Random ();
 			}
-			int value = _random.Next (min, max);
-			return value;
+			return _random.Next (min, max);
 		}
 
 		internal static double RandomDouble (double min, double max)
