@@ -228,7 +228,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 	/// <summary>
 	/// The minimum matches the maximum in fixed-limit, so a fixed-limit bet or raise is always
-	/// exactly one unit. This is why the button handler at 1042 skips the bet window for type 0.
+	/// exactly one unit. This is why onButtonClicked skips the bet window for type 0.
 	/// </summary>
 	public long GetOneBetMin() {
 		if (gameBetType == 1) {
@@ -242,7 +242,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	/// </summary>
 	public int GetOneRoundRaiseMax() {
 		if (gameBetType == 1) {
-			return -1;
+			return Rules.RULE_INFINITE;
 		}
 		return 4;
 	}
@@ -270,9 +270,9 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	/// </summary>
 	public static Card[] CreateCoordinateCards(Core core) {
 		if (hasGameManager()) {
-			// Per-level chance indexed from level 2. For example, level 4 uses datas[2] = 0.06, a
-			// 6% roll at 251. Level 1 takes no entry and always favours the player at 249.
-			float[] datas = {0.0f, 0.03f, 0.06f, 0.09f, 0.12f, 0.15f, 0.18f, 0.21f, 0.24f};
+			// Per-level chance indexed from level 2. For example, level 4 uses levelWeights[2] =
+			// 0.06, a 6% roll below. Level 1 takes no entry and always favours the player.
+			float[] levelWeights = {0.0f, 0.03f, 0.06f, 0.09f, 0.12f, 0.15f, 0.18f, 0.21f, 0.24f};
 
 			// Sum of every history Result. Its sign decides the direction: at or below -50% of
 			// current currency favours the player, at or above +50% favours a computer.
@@ -282,7 +282,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 				totalLost += histories[i].Result;
 			}
 
-			float weight = GameManager.GetCurrentLevel() >= 2 ? datas[GameManager.GetCurrentLevel() - 2] : 0.0f;
+			float weight = GameManager.GetCurrentLevel() >= 2 ? levelWeights[GameManager.GetCurrentLevel() - 2] : 0.0f;
 			// The level-1 check runs before the currency thresholds. On the first level, every
 			// deal with the manager present favours the player.
 			if (GameManager.GetCurrentLevel() == 1 || totalLost <= GameManager.GetCurrency() * -0.5f || (weight < 0.0f && UnityEngine.Random.Range(0, 100) < Mathf.Abs(weight) * 100)) {
@@ -303,7 +303,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 	/// </summary>
 	private static Card[] createWithCardSets(Core core, bool toFirstPlayer) {
 		// Weights for the made hand, matched to the hand names beside them. They sum to 101, so
-		// the roll at 275 falls in 0..100. For example, rolls 0..21 give a pair and 22..41 give
+		// the roll below falls in 0..100. For example, rolls 0..21 give a pair and 22..41 give
 		// two pair.
 		int[] percent = {
 			22,	//對子
@@ -321,7 +321,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		for (int i = 0; i < percent.Length; ++i) {
 			total += percent[i];
 		}
-		// The running total at 277 maps the roll to a hand level from 1 to 9. Resetting total to 0
+		// The running total below maps the roll to a hand level from 1 to 9. Resetting total to 0
 		// before that loop is required, because the first loop left it at 101.
 		int level = UnityEngine.Random.Range(0, total);
 		total = 0;
@@ -338,7 +338,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		//對子
 		case 1: {
 			// Different numbers and different flowers within a group keep every preset card
-			// unique, so the filter at 384 removes exactly the preset cards.
+			// unique, so the filter after the switch removes exactly the preset cards.
 			int[] numbers = randomNumbers(1);
 			int[] flowers = randomFlowers(2);
 			firstSets = new Card[] { Card.Create(flowers[0], numbers[0]), Card.Create(flowers[1], numbers[0]) };
@@ -414,7 +414,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 		//同花順
 		case 8: {
-			// Same number range and wrap as the plain straight at 314, but in a single flower.
+			// Same number range and wrap as the plain straight (case 4), but in a single flower.
 			int number = UnityEngine.Random.Range(3, 13);
 			int flower = UnityEngine.Random.Range(0, 4);
 			if (number == 3) {
@@ -494,7 +494,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			allFirstCards.RemoveAt(0);
 		}
 		Core.ShuffleCards(3, firstCards);
-		// The remaining filler is appended after the five board cards, so the loop at 426 draws
+		// The remaining filler is appended after the five board cards, so the loop below draws
 		// only from cards not yet placed.
 		firstCards.AddRange(allFirstCards);
 		for (int i = 0; i < 5; ++i) {
@@ -776,7 +776,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			btnWindowCloseItem.gameObject.SetActive(false);
 
 			// The bar range is buyIn..buyInMaxMoney, which is always non-empty here because of the
-			// check at 655. This keeps the division in setBetBarWithMoney nonzero.
+			// check above. This keeps the division in setBetBarWithMoney nonzero.
 			setBetBarWithMoney(buyIn, buyIn, buyInMaxMoney);
 			betWindowObj.SetActive(true);
 			betWindowObj.transform.localScale = Vector3.zero;
@@ -854,7 +854,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			operatePlayer.setWinAddition(GameManager.GetCurrentTitleBonus());
 		}
 		// The buy-in becomes the baseline for the win or loss of the first hand.
-		operatePlayer.gameMoney = (long)selectMoney;
+		operatePlayer.gameMoney = selectMoney;
 		playerStartMoney = selectMoney;
 
 		gameCore.addPlayer(operatePlayer, 0);
@@ -1366,8 +1366,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		subject = subject.Replace("[app]", GameSystem.GetText("TEXT_LINK_APP_BETA"));
 
 		string body = obtainMoneyStamp >= 0 ? "TEXT_SHARE_BODY_WIN" : "TEXT_SHARE_BODY_LOSE";
-		long displayMoney = obtainMoneyStamp;
-		body = GameSystem.GetText(body).Replace("[coin]", (displayMoney < 0 ? -displayMoney : displayMoney).ToString());
+		body = GameSystem.GetText(body).Replace("[coin]", (obtainMoneyStamp < 0 ? -obtainMoneyStamp : obtainMoneyStamp).ToString());
 		if (hasGameManager()) {
 			body = body.Replace("[name]", GameManager.GetUserName());
 		}
@@ -1746,15 +1745,15 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 		// Counts players with money at the start of the hand. It scales the blind-icon timing and
 		// the delay before play resumes.
-		int round = 0;
+		int playerCount = 0;
 		for (int i = 0; i < core.getPlayerMaxCount(); ++i) {
 			TexasHoldEmPoker.Player player = core.getPlayerInPlay(i);
 			if (player != null && player.state == PLAYER_STATE_INGAME && player.gameMoney > 0) {
-				round++;
+				playerCount++;
 			}
 		}
 
-		int playerMaxCount = 4;
+		int firstDealIndex = 4;
 		int dealIndex = 0;
 		float space = .2f;
 
@@ -1791,7 +1790,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 					comp.handBGCardObjs[0].transform.localScale = Vector3.zero;
 					comp.handBGCardObjs[1].transform.localScale = Vector3.zero;
 					CocosAction.RunAction(comp.gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-						CCDelayTime.Create(((dealIndex < playerMaxCount ? dealIndex + core.getPlayerMaxCount() - playerMaxCount : dealIndex - playerMaxCount) * space)),
+						CCDelayTime.Create(((dealIndex < firstDealIndex ? dealIndex + core.getPlayerMaxCount() - firstDealIndex : dealIndex - firstDealIndex) * space)),
 						CCCallFunc.Create(gameObject, "playSFX", "THPSounds/card1"),
 						CCSpawn.Create(new CCFiniteTimeAction[] {
 							CCEaseOut.Create(CCMoveTo.Create(comp.handBGCardObjs[0], 0.40f, handBGPos1, CCCoordinate.World), 5f),
@@ -1808,13 +1807,13 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 						// is then shown moving to the pot after the delay.
 						comp.updateInfo(player, player.gameMoney + GetBigBlinds() / 2L, 0L);
 						CocosAction.RunAction(comp.gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-							CCDelayTime.Create(round * space  + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player), 
+							CCDelayTime.Create(playerCount * space  + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player), 
 							CCCallFunc.Create(comp.gameObject, "openBetDialogue", GameSystem.GetText("TEXT_TERM_SB"))
 						}));
 					} else if (player == core.getBigBlindsPlayer()) {
 						comp.updateInfo(player, player.gameMoney + GetBigBlinds(), 0L);
 						CocosAction.RunAction(comp.gameObject, CCSequence.Create(new CCFiniteTimeAction[] { 
-							CCDelayTime.Create(round  * space  + 1.0f * GameSystem.Sys().gameSpeed + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player),
+							CCDelayTime.Create(playerCount  * space  + 1.0f * GameSystem.Sys().gameSpeed + 0.1f), CCCallFunc.Create(gameObject, "onComputerUpdateInfo", player),
 							CCCallFunc.Create(comp.gameObject, "openBetDialogue", GameSystem.GetText("TEXT_TERM_BB"))
 						}));
 					} else {
@@ -1840,13 +1839,13 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 				if (gameState != STATE_FAST_FORWARD) {
 					if (player == core.getSmallBlindsPlayer()) {
 						CocosAction.RunAction(smallBlindsIconObj, CCSequence.Create(new CCFiniteTimeAction[] {
-							CCDelayTime.Create(round * space + 0.1f),
+							CCDelayTime.Create(playerCount * space + 0.1f),
 							CCEaseOut.Create(CCScaleTo.Create(smallBlindsIconObj, 0.15f, new Vector3(2f, 2f, 2f)), 2f),
 							CCEaseIn.Create(CCScaleTo.Create(smallBlindsIconObj, 0.15f, Vector3.one), 5f)
 						}));
 					} else if (player == core.getBigBlindsPlayer()) {
 						CocosAction.RunAction(bigBlindsIconObj, CCSequence.Create(new CCFiniteTimeAction[] {
-							CCDelayTime.Create(round * space + 1.0f * GameSystem.Sys().gameSpeed + 0.1f),
+							CCDelayTime.Create(playerCount * space + 1.0f * GameSystem.Sys().gameSpeed + 0.1f),
 							CCEaseOut.Create(CCScaleTo.Create(bigBlindsIconObj, 0.15f, new Vector3(2f, 2f, 2f)), 2f),
 							CCEaseIn.Create(CCScaleTo.Create(bigBlindsIconObj, 0.15f, Vector3.one), 5f)
 						}));
@@ -1874,7 +1873,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 					playerPokerBGObjs[0].transform.localScale = Vector3.zero;
 					playerPokerBGObjs[1].transform.localScale = Vector3.zero;
 					CocosAction.RunAction(gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-						CCDelayTime.Create((dealIndex < playerMaxCount ? dealIndex + core.getPlayerMaxCount() - playerMaxCount : dealIndex - playerMaxCount) * space), CCCallFunc.Create(gameObject, "playSFX", "THPSounds/card1"),
+						CCDelayTime.Create((dealIndex < firstDealIndex ? dealIndex + core.getPlayerMaxCount() - firstDealIndex : dealIndex - firstDealIndex) * space), CCCallFunc.Create(gameObject, "playSFX", "THPSounds/card1"),
 						CCSpawn.Create(new CCFiniteTimeAction[] {
 							CCEaseOut.Create(CCMoveTo.Create(playerPokerBGObjs[0], 0.40f, playerBGPos1, CCCoordinate.World), 5f),
 							CCEaseOut.Create(CCMoveTo.Create(playerPokerBGObjs[1], 0.40f, playerBGPos2, CCCoordinate.World), 5f),
@@ -1903,7 +1902,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			gameState = STATE_ANIMATING_PLAYER;
 			// Play resumes after the slowest deal or blind animation. For example, 4 players at
 			// normal speed wait 2.0 + 0.8 + 0.1 = 2.9s.
-			Invoke("resumeAnimating", 2.0f * GameSystem.Sys().gameSpeed + round  * space + 0.1f);
+			Invoke("resumeAnimating", 2.0f * GameSystem.Sys().gameSpeed + playerCount  * space + 0.1f);
 		}
 	}
 
@@ -1944,7 +1943,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 
 		// Counts players still contesting at showdown. With one left, nobody's cards are revealed
 		// and the wait before payout is shorter.
-		int winningRoundCount = 0;
+		int contestingCount = 0;
 		for (int i = 0; i < core.getPlayerMaxCount(); ++i) {
 			TexasHoldEmPoker.Player player = core.getPlayerInPlay(i);
 			if (player == null || player.state != PLAYER_STATE_INGAME) {
@@ -1956,9 +1955,9 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			if (player.getLastDecision() == DecisionType.Fold) {
 				continue;
 			}
-			++winningRoundCount;
+			++contestingCount;
 		}
-		if (winningRoundCount > 1) {
+		if (contestingCount > 1) {
 			for (int i = 0; i < core.getPlayerMaxCount(); ++i) {
 				TexasHoldEmPoker.Player player = core.getPlayerInPlay(i);
 				if (player == null || player.state != PLAYER_STATE_INGAME) {
@@ -1971,7 +1970,6 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 					continue;
 				}
 				if (player.behaviour is ComputerPlayer) {
-					TexasHoldEmPoker.Player selectPlayer = player;
 					ComputerPlayer comp = (ComputerPlayer)player.behaviour;
 					comp.cardSetTextObj.SetActive(false);
 					comp.cardSetTextBGObj.SetActive(false);
@@ -2016,31 +2014,31 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 						// Hand types 1..9 match the order of the weights in createWithCardSets.
 						// Only the human's showdown hand earns these achievements.
 						switch (player.getResultSet().type) {
-						case 1:
+						case Card.SET_PAIR:
 							GameManager.ReportProgress(Achievement.Pair, 1);
 							break;
-						case 2:
+						case Card.SET_TWO_PAIR:
 							GameManager.ReportProgress(Achievement.TwoPair, 1);
 							break;
-						case 3:
+						case Card.SET_THREE_KIND:
 							GameManager.ReportProgress(Achievement.ThreeOfAKind, 1);
 							break;
-						case 4:
+						case Card.SET_STRAIGHT:
 							GameManager.ReportProgress(Achievement.Straight, 1);
 							break;
-						case 5:
+						case Card.SET_FLUSH:
 							GameManager.ReportProgress(Achievement.Flush, 1);
 							break;
-						case 6:
+						case Card.SET_FULL_HOUSE:
 							GameManager.ReportProgress(Achievement.FullHouse, 1);
 							break;
-						case 7:
+						case Card.SET_FOUR_KIND:
 							GameManager.ReportProgress(Achievement.FourOfAKind, 1);
 							break;
-						case 8:
+						case Card.SET_STRAIGHT_FLUSH:
 							GameManager.ReportProgress(Achievement.StraightFlush, 1);
 							break;
-						case 9:
+						case Card.SET_ROYAL_STRAIGHT_FLUSH:
 							GameManager.ReportProgress(Achievement.RoyalStraightFlush, 1);
 							break;
 						}
@@ -2060,7 +2058,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		// 1.7s covers the 0.3s fades plus the 0.4s card flips, so the reveal finishes before the
 		// pot moves.
 		CocosAction.RunAction(gameObject, CCSequence.Create(new CCFiniteTimeAction[] {
-			CCDelayTime.Create(winningRoundCount > 1 ? 1.7f : 1f), CCCallFunc.Create(gameObject, "onChipResult", core)
+			CCDelayTime.Create(contestingCount > 1 ? 1.7f : 1f), CCCallFunc.Create(gameObject, "onChipResult", core)
 		}));
 	}
 
@@ -2302,8 +2300,8 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 			if (player.behaviour is ComputerPlayer) {
 				ComputerPlayer comp = (ComputerPlayer)player.behaviour;
 				if (worldPos.Length > 0) {
-					bool bonusFlag = comp.tweenInfo(player, 1f * GameSystem.Sys().gameSpeed, worldPos);
-					if (bonusFlag) {
+					bool chipChanged = comp.tweenInfo(player, 1f * GameSystem.Sys().gameSpeed, worldPos);
+					if (chipChanged) {
 						timeCountFlag = true;
 					}
                 }
@@ -2435,8 +2433,7 @@ public class GamePlay : MonoBehaviour, GameManager.IGambleBehavior, Core.IDebugg
 		}
 
 		public void SetLong(string tag, long value) {
-			ObscuredLong item = value;
-			table[tag] = item;
+			table[tag] = value;
 		}
 	}
 }
