@@ -525,9 +525,9 @@ public class ZendeNexGamble : MonoBehaviour {
     private string getMessage(string index){
         Hashtable data = (Hashtable)textDataJson[TEXT_MESSAGE_SHEET];
         Hashtable message = (Hashtable)data[index];
-        // LanguageSetting 0 selects Traditional Chinese text and anything else English. Literal
+        // LanguageSetting ZH_TW selects Traditional Chinese text and anything else English. Literal
         // "\n" sequences in the text asset become real line breaks.
-        string str  = (string)message[((int)ZendeNex.LanguageSetting == 0 ? TEXT_ZH_TW : TEXT_EN_US)];
+        string str  = (string)message[(ZendeNex.LanguageSetting == ZendeNex.Language.ZH_TW ? TEXT_ZH_TW : TEXT_EN_US)];
         return str.Replace("\\n", "\n");
     }
 
@@ -815,40 +815,40 @@ public class ZendeNexGamble : MonoBehaviour {
             }
             switch(error_code){
             // none internet
-            case -100:
+            case ZendeNex.ERROR_CODE_NETWORK_NOT_REACHABLE:
                 message = getMessage(TEXT_ERROR_NO_NETWORK);
                 buttons = new string[]{TEXT_BUTTON_RETRY, TEXT_BUTTON_CLOSE};
                 break;
             // time out
-            case -200:
+            case ZendeNex.ERROR_CODE_TIME_OUT:
                 message = getMessage(TEXT_ERROR_TIME_OUT);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
             // old version
-            case -300:
+            case ZendeNex.ERROR_CODE_OLDER_VERSION:
                 message = getMessage(TEXT_ERROR_OLD_VERSION);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
-            case -500:
+            case ZendeNex.ERROR_CODE_ACCESS_FAILED:
                 message = getMessage(TEXT_ERROR_CONNECTING);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
-            case -501:
+            case ZendeNex.ERROR_CODE_MAINTAINING:
                 message = getMessage(TEXT_ERROR_MAINTAINING);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
             // uid or session_id isn't exist
-            case -700:
+            case ZendeNex.ERROR_CODE_ID_CHANGED:
                 message = getMessage(TEXT_ERROR_ID);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
             // something other error
-            case -400:
+            case ZendeNex.ERROR_CODE_ACCOUNT_FAILED:
                 message = getMessage(TEXT_ERROR_ACCOUNT);
                 buttons = new string[]{TEXT_BUTTON_OK};
                 break;
             // irregular value
-            case -600:
+            case ZendeNex.ERROR_CODE_IRREGULAR:
                 // The irregular-value text gets the user id and server error code put in place of
                 // its "[value]" placeholder.
                 string value = "uid: "+ ZendeNex.GetUID() + "\ncode: " + ZendeNex.GetServerErrorCode();
@@ -896,7 +896,7 @@ public class ZendeNexGamble : MonoBehaviour {
             return;
         }
         switch(errorStamp){
-        case -100:
+        case ZendeNex.ERROR_CODE_NETWORK_NOT_REACHABLE:
             // Retry restarts the whole login from the version check, whatever request failed.
             if(selection == 0){
                 checkVersion();
@@ -907,15 +907,15 @@ public class ZendeNexGamble : MonoBehaviour {
             return;
         // The game data upload with all -1 values is sent before logging out and unbinding, and
         // then the application quits.
-        case -700:
+        case ZendeNex.ERROR_CODE_ID_CHANGED:
             ZendeNex.UploadGameData(null, -1, -1, -1, -1, null);
             errorLogoutAndDelete();
             return;
-        case -400:
+        case ZendeNex.ERROR_CODE_ACCOUNT_FAILED:
             errorLogoutAndDelete();
             return;
 
-        case -300:
+        case ZendeNex.ERROR_CODE_OLDER_VERSION:
             if(ZendeNex.DEV_DEBUG){
                 Debug.Log("update version url = " + ZendeNex.GetAppURL(null));
             }
@@ -925,12 +925,12 @@ public class ZendeNexGamble : MonoBehaviour {
 
         // These codes fall through to report failure to the listener. So do data-not-sync errors
         // and any code not listed.
-        case -501:
-        case -500:
-        case -200:
+        case ZendeNex.ERROR_CODE_MAINTAINING:
+        case ZendeNex.ERROR_CODE_ACCESS_FAILED:
+        case ZendeNex.ERROR_CODE_TIME_OUT:
             break;
 
-        case -600:
+        case ZendeNex.ERROR_CODE_IRREGULAR:
             errorQuit();
             return;
         }

@@ -530,13 +530,13 @@ public class ZendeNexTemplate : MonoBehaviour
 		switch(errorCode)
 		{
 		// :: id wrong
-		case -700:
+		case ZendeNex.ERROR_CODE_ID_CHANGED:
 			message = getMessage(TABLE_ERROR_ID);
 			buttons = new string[]{getMessage(TABLE_BUTTON_CONFIRM)};
 			callback = "onErrorID";
 			break;
 		// :: account wrong
-		case -400:
+		case ZendeNex.ERROR_CODE_ACCOUNT_FAILED:
 			message = getMessage(TABLE_ERROR_ACCOUNT);
 			buttons = new string[]{getMessage(TABLE_BUTTON_CONFIRM)};
 			callback = "onErrorAccount";
@@ -549,30 +549,30 @@ public class ZendeNexTemplate : MonoBehaviour
 			switch(errorCode)
 			{
 			// :: no network
-			case -100:
+			case ZendeNex.ERROR_CODE_NETWORK_NOT_REACHABLE:
 				msg = TABLE_ERROR_NO_NETWORK;
 				break;
 			// :: time out
-			case -200:
+			case ZendeNex.ERROR_CODE_TIME_OUT:
 				msg = TABLE_ERROR_TIME_OUT;
 				break;
 			// :: old version
-			case -300:
+			case ZendeNex.ERROR_CODE_OLDER_VERSION:
 				msg = TABLE_ERROR_OLD_VERSION;
 				break;
 			// :: server return error when connecting, or maintaining
-			case -500:
-			case -501:
+			case ZendeNex.ERROR_CODE_ACCESS_FAILED:
+			case ZendeNex.ERROR_CODE_MAINTAINING:
 				msg = TABLE_ERROR_CONNECTING;
 				break;
 			// :: irregular error
-			case -600:
+			case ZendeNex.ERROR_CODE_IRREGULAR:
 				msg = TABLE_ERROR_IRREGULAR;
 				break;
 			}
 			
 			message = getMessage(msg);
-			if(errorCode == -600)
+			if(errorCode == ZendeNex.ERROR_CODE_IRREGULAR)
 			{
 				// Only the irregular error text carries an [error] placeholder, which is filled
 				// with the server code.
@@ -580,7 +580,7 @@ public class ZendeNexTemplate : MonoBehaviour
 			}
 		
 			// :: network error special
-			if(errorCode == -100)
+			if(errorCode == ZendeNex.ERROR_CODE_NETWORK_NOT_REACHABLE)
 			{
 				buttons = new string[]{getMessage(TABLE_BUTTON_RETRY), getMessage(TABLE_BUTTON_CLOSE)};
 				callback = "onErrorNetwork";
@@ -590,7 +590,7 @@ public class ZendeNexTemplate : MonoBehaviour
 			{
 				buttons = new string[]{getMessage(TABLE_BUTTON_CONFIRM)};
 				
-				if(errorCode == -300)
+				if(errorCode == ZendeNex.ERROR_CODE_OLDER_VERSION)
 				{
 					callback = "onErrorVersion";
 				}
