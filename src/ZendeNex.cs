@@ -3427,7 +3427,7 @@ public class ZendeNex : MonoBehaviour
 	
 	//--- imageloader
 
-	private IEnumerator loadImageFromNet(string imgUrl, int excute, int extra01=-1, int extra02=-1, ListenPack pack=null)
+	private IEnumerator loadImageFromNet(string imgUrl, int excute, int flagIndex=-1, int userIndex=-1, ListenPack pack=null)
 	{
 		WWW www = new WWW(imgUrl);
 		yield return www;
@@ -3440,11 +3440,11 @@ public class ZendeNex : MonoBehaviour
 			}
 			break;
 		case 1:
-			friendUsers[extra02].image = www.texture;
-			imgsLoadFlag[extra01] = true;
+			friendUsers[userIndex].image = www.texture;
+			imgsLoadFlag[flagIndex] = true;
 			if(DEV_DEBUG)
 			{
-				Debug.Log("friend image load complete, name = " + friendUsers[extra02].name);
+				Debug.Log("friend image load complete, name = " + friendUsers[userIndex].name);
 			}
 			bool isLoadComplete = true;
 			for(int i=0; i<imgsLoadFlag.Length; i++)
@@ -3466,11 +3466,11 @@ public class ZendeNex : MonoBehaviour
 			}
 			break;
 		case 2:
-			guestUsers[extra02].image = www.texture;
-			imgsLoadFlag[extra01] = true;
+			guestUsers[userIndex].image = www.texture;
+			imgsLoadFlag[flagIndex] = true;
 			if(DEV_DEBUG)
 			{
-				Debug.Log("guest image load complete, name = " + guestUsers[extra02].name);
+				Debug.Log("guest image load complete, name = " + guestUsers[userIndex].name);
 			}
 			isLoadComplete = true;
 			for(int i=0; i<imgsLoadFlag.Length; i++)
