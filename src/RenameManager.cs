@@ -113,8 +113,8 @@ public class RenameManager : MonoBehaviour
 	
 	void RenameFailed(int errorCode){
 		rename_Obj.transform.FindChild("btn_RenameConfirm").GetComponent<BoxCollider>().enabled = true;
-		// Code -1000 means the same name.
-		if(errorCode == -1000){
+		// A duplicate name gets its own text.
+		if(errorCode == ZendeNex.ERROR_CODE_USER_NAME_DUPLICATE){
 			GameManager.popUp_Manager.Initialization(GameManager.TextString("Message", "TEXT_ERROR_SAMENAME", GameManager.language_Type), new string[] {"Submit"}, 3);
 		}else{
 			GameManager.popUp_Manager.Initialization(GameManager.TextString("Message", "TEXT_ERROR_NAMECHANGEFAILED", GameManager.language_Type), new string[] {"Submit"}, 3);
