@@ -70,7 +70,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 		if(ZendeNex.HasNetwork())
 		{
 			isQuering = true;
-			ZendeNexGamble.QueryRandomUser(gameManager_Obj.GetComponent<GameManager>(), gameManager_Obj, "onRandomUserQuery", new int[]{-200, -500, -501});
+			ZendeNexGamble.QueryRandomUser(gameManager_Obj.GetComponent<GameManager>(), gameManager_Obj, "onRandomUserQuery", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 		}
 		else
 		{
@@ -2149,7 +2149,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					if(ZendeNex.HasNetwork()){
 						LoadingAnimation(true);
 						sceneState = State.WaitingForCallBack;
-						ZendeNexGamble.QueryGambleTreasure(this, this.gameObject, "Treasure", new int[]{-200, -500, -501});
+						ZendeNexGamble.QueryGambleTreasure(this, this.gameObject, "Treasure", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 					}
 					else{
 						LoadingAnimation(false);
@@ -2324,7 +2324,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 				case State.Initialization:
 					
 					if(ZendeNex.HasNetwork()){
-						ZendeNexGamble.QueryGambleSignIn(this, this.gameObject, "RequestSignInSuccess", new int[]{-200, -500, -501});
+						ZendeNexGamble.QueryGambleSignIn(this, this.gameObject, "RequestSignInSuccess", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 					}
 					
 					sceneState = State.WaitingForCallBack;
@@ -2545,7 +2545,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					if(ZendeNex.HasNetwork()) {
 						LoadingAnimation(true);
 						sceneState = State.WaitingForCallBack;
-						ZendeNexGamble.QueryGambleInvite(this, this.gameObject, "RequestFriendSuccess", new int[]{-200, -500, -501});
+						ZendeNexGamble.QueryGambleInvite(this, this.gameObject, "RequestFriendSuccess", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 					}
 					else {
 						LoadingAnimation(false);
@@ -2594,7 +2594,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					if(ZendeNex.HasNetwork()) {
 						LoadingAnimation(true);
 						sceneState = State.WaitingForCallBack;
-						ZendeNexGamble.QueryGambleRanking(this, this.gameObject,"RequestLeaderboardsSuccess", new int[]{-200, -500, -501});
+						ZendeNexGamble.QueryGambleRanking(this, this.gameObject,"RequestLeaderboardsSuccess", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 					}
 					else {
 						LoadingAnimation(false);
@@ -2642,7 +2642,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 					if(ZendeNex.HasNetwork()) {
 						LoadingAnimation(true);
 						sceneState = State.WaitingForCallBack;
-						ZendeNexGamble.QueryGambleTreasure(this, this.gameObject, "Treasure", new int[]{-200, -500, -501});
+						ZendeNexGamble.QueryGambleTreasure(this, this.gameObject, "Treasure", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 					}
 					else {
 						LoadingAnimation(false);
@@ -2692,7 +2692,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 				case State.QuerySignIn:
 					if(ZendeNex.HasNetwork()) {
 						sceneState = State.WaitingForCallBack;
-						ZendeNexGamble.QueryGambleSignIn(this, this.gameObject, "RequestSignInSuccess", new int[]{-200, -500, -501});
+						ZendeNexGamble.QueryGambleSignIn(this, this.gameObject, "RequestSignInSuccess", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 					}
 					else {
 						LoadingAnimation(false);

@@ -705,13 +705,13 @@ public class TouchManager : MonoBehaviour {
 		}
 		else if (tapped == friend.btn_Confirm_Sprite.transform) {
 			friend.btn_Confirm_Sprite.GetComponent<BoxCollider>().enabled = false;
-			ZendeNexGamble.GambleInvite(GameManager.game_Manager, friend.gameObject, "OnSendInviteSuccess", friend.inviteCode.text, new int[]{-200, -500, -501});
+			ZendeNexGamble.GambleInvite(GameManager.game_Manager, friend.gameObject, "OnSendInviteSuccess", friend.inviteCode.text, new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 		}
 		else if (tapped == friend.btn_Retrieve_Sprite) {
-			ZendeNexGamble.ReceiveGambleInvite(GameManager.game_Manager, friend.gameObject, "OnReceiveRewardSuccess", new int[]{-200, -500, -501});
+			ZendeNexGamble.ReceiveGambleInvite(GameManager.game_Manager, friend.gameObject, "OnReceiveRewardSuccess", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 		}
 		else if (tapped == friend.btn_RetrieveExtra_Sprite) {
-			ZendeNexGamble.ReceiveGambleExtraInvite(GameManager.game_Manager, friend.gameObject, "OnReceiveExtraRewardSuccess", new int[]{-200, -500, -501});
+			ZendeNexGamble.ReceiveGambleExtraInvite(GameManager.game_Manager, friend.gameObject, "OnReceiveExtraRewardSuccess", new int[]{ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING});
 		}
 		else if (tapped.name == "btn_Opponent") {
 			friend.friendIndex = int.Parse(tapped.parent.name) - 1;
