@@ -44,7 +44,7 @@ public class ChestManager : MonoBehaviour {
 		tempType = type;
 		GameManager.game_Manager.LoadingAnimation (true);
 		if (ZendeNex.HasNetwork ()) {
-			ZendeNexGamble.GambleTreasureOpen(GameManager.game_Manager, this.gameObject, "OnSuccess", type, new int[] { -200, -500, -501 });
+			ZendeNexGamble.GambleTreasureOpen(GameManager.game_Manager, this.gameObject, "OnSuccess", type, new int[] { ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING });
 		} else {
 			GameManager.game_Manager.LoadingAnimation (false);
 			GameManager.popUp_Manager.Initialization (GameManager.TextString ("Message", "TEXT_ERROR_CHEST", GameManager.language_Type), new string[] { "Submit" }, 0);
@@ -156,7 +156,7 @@ public class ChestManager : MonoBehaviour {
 				vipState = State.Initialization;
 			break;
 			}
-			ZendeNexGamble.QueryGambleTreasure(GameManager.game_Manager, this.gameObject, "Treasure", new int[] { -200, -500, -501 });
+			ZendeNexGamble.QueryGambleTreasure(GameManager.game_Manager, this.gameObject, "Treasure", new int[] { ZendeNex.ERROR_CODE_TIME_OUT, ZendeNex.ERROR_CODE_ACCESS_FAILED, ZendeNex.ERROR_CODE_MAINTAINING });
 		} else {
 			GameManager.popUp_Manager.Initialization (GameManager.TextString ("Message", "TEXT_ERROR_CHEST", GameManager.language_Type), new string[] { "Submit" }, 0);
 		}

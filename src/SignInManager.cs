@@ -317,9 +317,9 @@ public class SignInManager : MonoBehaviour {
             // callback turns it off.
             ZendeNexGamble.GambleSignIn(null, gameObject,
                                 "OnSignInSuccess",
-                                new[]{ -200,
-                                        -500,
-                                        -501});
+                                new[]{ ZendeNex.ERROR_CODE_TIME_OUT,
+                                        ZendeNex.ERROR_CODE_ACCESS_FAILED,
+                                        ZendeNex.ERROR_CODE_MAINTAINING});
         }
     }
 
