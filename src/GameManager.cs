@@ -3261,18 +3261,15 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 			currencyValue = coinValue.ToString ("N0") + TextString(OTHERS, "Currency_3", language_Type);
 		}
 		else if (Math.Abs(value) >= currency_T) {
-			double coinValue = value / 1000000000000d;
-			coinValue = System.Math.Floor (value / 10000000000d) / 100;
+			double coinValue = System.Math.Floor (value / 10000000000d) / 100;
 			currencyValue = coinValue.ToString ("N2") + TextString(OTHERS, "Currency_3", language_Type);
 		}
 		else if (Math.Abs(value) >= currency_Bil) {
-			double coinValue = value / 1000000000d;
-			coinValue = System.Math.Floor (value / 10000000d) / 100;
+			double coinValue = System.Math.Floor (value / 10000000d) / 100;
 			currencyValue = coinValue.ToString ("N2") + TextString(OTHERS, "Currency_2", language_Type);
 		} 
 		else if (Math.Abs(value) >= currency_Mil) {
-			double coinValue = value / 1000000d;
-			coinValue = System.Math.Floor (value / 10000d) / 100;
+			double coinValue = System.Math.Floor (value / 10000d) / 100;
 			currencyValue = coinValue.ToString ("N2") + TextString(OTHERS, "Currency_1", language_Type);
 		}
 		//This is to handle zero value, will not display 'k' currency name
