@@ -364,7 +364,7 @@ public class FriendManager:MonoBehaviour
 		{
 			Transform row = PathologicalGames.PoolManager.Pools["CardSpawner"].Spawn("Friend",friendList_Transform);
 			row.name = (i+1).ToString();
-			row.localPosition = new Vector3(0,-0.05f-(i+1-1)*1.2f,0);
+			row.localPosition = new Vector3(0,-0.05f-i*1.2f,0);
 			row.localScale = new Vector3(1,1,1);
 			// Rows come from the "CardSpawner" pool and must be despawned there, as Reset and
 			// Transition do, rather than destroyed.

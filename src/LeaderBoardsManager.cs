@@ -196,7 +196,7 @@ public class LeaderboardsManager : MonoBehaviour {
 			// Rows sit 1.19 apart going down from y = 0.90. Row 1 is at 0.90, row 2 at -0.29, and
 			// row 100 at 0.90 - 99 * 1.19 = -116.91. The step must match the one used in
 			// maxBoundary.
-			temp.localPosition = new Vector3(.1f, .90f - ((i + 1) - 1) * 1.19f, 0);
+			temp.localPosition = new Vector3(.1f, .90f - i * 1.19f, 0);
 			rankList_Transforms.Add(temp);
 			foreach(Transform temp_2 in temp){
 				switch(temp_2.name){
