@@ -1293,10 +1293,8 @@ public class QuestAchievementManager : MonoBehaviour
 		// leaving a quarter visible.
 		main.GetComponent<tk2dClippedSprite>().ClipRect = new Rect(-1 * (1 - (float)currentExp/destExp), 0, 1, 1);
 
-		string updateExp = string.Empty;
-		updateExp = GameManager.CurrencyType (currentExp);
-		string destinationExp = string.Empty;
-		destinationExp = GameManager.CurrencyType (destExp);
+		string updateExp = GameManager.CurrencyType (currentExp);
+		string destinationExp = GameManager.CurrencyType (destExp);
 
 		main.FindChild("Number").GetComponent<TextMesh>().text = updateExp + "/" + destinationExp;
 		
