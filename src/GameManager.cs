@@ -3180,7 +3180,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 		table.Add ("Achievement_AllIn_Level", (int)save.Achievement_AllIn_Level);
 		table.Add ("Achievement_Folded_Level", (int)save.Achievement_Folded_Level);
 
-		table.Add ("GameSpeed", (int)save.GameSpeed);
+		table.Add ("GameSpeed", save.GameSpeed);
 
 		table.Add ("Level_5_Unlocked", save.Level_5_Unlocked);
 		table.Add ("Level_6_Unlocked", save.Level_6_Unlocked);
@@ -3241,8 +3241,7 @@ public class GameManager : MonoBehaviour, ZendeNexGamble.IBehavior {
 	/// Value.
 	/// </param>
 	public static DateTime ReturnTimestamp(long value) {	
-		DateTime temp_Value = new DateTime(1970,1,1,0,0,0,0).AddSeconds(value).ToLocalTime();
-		return temp_Value;
+		return new DateTime(1970,1,1,0,0,0,0).AddSeconds(value).ToLocalTime();
 	}
 	#endregion
 
